@@ -1,0 +1,1 @@
+namespace UnityCustom.Localization{using UnityEngine;public class LocalizationUtils{}}

@@ -1,0 +1,1 @@
+namespace UnityCustom{using UnityEngine;public class PlayableParticleSystem:MonoBehaviour{[SerializeField]ParticleSystem m_particleSystem;[SerializeField]bool m_hasChildren=true;void OnDestroy(){m_particleSystem=null;}public void Play(){m_particleSystem.Play(m_hasChildren);}}}
