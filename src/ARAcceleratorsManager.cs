@@ -6,6 +6,16 @@ using UnityEngine;
 public class ARAcceleratorsManager : Singleton<ARAcceleratorsManager>
 {
     /// <summary>
+    /// Accelerator types, in the order of the accelerators resource list (the killer id of an
+    /// accelerator death).
+    /// </summary>
+    public enum AcceleratorTypes
+    {
+        AXE = 0,
+        HAMMER = 1
+    }
+
+    /// <summary>
     /// Fixed accelerators array.
     /// </summary>
     private FixedSizeArray<ARAccelerator> m_activeAccelerators;

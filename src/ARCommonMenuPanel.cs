@@ -78,7 +78,7 @@ public class ARCommonMenuPanel : REPanel
 	public void OnBestScoreClick()
 	{
 		SocialNetworksManager socialNetworksManager = SocialNetworksManager.Instance;
-		if (socialNetworksManager.IsGooglePlayServicesNetworkUsed())
+		if (socialNetworksManager.IsUsingGooglePlayServices())
 		{
 			socialNetworksManager.TryDisplayGoogleLeaderboard(0, OnGoogleLeaderboardDisplayed);
 			REUISoundsManager.Instance.PlayClickOkSound();

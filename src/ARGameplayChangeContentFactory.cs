@@ -48,4 +48,12 @@ public class ARGameplayChangeContentFactory : IResourceFactory
             resManager.m_audioClipsResources.LoadResourceAsync<AudioClip>(config.m_soundID);
         }
     }
+
+    /// <summary>
+    /// Each content is built with its config by LoadPrefabInstance and never reconfigured.
+    /// </summary>
+    public override void ChangeConfig(Object prefabInstance, int configIdx)
+    {
+        throw new System.NotSupportedException();
+    }
 }

@@ -429,6 +429,7 @@ public class ARInGameManager : REIInGameManager
 		{
 			m_ingameStatsData.m_worldStats[(int)m_currentGameplay].time += Mathf.RoundToInt(Time.time - m_gameplayBeginTime);
 		}
+		Singleton<REStatsManager>.Instance.OnGameEnd();
 	}
 
 	/// <summary>

@@ -15,6 +15,7 @@ public class ARObstaclesManager : REObstaclesManager
         PLANT = 2,
         WOOD_SPIKES = 5,
         ICE_SPIKES = 6,
+        BUBBLE = 7,
         HAMMER = 9,
         AXE = 10,
         BIRD = 11

@@ -39,7 +39,7 @@ public class ARShopManager : REShopManager
     }
 
     /// <summary>
-    /// Sums over every POWERS family; each family adds its item count to the total and its
+    /// Sums over every POWER family; each family adds its item count to the total and its
     /// purchased index plus one to the unlocked count.
     /// </summary>
     public void GetUnlockedPowers(out int unlockedPowers, out int totalPowers)
@@ -51,7 +51,7 @@ public class ARShopManager : REShopManager
 
         for (int i = m_shopFamiliesContainer.m_shopItemFamilies.Length - 1; i > -1; i--)
         {
-            if(m_shopFamiliesContainer.m_shopItemFamilies[i].itemFamilyCategory == ShopItemFamilyCategory.POWERS)
+            if(m_shopFamiliesContainer.m_shopItemFamilies[i].itemFamilyCategory == ShopItemFamilyCategory.POWER)
             {
                 itemFamily = m_shopFamiliesContainer.m_shopItemFamilies[i];
                 totalPowers += itemFamily.itemsInFamily.Length;
@@ -70,7 +70,7 @@ public class ARShopManager : REShopManager
 
         for (int i = m_shopFamiliesContainer.m_shopItemFamilies.Length - 1; i > -1; i--)
         {
-            if (m_shopFamiliesContainer.m_shopItemFamilies[i].itemFamilyCategory == ShopItemFamilyCategory.POWERS)
+            if (m_shopFamiliesContainer.m_shopItemFamilies[i].itemFamilyCategory == ShopItemFamilyCategory.POWER)
             {
                 cnt += m_shopFamiliesContainer.m_shopItemFamilies[i].itemsInFamily.Length;
             }

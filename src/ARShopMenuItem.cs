@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityCustom.Localization;
-using REStore;
+using UnityCustom.InAppPurchase;
 using System;
 
 /// <summary>
@@ -101,7 +101,7 @@ public class ARShopMenuItem : ARUnlockableMenuItem
 		}
 		
 		// title
-		if(category == REShopManager.ShopItemFamilyCategory.Upgrades)
+		if(category == REShopManager.ShopItemFamilyCategory.POWER)
 		{
 			if(m_shopItem.TitleId > -1)
 			{

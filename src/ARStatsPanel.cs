@@ -381,7 +381,7 @@ public class ARStatsPanel : ARBaseMenuPanel
 
 	public void OnDisplayGoogleLeaderboardClicked()
 	{
-		SocialNetworksManager.Instance.TryDisplayGoogleLeaderboard(AndroidSocialManager.GoogleBestScores, OnGoogleLeaderboardDisplayed);
+		SocialNetworksManager.Instance.TryDisplayGoogleLeaderboard((int)ARSocialNetworkManager.Leaderboards.BEST_SCORE, OnGoogleLeaderboardDisplayed);
 		REUISoundsManager.Instance.PlayClickOkSound();
 	}
 
@@ -390,7 +390,7 @@ public class ARStatsPanel : ARBaseMenuPanel
 		// Show popup if google play is not installed
 		if (!success)
 		{
-			(REMenuManager.Instance as ARMenuManager).DisplayConfirmationPopup(ARMenuManager.ConfirmationPopupType.SLOW_INTERNET, (int)GeneralTexts.Shape_CheckGooglePlayServices, OnDisplayGoogleLeaderboardClicked, null);
+			(REMenuManager.Instance as ARMenuManager).DisplayConfirmationPopup(ARMenuManager.ConfirmationPopupType.SLOW_INTERNET, (int)ARConfirmationPopup.Configurations.GOOGLE_LOGIN_ERROR, OnDisplayGoogleLeaderboardClicked, null);
 		}
 		else
 		{

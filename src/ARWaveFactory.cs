@@ -21,6 +21,14 @@ public class ARWaveFactory : IResourceFactory
     }
 
     /// <summary>
+    /// Waves are built by the pools from GetWavePrefab, never through the generic factory path.
+    /// </summary>
+    public override Object LoadPrefabInstance(int configIdx = 0)
+    {
+        throw new System.NotSupportedException();
+    }
+
+    /// <summary>
     /// Loads all materials of meshes flagged to change, although ChangeConfig uses only the first
     /// of each.
     /// </summary>

@@ -489,7 +489,7 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 		for (int i = 0; i < familiesCnt; i ++) {
 			// Format is a header line, then a key line and a value line per family, then a closing
 			// tag.
-			savesStringBuilder.Append(achievementItemsFamilies[i].saveKey).Append('\n').Append(PlayerPrefs.GetInt(achievementItemsFamilies[i].saveKey)).Append('\n');
+			savesStringBuilder.Append(achievementItemsFamilies[i].saveKey).Append('\n').Append(PlayerPrefs.GetInt(achievementItemsFamilies[i].saveKey, NO_MISSIONS_VALIDATED)).Append('\n');
 		}
 
 		savesStringBuilder.Append("</Achvmt>\n");

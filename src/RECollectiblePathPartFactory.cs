@@ -9,6 +9,19 @@ using UnityCustom.ResourcesManagement;
 public class RECollectiblePathPartFactory : IResourceFactory
 {
 	/// <summary>
+	/// Path parts are never built through the generic factory path, only reconfigured.
+	/// </summary>
+	public override UnityEngine.Object LoadPrefabInstance(int configIdx = 0)
+	{
+		throw new System.NotSupportedException();
+	}
+
+	public override void LoadPrefabInstanceAsync(int configIdx = 0)
+	{
+		throw new System.NotSupportedException();
+	}
+
+	/// <summary>
 	/// Changes the config.
 	/// </summary>
 	/// <param name="prefabInstance">Prefab instance.</param>

@@ -22,6 +22,18 @@ public class REGameResultPanel : REPanel
 	}
 
 	/// <summary>
+	/// Shows the run's score, the best score and the money saved.
+	/// </summary>
+	public void Display(int score, int bestScore, int money)
+	{
+		m_currentGameScoreText.text = score + " t";
+		m_bestScoreText.text = bestScore + " t";
+		m_moneyText.text = money + " t";
+
+		Display();
+	}
+
+	/// <summary>
 	/// Called when home button is clicked
 	/// </summary>
 	public void GoToHome()

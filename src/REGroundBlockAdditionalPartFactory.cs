@@ -51,6 +51,19 @@ public class REGroundBlockAdditionalPartFactory : IResourceFactory
 
     #region IResourceFactory implementation
 	/// <summary>
+	/// Additional parts are never built through the generic factory path, only reconfigured.
+	/// </summary>
+	public override UnityEngine.Object LoadPrefabInstance(int configIdx = 0)
+	{
+		throw new System.NotSupportedException();
+	}
+
+	public override void LoadPrefabInstanceAsync(int configIdx = 0)
+	{
+		throw new System.NotSupportedException();
+	}
+
+	/// <summary>
 	/// Changes the config.
 	/// </summary>
 	/// <param name="prefabInstance">Ground block instance.</param>

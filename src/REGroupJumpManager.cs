@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public delegate void OnJumpStartedDelegate(REJumpInfo jumpInfo);
-
 /// <summary>
 /// One reusable slot in the jump ring buffer; start times and total times of -1 mean unset.
 /// </summary>

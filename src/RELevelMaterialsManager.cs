@@ -243,4 +243,9 @@ public class RELevelMaterialsManager : Singleton<RELevelMaterialsManager>
         //implement in child class
     }
 
+    virtual public void ChangeLandscape(RELandscapeInfo newLandscape)
+    {
+        //implement in child class
+    }
+
 }

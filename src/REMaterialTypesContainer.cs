@@ -5,6 +5,11 @@ using System;
 /// </summary>
 public class REMaterialTypesContainer : Singleton<REMaterialTypesContainer>
 {
+    /// <summary>
+    /// Index of each level object type in m_objectsMaterialsType, in ARLevelMaterialsManager.MaterialsObjectTypesIdx order.
+    /// </summary>
+    public enum ObjectType { GroundBlocks, DecoBlocks, Obstacles, CollectiblePathParts, GroupObjects, GroundBlockParts }
+
     [Serializable]
     public class RendererMaterialsType
     {

@@ -65,11 +65,11 @@ public class REMenuTutorialManager : REITutorialManager
 		// the panel.
 		if(Singleton<REIInGameUIManager>.Instance != null)
 		{
-			Singleton<REIInGameUIManager>.Instance.DisplayMenuTutorialPanel(panelInfo, content);
+			Singleton<REIInGameUIManager>.Instance.DisplayMenuTutorialPanel(panelInfo, content, null);
 		}
 		else
 		{
-			Singleton<REMenuManager>.Instance.DisplayMenuTutorialPanel(panelInfo, content);
+			Singleton<REMenuManager>.Instance.DisplayMenuTutorialPanel(panelInfo, content, null);
 		}
 
 		return true;

@@ -7,6 +7,14 @@ using System.Collections;
 /// </summary>
 public class REPanel : MonoBehaviour
 {
+    /// <summary>
+    /// How a panel appears; the value is passed on as the display type.
+    /// </summary>
+    public enum DisplayTypes
+    {
+        CenterScaleIn
+    }
+
     #region Serialized
 
     [SerializeField]

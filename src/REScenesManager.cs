@@ -68,7 +68,6 @@ public class REScenesManager : Singleton<REScenesManager>
 		return m_gameSceneIdx == level;	
 	}
 
-	#if UNITY_IOS
 	public IEnumerator LoadMenuFromSplashScreenRoutine()
 	{
 		m_isLoading = true;
@@ -101,7 +100,6 @@ public class REScenesManager : Singleton<REScenesManager>
 		REMenuManager.Instance.TryDisplayPanelOnSceneLoaded(0);
 		m_isLoading = false;
 	}
-	#endif
 
 	public bool LoadMenuScene(int startingPanel, bool forceLoading = false)
 	{

@@ -203,6 +203,11 @@ namespace UnityCustom
 			return GetResourceByIdxBase<T1>(resourceIdx);
 		}
 
+		protected new T1 GetResourceByIdxBase<T1>(int resourceIdx) where T1 : UnityEngine.Object
+		{
+			return GetResourceByIdxBase(resourceIdx) as T1;
+		}
+
 		protected UnityEngine.Object GetResourceByIdxBase(int resourceIdx)
 		{
 			T resource = m_resources[resourceIdx];
@@ -260,6 +265,23 @@ namespace UnityCustom
 			int resourceIdx = m_idToIdxDictionnary[resourceID];
 
 			LoadResourceByIdx<T1>(resourceIdx);
+		}
+
+		public void LoadMultipleResourceByIdx<T1>(int resourceIdx) where T1 : UnityEngine.Object
+		{
+			T resource = m_resources[resourceIdx];
+
+			if(resource.m_containsSubassets)
+			{
+				if(m_parentResources[resource.m_parentResourceIdx].m_loadedResource == null)
+				{
+					LoadParentResource<T1>(resource.m_parentResourceIdx);
+				}
+			}
+			else
+			{
+				LoadResourceByIdxBase<T1>(resourceIdx);
+			}
 		}
 
 		public void LoadMultipleResourceAsyncByIdx<T1>(int resourceIdx) where T1 : UnityEngine.Object
@@ -651,6 +673,12 @@ namespace UnityCustom
 			}
 
 			return resource.m_loadedResource;
+		}
+
+		protected T1 GetResourceByIdxBase<T1>(int resourceIdx) where T1 : UnityEngine.Object
+		{
+			LoadResourceByIdxBase<T1>(resourceIdx);
+			return m_resources[resourceIdx].m_loadedResource as T1;
 		}
 
 		public override UnityEngine.Object GetResourceByIdx(int resourceIdx)

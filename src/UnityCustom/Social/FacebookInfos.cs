@@ -19,7 +19,7 @@ namespace UnityCustom.Social
 		#region ENUM
 		/// <summary>
 		/// Values start at 10, apart from the common operation codes shared through
-		/// SocialNetworkManager.
+		/// SocialNetworksManager.
 		/// </summary>
 		public enum FacebookPendingOperation
 		{
@@ -73,7 +73,7 @@ namespace UnityCustom.Social
 			
 			switch(pendingTask.m_taskType)
 			{
-			case (int)SocialNetworkManager.CommonPendingOperation.LOGIN:
+			case (int)SocialNetworksManager.CommonPendingOperation.LOGIN:
 				Login(null);
 				break;
 			case (int)FacebookPendingOperation.FEED:
@@ -107,7 +107,7 @@ namespace UnityCustom.Social
 			if(m_isInitializing == true)
 			{
 				// Queued instead of run; OnInitComplete launches it once init ends.
-				AddTask(new PendingSocialTaskInfo((int)SocialNetworkManager.CommonPendingOperation.LOGIN, null));
+				AddTask(new PendingSocialTaskInfo((int)SocialNetworksManager.CommonPendingOperation.LOGIN, null));
 				return;
 			}
 			
@@ -130,7 +130,7 @@ namespace UnityCustom.Social
 			}
 			else
 			{
-				AddTask(new PendingSocialTaskInfo((int)SocialNetworkManager.CommonPendingOperation.LOGIN, null));
+				AddTask(new PendingSocialTaskInfo((int)SocialNetworksManager.CommonPendingOperation.LOGIN, null));
 				Init();
 			}
 		}

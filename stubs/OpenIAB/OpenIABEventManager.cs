@@ -1,0 +1,54 @@
+// Stand-in for the OpenIAB plug-in's OpenIABEventManager: the billing events, raised by OnePF.OpenIAB.
+using System;
+using OnePF;
+
+public static class OpenIABEventManager
+{
+	#region events
+	public static event Action billingSupportedEvent;
+	public static event Action<string> billingNotSupportedEvent;
+	public static event Action<Inventory> queryInventorySucceededEvent;
+	public static event Action<string> queryInventoryFailedEvent;
+	public static event Action<Purchase> purchaseSucceededEvent;
+	public static event Action<int, string> purchaseFailedEvent;
+	public static event Action<Purchase> consumePurchaseSucceededEvent;
+	public static event Action<string> consumePurchaseFailedEvent;
+	#endregion
+
+	#region functions
+	internal static void OnBillingSupported()
+	{
+		if (billingSupportedEvent != null) billingSupportedEvent();
+	}
+
+	internal static void OnQueryInventorySucceeded(Inventory inventory)
+	{
+		if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(inventory);
+	}
+
+	internal static void OnQueryInventoryFailed(string error)
+	{
+		if (queryInventoryFailedEvent != null) queryInventoryFailedEvent(error);
+	}
+
+	internal static void OnPurchaseSucceeded(Purchase purchase)
+	{
+		if (purchaseSucceededEvent != null) purchaseSucceededEvent(purchase);
+	}
+
+	internal static void OnPurchaseFailed(int errorCode, string errorMessage)
+	{
+		if (purchaseFailedEvent != null) purchaseFailedEvent(errorCode, errorMessage);
+	}
+
+	internal static void OnConsumePurchaseSucceeded(Purchase purchase)
+	{
+		if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(purchase);
+	}
+
+	internal static void OnConsumePurchaseFailed(string error)
+	{
+		if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error);
+	}
+	#endregion
+}
