@@ -355,9 +355,7 @@ namespace UnityCustom
 				}
 				else 
 				{
-					// Unlike the Get methods, this built-in load uses resource.m_path without the
-					// m_packPath prefix, so the two kinds of call resolve paths differently.
-					resource.m_loadedResource = Resources.Load(resource.m_path);
+					resource.m_loadedResource = Resources.Load(m_packPath + resource.m_path);
 				}
 
 				resource.ClearAsyncRequests();
@@ -400,7 +398,7 @@ namespace UnityCustom
 					resource.m_loadedResource = m_loadedAssetBundle.LoadAsset<T1>(resource.m_path);
 				}
 				else {
-					resource.m_loadedResource = Resources.Load<T1>(resource.m_path);
+					resource.m_loadedResource = Resources.Load<T1>(m_packPath + resource.m_path);
 				}
 
 				resource.ClearAsyncRequests();
@@ -878,7 +876,7 @@ namespace UnityCustom
 				}
 				else 
 				{
-					resource.m_loadedResource = Resources.Load(resource.m_path);
+					resource.m_loadedResource = Resources.Load(m_packPath + resource.m_path);
 				}
 
 				resource.ClearAsyncRequests();

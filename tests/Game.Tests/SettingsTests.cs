@@ -9,7 +9,7 @@ namespace Game.Tests
 	/// Player settings, the cloud save file and the end-of-run stats, on a world holding the managers
 	/// the game keeps together (settings, shop, missions, stats, tutorials).
 	/// </summary>
-	public class SettingsTests
+	public class SettingsTests : IDisposable
 	{
 		private const string WorldJson = @"{
   ""components"": [
@@ -35,20 +35,29 @@ namespace Game.Tests
   ]
 }";
 
-		/// <summary>
-		/// A fresh engine on a new PlayerPrefs file (or the given one) and a new world.
-		/// </summary>
-		private static string NewWorld(string prefsPath = null)
+		private readonly string m_root = Path.Combine(Path.GetTempPath(), "i5-settings-" + Guid.NewGuid().ToString("N"));
+		private readonly string m_resourcesRoot = EngineHost.ResourcesRoot;
+		private readonly string m_prefsPath = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS_PATH");
+
+		public void Dispose()
 		{
-			string root = Path.Combine(Path.GetTempPath(), "i5-settings-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(root);
-			File.WriteAllText(Path.Combine(root, "World.json"), WorldJson);
-			prefsPath = prefsPath ?? Path.Combine(root, "prefs.json");
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", prefsPath);
 			EngineHost.Reset();
-			EngineHost.ResourcesRoot = root;
+			EngineHost.ResourcesRoot = m_resourcesRoot;
+			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", m_prefsPath);
+			Directory.Delete(m_root, true);
+		}
+
+		/// <summary>
+		/// A fresh engine reading PlayerPrefs from that file, and a new world.
+		/// </summary>
+		private void NewWorld(string prefsFile)
+		{
+			Directory.CreateDirectory(m_root);
+			File.WriteAllText(Path.Combine(m_root, "World.json"), WorldJson);
+			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", Path.Combine(m_root, prefsFile));
+			EngineHost.Reset();
+			EngineHost.ResourcesRoot = m_root;
 			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("World"));
-			return prefsPath;
 		}
 
 		private static ARPlayerSettingsManager Settings
@@ -59,11 +68,11 @@ namespace Game.Tests
 		[Fact]
 		public void MoneyAddedAndSpentSurvivesANewPlayerPrefsLoad()
 		{
-			string prefsPath = NewWorld();
+			NewWorld("prefs.json");
 			Settings.AddMoney(120);
 			Settings.AddMoney(-45);
 
-			NewWorld(prefsPath);
+			NewWorld("prefs.json");
 
 			Assert.Equal(75, Settings.GetMoney());
 		}
@@ -71,7 +80,7 @@ namespace Game.Tests
 		[Fact]
 		public void CloudSaveRestoresShopMissionsStatsAndTutorials()
 		{
-			NewWorld();
+			NewWorld("saved.json");
 			PlayerPrefs.SetInt("ShopWorlds", 0);
 			PlayerPrefs.SetInt("MissionsRuns", 2);
 			REStatsManager.Instance.Init();
@@ -80,7 +89,7 @@ namespace Game.Tests
 			REMenuTutorialManager.Instance.OnTutorialCompleted(0);
 			byte[] save = Settings.ReadSavesBytes();
 
-			NewWorld();
+			NewWorld("restored.json");
 			Settings.WriteSavesBytes(save);
 
 			Assert.Equal(0, REShopManager.Instance.GetItemFamilyPurchaseStatusById(1));
@@ -96,7 +105,7 @@ namespace Game.Tests
 		[Fact]
 		public void GameEndRaisesTheBestScoreOnlyWhenBeaten()
 		{
-			NewWorld();
+			NewWorld("prefs.json");
 			ARStatsManager stats = REStatsManager.Instance as ARStatsManager;
 
 			EndRun(stats, 300, 2);

@@ -6,7 +6,6 @@ using UnityCustom.Ads;
 using UnityCustom.Social;
 using UnityCustom.Sounds;
 using UnityEngine;
-using UnityEngine.Audio;
 using Xunit;
 
 namespace Game.Tests
