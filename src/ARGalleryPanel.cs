@@ -10,8 +10,7 @@ public class ARGalleryPanel : REPanel
 	/// </summary>
 	public enum SkinId
 	{
-		DEFAULT = 0,
-		SKIN_1
+		DEFAULT = 0
 	}
 
 	[SerializeField, Header("Gallery")]

@@ -45,6 +45,7 @@ public class ARMenuManager : REMenuManager
 	[SerializeField] private int m_menuTutorialId = 0;
 
 	[Header("Shop")]
+	[SerializeField] private Sprite m_buyItemButtonSprite = null;
 	[SerializeField] private Sprite m_boughtItemButtonSprite = null;
 	[SerializeField] [StringID] private int m_boughtItemTextId = 0;
 
@@ -204,7 +205,29 @@ public class ARMenuManager : REMenuManager
 	/// </summary>
 	public bool DisplayShopPanel(int displayType, REShopManager.ShopItemFamilyCategory category)
 	{
+		if (!m_shopPanel.IsDisplayed)
+		{
+			InitShopMenuItems();
+		}
 		return TryDisplayMenuPanel(m_shopPanel, displayType);
+	}
+
+	/// <summary>
+	/// Each shop row names its family by m_itemId and offers the family's next level, or its last
+	/// once all are owned.
+	/// </summary>
+	private void InitShopMenuItems()
+	{
+		REShopManager shopManager = REShopManager.Instance;
+		ARUiItemsFactoryCenter uiFactory = REResourcesManager.Instance.m_uiItemsFactoryCenter as ARUiItemsFactoryCenter;
+		foreach (ARShopMenuItem menuItem in m_shopPanel.GetComponentsInChildren<ARShopMenuItem>(true))
+		{
+			REShopFamiliesContainer.ShopItemFamily family = shopManager.ShopItemFamilies[shopManager.GetFamilyIdx(menuItem.m_itemId)];
+			int level = Mathf.Min(shopManager.GetItemFamilyPurchaseStatusById(menuItem.m_itemId) + 1, family.itemsInFamily.Length - 1);
+			REShopItem shopItem = family.itemsInFamily[level];
+			bool wasBought = shopManager.WasItemPurchased(shopItem);
+			menuItem.InitShopItem(wasBought ? m_boughtItemButtonSprite : m_buyItemButtonSprite, uiFactory.GetSprite(shopItem.IconId), shopItem, wasBought, wasBought ? m_boughtItemTextId : (int)ARTextsIDs.BUY, (int)ARTextsIDs.POWER_LEVEL, level, family.itemFamilyCategory);
+		}
 	}
 
 	public bool DisplayStatsPanel(int displayType)

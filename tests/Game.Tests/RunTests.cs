@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// A run as host/ plays it: splash, the menu's Play button, then scene 2 built from Assets/Resources.
+	/// </summary>
+	public class RunTests : IDisposable
+	{
+		private readonly string m_root = Path.Combine(Path.GetTempPath(), "run-tests-" + Guid.NewGuid());
+
+		public RunTests()
+		{
+			Directory.CreateDirectory(m_root);
+			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", Path.Combine(m_root, "prefs.json"));
+			Environment.SetEnvironmentVariable("GPGS_SAVES_PATH", Path.Combine(m_root, "saves"));
+			EngineHost.Reset();
+			EngineHost.ResourcesRoot = null;
+			HostCommands.Start();
+			Run("wait 5", "click PlayButton", "wait 1");
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			Directory.Delete(m_root, true);
+		}
+
+		/// <summary>
+		/// Runs host commands and returns what they printed, the game's logs included.
+		/// </summary>
+		private static string Run(params string[] lines)
+		{
+			StringWriter output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				foreach (string line in lines)
+				{
+					HostCommands.Run(line, output);
+				}
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.DoesNotContain("Exception", output.ToString());
+			return output.ToString();
+		}
+
+		private static ARCharactersManager Group { get { return ARCharactersManager.Instance; } }
+
+		/// <summary>
+		/// Puts the character in the death zone of a hole block taken from the level's pool.
+		/// </summary>
+		private static void DropInHole(ARPlayableCharacter character)
+		{
+			REGroundBlock hole = RELevelBlocksPoolsManager.Instance.GetGroundBlock(1);
+			hole.Activate(new Vector3(0f, -50f, 0f), 20f, null);
+			character.transform.position = hole.GetComponentInChildren<ARDeathTrigger2D>().transform.position;
+			Run("wait 0.1");
+		}
+
+		/// <summary>
+		/// Opens a pooled jail in front of the leader, holding character 1.
+		/// </summary>
+		private static void RunIntoJail()
+		{
+			ARCharacterJail jail = UnityEngine.Object.FindObjectOfType<ARCharacterJail>();
+			jail.Init(Group.GetLeaderPosition() + new Vector3(2f, -0.5f, 0f), 1);
+			Run("wait 2");
+		}
+
+		[Fact]
+		public void TapMakesTheLeaderJumpAndLandAndTheFollowersJumpWhereItDid()
+		{
+			RunIntoJail();
+			ARPlayableCharacter leader = Group.GetLeader();
+			ARPlayableCharacter follower = UnityEngine.Object.FindObjectsOfType<ARPlayableCharacter>().First(c => c != leader && c.m_isAlive);
+			float groundY = leader.transform.position.y;
+
+			Run("tap", "wait 0.3");
+			Assert.False(leader.IsOnTheGround);
+			Assert.True(leader.transform.position.y > groundY + 1f);
+			Assert.True(follower.transform.position.y > groundY + 0.3f);
+
+			Run("wait 1.5");
+			Assert.True(leader.IsOnTheGround);
+			Assert.Equal(groundY, leader.transform.position.y, 1);
+		}
+
+		[Fact]
+		public void LevelBuilderKeepsBlocksAheadOfTheCameraAndReleasesThoseBehind()
+		{
+			Run("wait 7");
+			float cameraX = REGameCamera.Instance.transform.position.x;
+			REGroundBlock[] blocks = UnityEngine.Object.FindObjectsOfType<REGroundBlock>();
+
+			Assert.True(blocks.Max(b => b.m_worldPosition.x + b.m_width) > cameraX + 40f);
+			Assert.All(blocks, b => Assert.True(b.m_worldPosition.x + b.m_width > cameraX - 30f));
+			Assert.DoesNotContain(blocks, b => b.m_worldPosition.x < 0f);
+			Assert.True((REIInGameManager.Instance as ARInGameManager).CurrentCharactersSpeed > REScrollSpeedManager.Instance.m_startingSpeed);
+		}
+
+		[Fact]
+		public void CharacterTouchingADeathTriggerDiesAndTheGroupShrinks()
+		{
+			RunIntoJail();
+			ARPlayableCharacter leader = Group.GetLeader();
+			Assert.Equal(2, Group.GetGroupSize());
+
+			DropInHole(leader);
+
+			Assert.False(leader.m_isAlive);
+			Assert.Equal(1, Group.GetGroupSize());
+			Assert.NotEqual(leader, Group.GetLeader());
+			Assert.Contains("GameUI/HUD/GroupSize: 1", Run("show"));
+		}
+
+		[Fact]
+		public void OpenedJailAddsTheJailedCharacter()
+		{
+			Assert.Contains("GameUI/HUD/GroupSize: 1", Run("show"));
+
+			RunIntoJail();
+
+			Assert.Equal(2, Group.GetGroupSize());
+			Assert.True(Group.IsCharacterInGame(1));
+			Assert.Contains("GameUI/HUD/GroupSize: 2", Run("show"));
+		}
+
+		[Fact]
+		public void CollectibleCollectedOnceCountsOnce()
+		{
+			ARInGameManager game = REIInGameManager.Instance as ARInGameManager;
+			ARPlayableCharacter leader = Group.GetLeader();
+			ARCollectible coin = UnityEngine.Object.FindObjectsOfType<ARCollectible>().First(c => c.transform.position.x > leader.transform.position.x + 5f);
+			float food = game.LastGameStatsData.m_fruitFoodCollected;
+
+			coin.transform.position = leader.transform.position;
+			Run("wait 0.1");
+			coin.transform.position = leader.transform.position;
+			Run("wait 0.1");
+
+			Assert.True(coin.m_wasCollected);
+			Assert.Equal(food + 1f, game.LastGameStatsData.m_fruitFoodCollected);
+		}
+
+		[Fact]
+		public void PauseThenResumeRunsTheCountDownAndUnpauses()
+		{
+			Assert.Contains("GameUI/PausePanel/PauseTitle: Pause", Run("click PauseButton", "show"));
+			Assert.Equal(0f, Time.timeScale);
+
+			string countDown = Run("click ResumeButton", "wait 1", "show");
+			Assert.Contains("GameUI/CountDownPanel/CountDown", countDown);
+			Assert.DoesNotContain("PausePanel", countDown);
+			Assert.Equal(0f, Time.timeScale);
+
+			float x = Group.GetLeaderPosition().x;
+			Assert.DoesNotContain("CountDownPanel", Run("wait 3", "show"));
+			Assert.Equal(1f, Time.timeScale);
+			Run("wait 0.5");
+			Assert.True(Group.GetLeaderPosition().x > x + 2f);
+		}
+
+		[Fact]
+		public void DecliningTheReviveEndsTheGameWithTheScoreBestScoreAndMoneySaved()
+		{
+			Run("wait 6");
+			int score = Mathf.RoundToInt((REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_fruitFoodCollected);
+			Assert.True(score > 0);
+
+			DropInHole(Group.GetLeader());
+			Assert.Contains("GameUI/RevivePopup/RevivesLeft: 1 / 1", Run("wait 2", "show"));
+
+			string result = Run("click NoThanksButton", "show");
+			Assert.Contains("GameUI/ResultPanel/ResultScore: " + score + " t", result);
+			Assert.Contains("GameUI/ResultPanel/ResultBest: " + score + " t", result);
+			Assert.Contains("GameUI/ResultPanel/ResultMoney: " + score + " t", result);
+			Assert.Equal(score, REPlayerSettingsManager.Instance.GetMoney());
+		}
+	}
+}
