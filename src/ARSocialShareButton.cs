@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityCustom.Social;
 
 /// <summary>
 /// Share button for one network; turning it off also hides its reward subtitle and money icon.
@@ -20,6 +21,12 @@ public class ARSocialShareButton : MonoBehaviour
 	[SerializeField]
 	private Image m_moneyIcon;
 	#endregion
+
+	/// <summary>
+	/// The post a Facebook share button sends.
+	/// </summary>
+	[SerializeField]
+	private FacebookFeedInteractionInfos m_feedInfos;
 
 	public enum SocialNetwork
 	{
@@ -66,6 +73,25 @@ public class ARSocialShareButton : MonoBehaviour
 				}
 			}
 			m_button.interactable = value;
+		}
+	}
+
+	/// <summary>
+	/// Posts on Facebook; a failed post shows the share error popup.
+	/// </summary>
+	public void OnShareClicked()
+	{
+		if (m_networkUsed == SocialNetwork.FACEBOOK)
+		{
+			SocialNetworksManager.Instance.SendFacebookFeed(m_feedInfos, OnFeedCompleted);
+		}
+	}
+
+	private void OnFeedCompleted(bool success)
+	{
+		if (!success)
+		{
+			(Singleton<REMenuManager>.Instance as ARMenuManager).DisplayConfirmationPopup(0, (int)ARConfirmationPopup.Configurations.FACEBOOK_SHARE_ERROR, null, null);
 		}
 	}
 

@@ -100,6 +100,7 @@ public class RESplashScreenManager : MonoBehaviour
             // A null callback means the login result is not awaited, and menu loading starts
             // regardless.
             socialNetworksManager.LoginToGooglePlayServices(null);
+            socialNetworksManager.TryOpenGoogleCloudSave(OnGoogleCloudSaveLoaded);
         }
 
         // load menu scene

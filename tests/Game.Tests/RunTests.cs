@@ -135,6 +135,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WaveKillsACharacterItReachesUnlessItWasMadeInoffensive()
+		{
+			RunIntoJail();
+			ARLiquidManager liquid = ARLiquidManager.Instance;
+			liquid.LoadDangerousWave(0);
+			ARPlayableCharacter follower = UnityEngine.Object.FindObjectsOfType<ARPlayableCharacter>().First(c => c != Group.GetLeader() && c.m_isAlive);
+			follower.transform.position = Group.GetLeaderPosition() + Vector3.left * 5f;
+
+			liquid.DisplayWave(follower.transform.position, Vector3.right * 8f);
+			liquid.SetWavesInoffensive(true, false);
+			Run("wait 0.1");
+			Assert.True(follower.m_isAlive);
+
+			liquid.DisplayWave(follower.transform.position + Vector3.left * 30f, Vector3.zero);
+			Run("wait 0.1");
+			liquid.DisplayWave(follower.transform.position, Vector3.right * 8f);
+			Run("wait 0.1");
+			Assert.False(follower.m_isAlive);
+			Assert.Equal(1, (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_lavaWaveDeath);
+		}
+
+		[Fact]
 		public void CollectibleCollectedOnceCountsOnce()
 		{
 			ARInGameManager game = REIInGameManager.Instance as ARInGameManager;

@@ -103,6 +103,11 @@ namespace UnityCustom.Social
 		{
 			m_facebookInfos.OnUserNetworkUseChanged(isAllowed);
 		}
+
+		public void SendFacebookFeed(FacebookFeedInteractionInfos feedInfos, Action<bool> onFeedCompleted)
+		{
+			m_facebookInfos.Feed(feedInfos, onFeedCompleted);
+		}
 		#endregion
 
 		#region Google cloud saves
