@@ -54,12 +54,13 @@ public static class HostCommands
 		return !EngineHost.QuitRequested;
 	}
 
-	/// <summary>Invokes onClick of the active, interactable Button whose GameObject has that name.</summary>
+	/// <summary>Invokes onClick of the active, interactable Button, under an enabled Canvas, whose GameObject has that name.</summary>
 	private static void Click(string name, TextWriter output)
 	{
 		foreach(Button button in UnityEngine.Object.FindObjectsOfType<Button>())
 		{
-			if(button.gameObject.name == name && button.isActiveAndEnabled && button.IsInteractable())
+			Canvas canvas = button.GetComponentInParent<Canvas>();
+			if(button.gameObject.name == name && button.isActiveAndEnabled && button.IsInteractable() && canvas != null && canvas.enabled)
 			{
 				button.onClick.Invoke();
 				return;

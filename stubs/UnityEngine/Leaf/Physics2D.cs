@@ -172,6 +172,8 @@ namespace UnityEngine
 
 		/// <summary>Distance under which two solid colliders still touch.</summary>
 		private const float c_contactSkin = 0.01f;
+		/// <summary>Float rounding allowed when telling which axis a step crossed (seams between boxes).</summary>
+		private const float c_epsilon = 0.0001f;
 
 		internal const float c_gravity = -9.81f;
 
@@ -290,7 +292,7 @@ namespace UnityEngine
 			float dy = Mathf.Min(a.max.y, b.max.y) - Mathf.Max(a.min.y, b.min.y);
 			if (dx <= minDepth || dy <= minDepth)
 				return false;
-			bool wasApartX = dx - Mathf.Abs(move.x) <= 0f, wasApartY = dy - Mathf.Abs(move.y) <= 0f;
+			bool wasApartX = dx - Mathf.Abs(move.x) <= c_epsilon, wasApartY = dy - Mathf.Abs(move.y) <= c_epsilon;
 			bool alongY = wasApartY != wasApartX ? wasApartY : dy <= dx;
 			if (alongY)
 			{
