@@ -21,7 +21,10 @@ namespace Game.Tests
 			EngineHost.Reset();
 			EngineHost.ResourcesRoot = null;
 			HostCommands.Start();
-			Run("wait 5", "click PlayButton", "wait 1");
+			Run("wait 5");
+			// The in-game tips pause the run: these tests play as a player who has seen them all.
+			RETutorialManager.Instance.CompleteAllTutorials();
+			Run("click PlayButton", "wait 1");
 		}
 
 		public void Dispose()
@@ -206,6 +209,67 @@ namespace Game.Tests
 			Assert.Contains("GameUI/ResultPanel/ResultBest: " + score + " t", result);
 			Assert.Contains("GameUI/ResultPanel/ResultMoney: " + score + " t", result);
 			Assert.Equal(score, REPlayerSettingsManager.Instance.GetMoney());
+		}
+
+		[Fact]
+		public void RebornPowerBoughtInTheShopRevivesTheGroupOnce()
+		{
+			REPlayerSettingsManager.Instance.AddMoney(100);
+			Run("click PauseButton", "click MenuButton", "wait 3", "click ShopButton", "click BuyShieldButton", "back", "click PlayButton", "wait 1");
+
+			DropInHole(Group.GetLeader());
+			Assert.Equal(1, Group.GetGroupSize());
+			Assert.Equal(1, (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_resurectCnt);
+
+			DropInHole(Group.GetLeader());
+			Assert.Contains("GameUI/RevivePopup/ReviveTitle", Run("wait 2", "show"));
+		}
+
+		[Fact]
+		public void GroupObjectEatenByTheGroupRaisesTheScore()
+		{
+			ARInGameManager game = REIInGameManager.Instance as ARInGameManager;
+			ARPlayableCharacter leader = Group.GetLeader();
+			Run("wait 2");
+			ARGroupTriggerableObject plant = UnityEngine.Object.FindObjectsOfType<ARGroupTriggerableObject>()
+				.First(p => p.GetComponent<Collider2D>().enabled && p.transform.position.x > leader.transform.position.x + 5f);
+			float food = game.LastGameStatsData.m_fruitFoodCollected;
+
+			plant.transform.position = leader.transform.position;
+			Run("wait 0.1");
+
+			Assert.Equal(food + 10f, game.LastGameStatsData.m_fruitFoodCollected);
+			Assert.False(plant.GetComponent<Collider2D>().enabled);
+		}
+
+		[Fact]
+		public void TipShowsWhenTheLeaderReachesTheFirstPlantAndResumeClosesIt()
+		{
+			RETutorialManager.Instance.ResetAllTutorials();
+			Run("click PauseButton", "click MenuButton", "wait 3", "click PlayButton");
+
+			Assert.Contains("GameUI/TutorialPanel/PlantTip(Clone)/PlantTipText: Gather enough", Run("wait 12", "show"));
+			Assert.Equal(0f, Time.timeScale);
+
+			Assert.DoesNotContain("TutorialPanel", Run("click TutorialResumeButton", "show"));
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(RETutorialManager.Instance.WasTutorialCompleted(0));
+		}
+
+		[Fact]
+		public void AcceleratorPadSpeedsTheCharactersRunningOverIt()
+		{
+			ARPlayableCharacter leader = Group.GetLeader();
+			ARAccelerator pad = UnityEngine.Object.FindObjectsOfType<ARAccelerator>().First(a => a.GetComponent<Collider2D>().enabled);
+			float speed = leader.GetComponent<Rigidbody2D>().velocity.x;
+
+			pad.transform.position = leader.transform.position + new Vector3(1f, -0.5f, 0f);
+			Run("wait 0.2");
+
+			Assert.True(leader.m_acceleratorSpeed > 0f);
+			Assert.True(leader.GetComponent<Rigidbody2D>().velocity.x > speed * 1.2f, leader.GetComponent<Rigidbody2D>().velocity.x + " vs " + speed);
+			Run("wait 1");
+			Assert.Equal(0f, leader.m_acceleratorSpeed);
 		}
 	}
 }

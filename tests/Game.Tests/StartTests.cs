@@ -9,57 +9,8 @@ namespace Game.Tests
 	/// The game as host/ starts it: the splash scene and Assets/Resources up to the menu, then the menu
 	/// jobs through the host's commands.
 	/// </summary>
-	public class StartTests : IDisposable
+	public class StartTests : HostTest
 	{
-		private readonly string m_root = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid());
-
-		public StartTests()
-		{
-			Directory.CreateDirectory(m_root);
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", Path.Combine(m_root, "prefs.json"));
-			Environment.SetEnvironmentVariable("GPGS_SAVES_PATH", Path.Combine(m_root, "saves"));
-			EngineHost.Reset();
-			EngineHost.ResourcesRoot = null;
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
-			Directory.Delete(m_root, true);
-		}
-
-		/// <summary>
-		/// Runs host commands and returns what they printed, the game's logs included.
-		/// </summary>
-		private static string Run(params string[] lines)
-		{
-			StringWriter output = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(output);
-			try
-			{
-				foreach (string line in lines)
-				{
-					HostCommands.Run(line, output);
-				}
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.DoesNotContain("Exception", output.ToString());
-			return output.ToString();
-		}
-
-		/// <summary>
-		/// Starts as a phone does and closes the first day's daily rewards popup.
-		/// </summary>
-		private static void StartToHome()
-		{
-			HostCommands.Start();
-			Run("wait 5", "click CloseRewardButton");
-		}
-
 		[Fact]
 		public void StartShowsHomePanelWithMoneyAndDailyRewardsAndRemovesSplash()
 		{

@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Base of the tests that drive the game as host/ does: fresh PlayerPrefs and saved games in a temp folder,
+	/// the engine reset, the data of Assets/Resources.
+	/// </summary>
+	public abstract class HostTest : IDisposable
+	{
+		protected readonly string m_root = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid());
+
+		protected HostTest()
+		{
+			Directory.CreateDirectory(m_root);
+			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", Path.Combine(m_root, "prefs.json"));
+			Environment.SetEnvironmentVariable("GPGS_SAVES_PATH", Path.Combine(m_root, "saves"));
+			EngineHost.Reset();
+			EngineHost.ResourcesRoot = null;
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			Directory.Delete(m_root, true);
+		}
+
+		/// <summary>
+		/// Runs host commands and returns what they printed, the game's logs included; nothing may throw.
+		/// </summary>
+		protected static string Run(params string[] lines)
+		{
+			StringWriter output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				foreach (string line in lines)
+				{
+					HostCommands.Run(line, output);
+				}
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.DoesNotContain("Exception", output.ToString());
+			return output.ToString();
+		}
+
+		/// <summary>
+		/// Starts as a phone does and closes the first day's daily rewards popup.
+		/// </summary>
+		protected static void StartToHome()
+		{
+			HostCommands.Start();
+			Run("wait 5", "click CloseRewardButton");
+		}
+	}
+}

@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// What the menu shows besides its panels, through the host: the demo run behind home, the
+	/// animated logo and the walkthrough.
+	/// </summary>
+	public class MenuShowTests : HostTest
+	{
+		[Fact]
+		public void DemoRunsFourDifferentCharactersBehindHomeOnNewBlocks()
+		{
+			StartToHome();
+
+			ARDemoCharacter[] characters = UnityEngine.Object.FindObjectsOfType<ARDemoCharacter>();
+			Assert.Equal(4, characters.Length);
+			Assert.Equal(4, new System.Collections.Generic.HashSet<int>(Array.ConvertAll(characters, c => c.m_characterID)).Count);
+			float leaderX = characters[0].transform.localPosition.x;
+			float lastBlockX = MaxBlockX();
+
+			Run("wait 2");
+			Assert.InRange(characters[0].transform.localPosition.x, leaderX + 16f, leaderX + 16.5f);
+			Assert.True(MaxBlockX() > lastBlockX);
+			Assert.True(REGameCamera.Instance.transform.localPosition.x > leaderX + 16f);
+		}
+
+		[Fact]
+		public void LogoShowsWithHomeAndPlaysItsFiveSounds()
+		{
+			StartToHome();
+
+			// No tip seen yet, so no walkthrough
+			Assert.False(UnityEngine.Object.FindObjectOfType<REMenuTutorialPanel>().IsDisplayed);
+			ARAnimatedLogo logo = UnityEngine.Object.FindObjectOfType<ARAnimatedLogo>();
+			Assert.True(logo.GetComponent<Camera>().enabled);
+			Assert.Equal(5, Array.FindAll(logo.GetComponents<AudioSource>(), s => s.clip != null).Length);
+			Run("click ShopButton");
+			Assert.False(logo.GetComponent<Camera>().enabled);
+			Assert.False(logo.GetComponent<MeshRenderer>().enabled);
+		}
+
+		private static float MaxBlockX()
+		{
+			float maxX = float.MinValue;
+			foreach (REGroundBlock block in UnityEngine.Object.FindObjectsOfType<REGroundBlock>())
+			{
+				maxX = Mathf.Max(maxX, block.transform.localPosition.x);
+			}
+			return maxX;
+		}
+
+		[Fact]
+		public void WalkthroughAfterTheFirstTipNextStepsAndCloseSavesItWasSeen()
+		{
+			PlayerPrefs.SetInt("Tuto-0", 1);
+			HostCommands.Start();
+
+			string first = Run("wait 5", "show");
+			Assert.Contains("Canvas/MenuTutorial/TutorialText: Well run! Your coins are kept between runs.", first);
+			Assert.Contains("Canvas/MenuTutorial/TutorialStep: 1/2", first);
+			Assert.Contains("Canvas/MenuTutorial/NextButton/NextLabel: Next", first);
+			Assert.DoesNotContain("DailyRewardPopup", first);
+
+			string next = Run("click NextButton", "click NextButton", "show");
+			Assert.Contains("Canvas/MenuTutorial/TutorialText: Open the shop to spend your coins.", next);
+			Assert.Contains("Canvas/MenuTutorial/TutorialStep: 2/2", next);
+			Assert.Contains("Canvas/MenuTutorial/NextButton/NextLabel: OK", next);
+
+			Assert.DoesNotContain("MenuTutorial", Run("click CloseTutorialButton", "show"));
+			Assert.Equal(1, PlayerPrefs.GetInt("Tuto-10"));
+		}
+	}
+}
