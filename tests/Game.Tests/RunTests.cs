@@ -267,9 +267,21 @@ namespace Game.Tests
 			Run("wait 0.2");
 
 			Assert.True(leader.m_acceleratorSpeed > 0f);
-			Assert.True(leader.GetComponent<Rigidbody2D>().velocity.x > speed * 1.2f, leader.GetComponent<Rigidbody2D>().velocity.x + " vs " + speed);
+			Assert.True(leader.GetComponent<Rigidbody2D>().velocity.x > speed * 1.2f);
 			Run("wait 1");
 			Assert.Equal(0f, leader.m_acceleratorSpeed);
+		}
+
+		[Fact]
+		public void ObstacleKillsTheCharacterRunningIntoIt()
+		{
+			ARPlayableCharacter leader = Group.GetLeader();
+			REObstacle wood = REPoolsManager.Instance.GetObstacle(0);
+			wood.Init(leader.transform.position + new Vector3(2f, -0.5f, 0f), Vector3.up);
+			Run("wait 0.5");
+
+			Assert.False(leader.m_isAlive);
+			Assert.Equal(1, (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_woodObstacleDeath);
 		}
 	}
 }

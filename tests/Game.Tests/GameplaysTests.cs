@@ -1,0 +1,157 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The landscape gameplays of a run started from the menu's Play: the leader runs through a landscape change trigger
+	/// as the level builder lays them, into a landscape of the level config.
+	/// </summary>
+	public class GameplaysTests : IDisposable
+	{
+		private readonly string m_root = Path.Combine(Path.GetTempPath(), "gameplays-tests-" + Guid.NewGuid());
+
+		public GameplaysTests()
+		{
+			Directory.CreateDirectory(m_root);
+			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", Path.Combine(m_root, "prefs.json"));
+			Environment.SetEnvironmentVariable("GPGS_SAVES_PATH", Path.Combine(m_root, "saves"));
+			EngineHost.Reset();
+			EngineHost.ResourcesRoot = null;
+			HostCommands.Start();
+			Run("wait 5", "click PlayButton", "wait 1");
+		}
+
+		public void Dispose()
+		{
+			EngineHost.Reset();
+			Directory.Delete(m_root, true);
+		}
+
+		private static string Run(params string[] lines)
+		{
+			StringWriter output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				foreach (string line in lines)
+				{
+					HostCommands.Run(line, output);
+				}
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.DoesNotContain("Exception", output.ToString());
+			return output.ToString();
+		}
+
+		private static ARCharactersManager Group { get { return ARCharactersManager.Instance; } }
+
+		/// <summary>
+		/// Puts a landscape change trigger into the landscape of that id just ahead of the leader and runs into it;
+		/// returns what the screen shows then.
+		/// </summary>
+		private static string EnterLandscape(int landscapeID)
+		{
+			RELandscapeChangeTrigger2D trigger = REPoolsManager.Instance.GetLanscapeChangeTrigger();
+			trigger.Init(Group.GetLeaderPosition() + Vector3.right, RELevelConfig.Instance.GetLandscape(landscapeID));
+			return Run("wait 0.5", "show");
+		}
+
+		[Fact]
+		public void FlappyLandscapeBringsTheBatAndTheLeaderFlapsAgainAndAgainInTheAir()
+		{
+			Assert.Contains("GameplayName: Flappymoys", EnterLandscape(4));
+			Run("wait 2");
+			Assert.True(UnityEngine.Object.FindObjectOfType<ARWindBat>().transform.position.y > Group.GetLeaderPosition().y + 4f);
+
+			ARPlayableCharacter leader = Group.GetLeader();
+			Run("tap", "wait 0.2", "tap", "wait 0.2", "tap", "wait 0.1");
+			Assert.False(leader.IsOnTheGround);
+			Assert.True(leader.CanJump());
+		}
+
+		[Fact]
+		public void GravityLandscapeTurnsGravityOverOnTapAndOnlyFromTheGround()
+		{
+			Assert.Contains("GameplayName: Gravitymoys", EnterLandscape(5));
+			ARPlayableCharacter leader = Group.GetLeader();
+			Rigidbody2D body = leader.GetComponent<Rigidbody2D>();
+			float y = leader.transform.position.y;
+
+			Run("tap", "wait 0.3");
+			Assert.True(body.gravityScale < 0f);
+			Assert.True(leader.transform.position.y > y + 0.5f);
+			Assert.False(leader.CanJump());
+		}
+
+		[Fact]
+		public void FlyingLandscapeLiftsTheGroupUpToItsMaxHeight()
+		{
+			Assert.Contains("GameplayName: Bubblymoys", EnterLandscape(6));
+			float maxY = 0f;
+			for (int i = 0; i < 30; ++i)
+			{
+				Run("wait 0.1");
+				maxY = Mathf.Max(maxY, Group.GetLeaderPosition().y);
+			}
+			Assert.InRange(maxY, 4f, 7f);
+			Assert.True(Group.GetLeader().CanJump());
+		}
+
+		[Fact]
+		public void SamouraiCutsTheObstacleItRunsIntoAndLives()
+		{
+			Assert.Contains("GameplayName: Brutalmoys", EnterLandscape(7));
+			ARPlayableCharacter leader = Group.GetLeader();
+			Assert.Equal(1.5f, leader.transform.localScale.x);
+			REPoolsManager.Instance.GetObstacle(0).Init(leader.transform.position + new Vector3(2f, -0.5f, 0f), Vector3.up);
+
+			Run("wait 0.5");
+			Assert.True(leader.m_isAlive);
+			Assert.Equal(1, (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_obstaclesCutKatana);
+		}
+
+		[Fact]
+		public void IceSpikesLandscapeJumpsLeanForward()
+		{
+			EnterLandscape(3);
+			ARPlayableCharacter leader = Group.GetLeader();
+			float vx = leader.GetComponent<Rigidbody2D>().velocity.x;
+			Run("tap", "");
+			Assert.True(leader.GetComponent<Rigidbody2D>().velocity.x > vx + 1f);
+		}
+
+		[Fact]
+		public void TsunamiFollowsTheGroupAndKillsACharacterLeftBehind()
+		{
+			Assert.Contains("GameplayName: Surfymoys", EnterLandscape(9));
+			ARTsunami tsunami = ARLiquidManager.Instance.TsunamiWave;
+			ARPlayableCharacter leader = Group.GetLeader();
+			Run("wait 2");
+			Assert.InRange(leader.transform.position.x - tsunami.transform.position.x, 5f, 7f);
+
+			leader.transform.position = tsunami.transform.position;
+			Run("wait 0.1");
+			Assert.False(leader.m_isAlive);
+			Assert.Equal(1, (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_sharkDeath);
+		}
+
+		[Fact]
+		public void SnowSlideAvalancheKillsACharacterItReaches()
+		{
+			Assert.Contains("GameplayName: Skimoys", EnterLandscape(8));
+			ARPlayableCharacter leader = Group.GetLeader();
+			leader.transform.position = UnityEngine.Object.FindObjectOfType<ARDangerousWave>().transform.position;
+			Run("wait 0.1");
+			Assert.False(leader.m_isAlive);
+			Assert.Equal(1, (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_avalancheDeath);
+		}
+	}
+}
