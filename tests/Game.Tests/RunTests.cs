@@ -9,51 +9,15 @@ namespace Game.Tests
 	/// <summary>
 	/// A run as host/ plays it: splash, the menu's Play button, then scene 2 built from Assets/Resources.
 	/// </summary>
-	public class RunTests : IDisposable
+	public class RunTests : HostTest
 	{
-		private readonly string m_root = Path.Combine(Path.GetTempPath(), "run-tests-" + Guid.NewGuid());
-
 		public RunTests()
 		{
-			Directory.CreateDirectory(m_root);
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", Path.Combine(m_root, "prefs.json"));
-			Environment.SetEnvironmentVariable("GPGS_SAVES_PATH", Path.Combine(m_root, "saves"));
-			EngineHost.Reset();
-			EngineHost.ResourcesRoot = null;
 			HostCommands.Start();
 			Run("wait 5");
 			// The in-game tips pause the run: these tests play as a player who has seen them all.
 			RETutorialManager.Instance.CompleteAllTutorials();
 			Run("click PlayButton", "wait 1");
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
-			Directory.Delete(m_root, true);
-		}
-
-		/// <summary>
-		/// Runs host commands and returns what they printed, the game's logs included.
-		/// </summary>
-		private static string Run(params string[] lines)
-		{
-			StringWriter output = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(output);
-			try
-			{
-				foreach (string line in lines)
-				{
-					HostCommands.Run(line, output);
-				}
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.DoesNotContain("Exception", output.ToString());
-			return output.ToString();
 		}
 
 		private static ARCharactersManager Group { get { return ARCharactersManager.Instance; } }
