@@ -9,11 +9,6 @@ public class ARAmbiantSoundsManager : REAmbiantSoundsManager
 
 	public int m_percussionSoundIdx = 13;
 
-	/// <summary>
-	/// Source slot the landscape ambiance plays on; -1 when the ambiances are not pinned.
-	/// </summary>
-	public int m_landscapeAmbianceSourceIdx = -1;
-
 	// METHODS ----------------------------------------------------
 	public void PlayGroupObjectSound(int soundIdx)
 	{
@@ -32,14 +27,10 @@ public class ARAmbiantSoundsManager : REAmbiantSoundsManager
 	}
 
 	/// <summary>
-	/// Stops the former landscape's ambiance and plays the new one's, found by its clip id.
+	/// Plays the new landscape's ambiance, found by its clip id.
 	/// </summary>
 	public void OnLandscapeChanged(ARLandscapeInfo newLandscape)
 	{
-		if (m_landscapeAmbianceSourceIdx > -1)
-		{
-			StopSource(m_landscapeAmbianceSourceIdx);
-		}
 		PlaySoundById(newLandscape.m_landscapeAmbianceSoundID);
 	}
 }

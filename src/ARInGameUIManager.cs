@@ -47,6 +47,8 @@ public class ARInGameUIManager : REIInGameUIManager
 	private REConfirmationPopup m_confirmationPopup = null;
 	[SerializeField]
 	private ARCloudSavePopup m_cloudSavePopup = null;
+	[SerializeField]
+	private RERewardsResultPopup m_rewardsResultPopup = null;
 
 	[SerializeField]
 	[Header("Revive")]
@@ -92,6 +94,7 @@ public class ARInGameUIManager : REIInGameUIManager
 		m_menuTutorialPanel = null;
 		m_confirmationPopup = null;
 		m_cloudSavePopup = null;
+		m_rewardsResultPopup = null;
 		m_uiSoundsManager = null;
 		m_inGameManager = null;
 	}
@@ -355,11 +358,13 @@ public class ARInGameUIManager : REIInGameUIManager
 	}
 
 	/// <summary>
-	/// The run is folded into the stats first, so the best score and money shown include it.
+	/// The run and the day's reward, earned by the first game of the day, are folded in first, so
+	/// the best score and money shown include them; the reward popup then shows over the result.
 	/// </summary>
 	private void DisplayResult()
 	{
 		m_inGameManager.OnGameEndConfirmed();
+		int consecutiveRewards = REPlayerSettingsManager.Instance.TryFulfillDailyReward();
 
 		m_resultPanel.Display(m_inGameManager.LastGameStatsData.m_lastGameFood, Singleton<REStatsManager>.Instance.GetBestScore(), REPlayerSettingsManager.Instance.GetMoney());
 
@@ -375,6 +380,12 @@ public class ARInGameUIManager : REIInGameUIManager
 
 		m_uiSoundsManager.PlayGameResultSound();
 		m_inGameManager.OnResultDisplayed();
+
+		if (consecutiveRewards >= 0)
+		{
+			m_rewardsResultPopup.Init(consecutiveRewards, REAchievementsManager.Instance.GetDailyRewards(), null);
+			m_rewardsResultPopup.Display();
+		}
 	}
 
 	#endregion

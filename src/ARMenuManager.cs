@@ -4,8 +4,8 @@ using UnityCustom.Localization;
 using System;
 
 /// <summary>
-/// Menu-scene controller of the game: opens the options, shop, stats and missions panels, runs shop
-/// purchases, shows the popups, and plays the demo run and the animated title logo behind home.
+/// Menu-scene controller of the game: opens the options, shop, stats, missions and gallery panels,
+/// runs shop purchases, shows the popups, and plays the demo run and the animated title logo behind home.
 /// </summary>
 public class ARMenuManager : REMenuManager
 {
@@ -39,6 +39,7 @@ public class ARMenuManager : REMenuManager
 	[SerializeField] private ARStatsPanel m_statsPanel = null;
 	[SerializeField] private REPanel m_achievementsPanel = null;
 	[SerializeField] private ARCloudSavePopup m_cloudSavePopup = null;
+	[SerializeField] private ARGalleryPanel m_galleryPanel = null;
 
 	[Header("Menu Tutorial")]
 	[SerializeField] private REMenuTutorialPanel m_menuTutorialPanel = null;
@@ -73,6 +74,7 @@ public class ARMenuManager : REMenuManager
 		m_statsPanel = null;
 		m_achievementsPanel = null;
 		m_cloudSavePopup = null;
+		m_galleryPanel = null;
 		m_menuTutorialPanel = null;
 		m_gameDemoManager = null;
 		m_animatedLogo = null;
@@ -109,6 +111,7 @@ public class ARMenuManager : REMenuManager
 		m_statsPanel.Init();
 		m_achievementsPanel.Init();
 		m_cloudSavePopup.Init();
+		m_galleryPanel.Init();
 
 		if (m_menuTutorialPanel != null)
 		{
@@ -238,6 +241,17 @@ public class ARMenuManager : REMenuManager
 	public bool DisplayAchievementsPanel(int displayType)
 	{
 		return TryDisplayMenuPanel(m_achievementsPanel, displayType);
+	}
+
+	/// <summary>
+	/// Called by the gallery button, which plays the click sound only on a change.
+	/// </summary>
+	public void DisplayGalleryPanel(int displayType)
+	{
+		if (TryDisplayMenuPanel(m_galleryPanel, displayType))
+		{
+			REUISoundsManager.Instance.PlayClickOkSound();
+		}
 	}
 
 	/// <summary>
@@ -383,6 +397,14 @@ public class ARMenuManager : REMenuManager
 		}
 
 		m_commonMenuPanel.UpdateMoneyUI();
+	}
+
+	/// <summary>
+	/// The bought skin's choice button shows in the gallery.
+	/// </summary>
+	public override void OnSkinPurchased()
+	{
+		m_galleryPanel.RefreshSkinChoiceButtons();
 	}
 
 	#endregion

@@ -24,7 +24,7 @@ public class ARPlayableCharacterSounds : RECharacterSounds
     public int m_deathSourceIdx = 3;
 
     /// <summary>
-    /// -1 is passed straight to PlaySound; how it is handled depends on the base class.
+    /// -1 plays no double jump sound.
     /// </summary>
     public int m_doubleJumpClipIdx = -1;
     public int m_doubleJumpSourceIdx = 1;

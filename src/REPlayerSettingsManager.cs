@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Text;
 
 /// <summary>
@@ -140,6 +141,26 @@ public class REPlayerSettingsManager : Singleton<REPlayerSettingsManager>
 	public int GetConsecutiveRewardsCnt()
 	{
 		return PlayerPrefs.GetInt(CONSECUTIVE_REWARDS_KEY, 0);
+	}
+
+	/// <summary>
+	/// Grants the day's reward to the first game of the day: the streak goes on after a reward
+	/// fulfilled yesterday, else restarts at 0. Returns the streak count rewarded, or -1 when today's
+	/// reward was already fulfilled. Dates are short date strings, as REMenuManager compares them.
+	/// </summary>
+	public int TryFulfillDailyReward()
+	{
+		string lastDate = GetLastFullfilledRewardDate();
+		if (lastDate == DateTime.Now.Date.ToShortDateString())
+		{
+			return -1;
+		}
+
+		int consecutiveRewards = lastDate == DateTime.Now.Date.AddDays(-1).ToShortDateString() ? GetConsecutiveRewardsCnt() : 0;
+		AddMoney(REAchievementsManager.Instance.GetDailyReward(consecutiveRewards));
+		PlayerPrefs.SetString(LAST_FULLFILLED_REWARD_KEY, DateTime.Now.Date.ToShortDateString());
+		SaveInt(CONSECUTIVE_REWARDS_KEY, consecutiveRewards + 1);
+		return consecutiveRewards;
 	}
 	#endregion
 

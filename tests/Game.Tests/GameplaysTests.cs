@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -10,45 +7,14 @@ namespace Game.Tests
 	/// The landscape gameplays of a run started from the menu's Play: the leader runs through a landscape change trigger
 	/// as the level builder lays them, into a landscape of the level config.
 	/// </summary>
-	public class GameplaysTests : IDisposable
+	public class GameplaysTests : HostTest
 	{
-		private readonly string m_root = Path.Combine(Path.GetTempPath(), "gameplays-tests-" + Guid.NewGuid());
-
 		public GameplaysTests()
 		{
-			Directory.CreateDirectory(m_root);
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", Path.Combine(m_root, "prefs.json"));
-			Environment.SetEnvironmentVariable("GPGS_SAVES_PATH", Path.Combine(m_root, "saves"));
-			EngineHost.Reset();
-			EngineHost.ResourcesRoot = null;
 			HostCommands.Start();
-			Run("wait 5", "click PlayButton", "wait 1");
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
-			Directory.Delete(m_root, true);
-		}
-
-		private static string Run(params string[] lines)
-		{
-			StringWriter output = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(output);
-			try
-			{
-				foreach (string line in lines)
-				{
-					HostCommands.Run(line, output);
-				}
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.DoesNotContain("Exception", output.ToString());
-			return output.ToString();
+			Run("wait 5");
+			RETutorialManager.Instance.CompleteAllTutorials();
+			Run("click PlayButton", "wait 1");
 		}
 
 		private static ARCharactersManager Group { get { return ARCharactersManager.Instance; } }
@@ -82,13 +48,19 @@ namespace Game.Tests
 		{
 			Assert.Contains("GameplayName: Gravitymoys", EnterLandscape(5));
 			ARPlayableCharacter leader = Group.GetLeader();
-			Rigidbody2D body = leader.GetComponent<Rigidbody2D>();
+			RELevelBlocksPoolsManager.Instance.InitLandcapeBlocks(RELevelConfig.Instance.GetLandscape(5));
+			RELevelBlocksPoolsManager.Instance.GetGroundBlock(20).Activate(leader.transform.position + new Vector3(-2f, -0.5f, 0f), 20f, null);
+			Run("wait 0.2");
 			float y = leader.transform.position.y;
 
 			Run("tap", "wait 0.3");
-			Assert.True(body.gravityScale < 0f);
+			Assert.True(leader.GetComponent<Rigidbody2D>().gravityScale < 0f);
 			Assert.True(leader.transform.position.y > y + 0.5f);
 			Assert.False(leader.CanJump());
+
+			Run("wait 1");
+			Assert.True(leader.IsOnTheGround);
+			Assert.Equal(y + 5f, leader.transform.position.y, 1);
 		}
 
 		[Fact]
@@ -121,7 +93,7 @@ namespace Game.Tests
 		[Fact]
 		public void IceSpikesLandscapeJumpsLeanForward()
 		{
-			EnterLandscape(3);
+			Assert.Contains("GameplayName: Icymoys", EnterLandscape(3));
 			ARPlayableCharacter leader = Group.GetLeader();
 			float vx = leader.GetComponent<Rigidbody2D>().velocity.x;
 			Run("tap", "");

@@ -6,8 +6,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// What the menu shows besides its panels, through the host: the demo run behind home, the
-	/// animated logo and the walkthrough.
+	/// What the menu shows besides its plain panels, through the host: the demo run behind home, the
+	/// animated logo, the walkthrough and the skin gallery.
 	/// </summary>
 	public class MenuShowTests : HostTest
 	{
@@ -51,6 +51,27 @@ namespace Game.Tests
 				maxX = Mathf.Max(maxX, block.transform.localPosition.x);
 			}
 			return maxX;
+		}
+
+		[Fact]
+		public void GalleryShowsTheFirstCharacterAndPutsOnASkinBoughtInTheShop()
+		{
+			StartToHome();
+			REPlayerSettingsManager.Instance.AddMoney(200);
+
+			Assert.Contains("Canvas/Gallery/GalleryDescription: Momo leads the run and never looks back.", Run("click GalleryButton", "show"));
+			Transform shown = GameObject.Find("GalleryCharacter").transform;
+			ARDemoCharacter character = shown.GetComponentInChildren<ARDemoCharacter>();
+			Assert.Equal(0, character.m_characterID);
+			Assert.True(character.GetComponent<MeshRenderer>().enabled);
+			Assert.Equal("MOMO", string.Concat(Array.ConvertAll(GameObject.Find("GalleryName").GetComponentsInChildren<CustomToggleImage>(), l => l.GetComponent<UnityEngine.UI.Image>().sprite.name)));
+			Assert.Contains("no active, interactable button SkinButton1", Run("click SkinButton1"));
+
+			Run("click ShopButton", "click BuySkinButton", "back", "click SkinButton1");
+			character = shown.GetComponentInChildren<ARDemoCharacter>();
+			Assert.Equal(1, character.m_characterCurrentSkin);
+			Assert.Equal("on", GameObject.Find("SkinButton1").transform.GetChild(0).GetComponent<UnityEngine.UI.Image>().sprite.name);
+			Assert.Equal(0, REPlayerSettingsManager.Instance.GetMoney());
 		}
 
 		[Fact]

@@ -171,8 +171,47 @@ namespace Game.Tests
 			string result = Run("click NoThanksButton", "show");
 			Assert.Contains("GameUI/ResultPanel/ResultScore: " + score + " t", result);
 			Assert.Contains("GameUI/ResultPanel/ResultBest: " + score + " t", result);
-			Assert.Contains("GameUI/ResultPanel/ResultMoney: " + score + " t", result);
-			Assert.Equal(score, REPlayerSettingsManager.Instance.GetMoney());
+			// The first game of the day also earns day 1's reward
+			int money = score + REAchievementsManager.Instance.GetDailyReward(0);
+			Assert.Contains("GameUI/ResultPanel/ResultMoney: " + money + " t", result);
+			Assert.Equal(money, REPlayerSettingsManager.Instance.GetMoney());
+		}
+
+		/// <summary>
+		/// Dies at once and declines the revive; returns the screen then.
+		/// </summary>
+		private static string EndGame()
+		{
+			DropInHole(Group.GetLeader());
+			return Run("wait 2", "click NoThanksButton", "show");
+		}
+
+		[Fact]
+		public void FirstGameOfTheDayGrantsDayOneRewardWithItsPopupAndTheNextGrantsNothing()
+		{
+			string result = EndGame();
+			Assert.Contains("GameUI/RewardsResultPopup/RewardPart2/RewardDay2: Day 1", result);
+			Assert.Contains("GameUI/RewardsResultPopup/RewardPart2/RewardAmount2: 50 t", result);
+			Run("wait 1.5");
+			Assert.Equal("validated", GameObject.Find("RewardPart2").GetComponent<UnityEngine.UI.Image>().sprite.name);
+			int money = REPlayerSettingsManager.Instance.GetMoney();
+			Assert.Equal(50, money - (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_lastGameFood);
+
+			Run("click RewardOkButton", "click PlayAgainButton", "wait 1");
+			Assert.DoesNotContain("RewardsResultPopup", EndGame());
+			Assert.Equal(money + (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_lastGameFood, REPlayerSettingsManager.Instance.GetMoney());
+			Assert.Equal(1, REPlayerSettingsManager.Instance.GetConsecutiveRewardsCnt());
+		}
+
+		[Fact]
+		public void DailyRewardStreakGoesOnAfterARewardFulfilledYesterday()
+		{
+			PlayerPrefs.SetString("Settings-LastFullfilledReward", DateTime.Now.Date.AddDays(-1).ToShortDateString());
+			PlayerPrefs.SetInt("Settings-ConsecutiveRewards", 1);
+
+			Assert.Contains("GameUI/RewardsResultPopup/RewardPart2/RewardAmount2: 100 t", EndGame());
+			Assert.Equal(2, REPlayerSettingsManager.Instance.GetConsecutiveRewardsCnt());
+			Assert.Equal(DateTime.Now.Date.ToShortDateString(), REPlayerSettingsManager.Instance.GetLastFullfilledRewardDate());
 		}
 
 		[Fact]

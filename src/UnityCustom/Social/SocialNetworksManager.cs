@@ -15,8 +15,7 @@ namespace UnityCustom.Social
 		/// </summary>
 		public enum CommonPendingOperation
 		{
-			LOGIN = 0,
-			LOGOUT = 1,
+			LOGIN = 0
 		}
 		#endregion
 
