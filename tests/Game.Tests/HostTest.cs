@@ -7,7 +7,7 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// Base of the tests that drive the game as host/ does: fresh PlayerPrefs and saved games in a temp folder,
-	/// the engine reset, the data of Assets/Resources.
+	/// the engine reset, random choices seeded, the data of Assets/Resources.
 	/// </summary>
 	public abstract class HostTest : IDisposable
 	{
@@ -20,6 +20,8 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GPGS_SAVES_PATH", Path.Combine(m_root, "saves"));
 			EngineHost.Reset();
 			EngineHost.ResourcesRoot = null;
+			// The level's random block choices are the same at every run of a test.
+			UnityEngine.Random.InitState(1);
 		}
 
 		public void Dispose()
