@@ -364,6 +364,8 @@ public class ARInGameUIManager : REIInGameUIManager
 	private void DisplayResult()
 	{
 		m_inGameManager.OnGameEndConfirmed();
+		// The run's new stats reach the cloud save once back in the menu.
+		(UnityCustom.Social.SocialNetworksManager.Instance as ARSocialNetworkManager).MustSaveOnGoogle = true;
 		int consecutiveRewards = REPlayerSettingsManager.Instance.TryFulfillDailyReward();
 
 		m_resultPanel.Display(m_inGameManager.LastGameStatsData.m_lastGameFood, Singleton<REStatsManager>.Instance.GetBestScore(), REPlayerSettingsManager.Instance.GetMoney());

@@ -61,6 +61,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void GameEndedIsSavedToTheCloudOnceBackInTheMenu()
+		{
+			PlayerPrefs.SetInt("Stats-Time", 120);
+			StartToHome();
+			Run("click PlayButton", "wait 1");
+			(REIInGameManager.Instance as ARInGameManager).OnGameEnd();
+
+			string menu = Run("wait 2", "click NoThanksButton", "click HomeButton", "wait 3");
+			Assert.DoesNotContain("[GPGS] Saved game mainSave committed", menu);
+			Assert.Contains("[GPGS] Saved game mainSave committed", Run("wait 31"));
+		}
+
+		[Fact]
 		public void ShareButtonPostsOnFacebook()
 		{
 			StartToHome();
