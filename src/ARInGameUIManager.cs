@@ -364,7 +364,8 @@ public class ARInGameUIManager : REIInGameUIManager
 	private void DisplayResult()
 	{
 		m_inGameManager.OnGameEndConfirmed();
-		// The run's new stats reach the cloud save once back in the menu.
+		// The run's score reaches the leaderboard, its new stats the cloud save once back in the menu.
+		UnityCustom.Social.SocialNetworksManager.Instance.SendGoogleScore(m_inGameManager.LastGameStatsData.m_lastGameFood, (int)ARSocialNetworkManager.Leaderboards.BEST_SCORE);
 		(UnityCustom.Social.SocialNetworksManager.Instance as ARSocialNetworkManager).MustSaveOnGoogle = true;
 		int consecutiveRewards = REPlayerSettingsManager.Instance.TryFulfillDailyReward();
 

@@ -61,14 +61,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GameEndedIsSavedToTheCloudOnceBackInTheMenu()
+		public void GameEndedReachesTheLeaderboardAndTheCloudSaveBackInTheMenu()
 		{
 			PlayerPrefs.SetInt("Stats-Time", 120);
 			StartToHome();
-			Run("click PlayButton", "wait 1");
-			(REIInGameManager.Instance as ARInGameManager).OnGameEnd();
+			Run("click PlayButton", "wait 3");
+			ARInGameManager game = REIInGameManager.Instance as ARInGameManager;
+			game.OnGameEnd();
+			Run("wait 2", "click NoThanksButton");
+			int score = game.LastGameStatsData.m_lastGameFood;
+			Assert.True(score > 0);
 
-			string menu = Run("wait 2", "click NoThanksButton", "click HomeButton", "wait 3");
+			string menu = Run("click HomeButton", "wait 3", "click LeaderboardButton");
+			Assert.Matches(@"Leaderboard CgkIbestscore: Local Player [\d, ]*\b" + score + @"\b", menu);
 			Assert.DoesNotContain("[GPGS] Saved game mainSave committed", menu);
 			Assert.Contains("[GPGS] Saved game mainSave committed", Run("wait 31"));
 		}

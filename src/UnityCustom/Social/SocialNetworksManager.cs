@@ -86,6 +86,11 @@ namespace UnityCustom.Social
 			return true;
 		}
 
+		public void SendGoogleScore(long score, int leaderboardIdx)
+		{
+			m_googlePlayServicesInfos.SendScore(score, leaderboardIdx, null);
+		}
+
 		public void SendGoogleAchievementUnlocked(string achievementId, Action<bool> onAchievementUnlockedSent)
 		{
 			m_googlePlayServicesInfos.SendAchievementUnlocked(achievementId, onAchievementUnlockedSent);
