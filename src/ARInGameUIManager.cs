@@ -290,6 +290,11 @@ public class ARInGameUIManager : REIInGameUIManager
 	public void DisplayGameOverPanel()
 	{
 		m_isGameOver = true;
+		// The game stays paused from here on, so a banner still shown would never hide itself
+		if (m_gameplayChangePanel.IsDisplayed)
+		{
+			m_gameplayChangePanel.Hide();
+		}
 		m_gameOverPanel.Display();
 		m_uiSoundsManager.PlayGameoverSound();
 	}

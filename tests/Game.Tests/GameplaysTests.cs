@@ -44,6 +44,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BannerOfANewLandscapeLeavesWhenTheGameIsOver()
+		{
+			Assert.Contains("GameplayName: Flappymoys", EnterLandscape(4));
+			(REIInGameManager.Instance as ARInGameManager).OnGameEnd();
+			string screen = Run("wait 0.5", "show");
+			Assert.Contains("GameOverTitle", screen);
+			Assert.DoesNotContain("GameplayName", screen);
+		}
+
+		[Fact]
 		public void GravityLandscapeTurnsGravityOverOnTapAndOnlyFromTheGround()
 		{
 			Assert.Contains("GameplayName: Gravitymoys", EnterLandscape(5));
