@@ -379,7 +379,7 @@ public class ARInGameUIManager : REIInGameUIManager
 		int bonusScore = Mathf.RoundToInt(m_bonusScore);
 		if (bonusScore > 0)
 		{
-			m_scoreBonusResultPart.Display("+" + bonusScore + " t");
+			m_scoreBonusResultPart.Display(" +" + bonusScore + " t");
 		}
 		else
 		{
