@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
-using System.Runtime.CompilerServices;
 using System.Text;
 using UnityCustom;
 using UnityCustom.Localization;
@@ -14,28 +12,11 @@ namespace Game.Tests
 	/// <summary>
 	/// Resource packs, pools, localization formatting, the loading panel and prefab instances, from Data/Engine.
 	/// </summary>
-	public class EngineJobsTests : IDisposable
+	public class EngineJobsTests : HostTest
 	{
-		private readonly string m_prefsPath = Path.Combine(Path.GetTempPath(), "engine-tests-" + Guid.NewGuid() + ".json");
-
-		public EngineJobsTests()
+		public EngineJobsTests() : base(TestData())
 		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", m_prefsPath);
-			EngineHost.Reset();
-			EngineHost.ResourcesRoot = Path.Combine(SourceDir(), "Data");
 			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Engine/World"));
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
-			EngineHost.ResourcesRoot = null;
-			File.Delete(m_prefsPath);
-		}
-
-		private static string SourceDir([CallerFilePath] string file = "")
-		{
-			return Path.GetDirectoryName(file);
 		}
 
 		private static ResourcePackContainer Container()

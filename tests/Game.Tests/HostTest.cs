@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -7,19 +8,19 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// Base of the tests that drive the game as host/ does: fresh PlayerPrefs and saved games in a temp folder,
-	/// the engine reset, random choices seeded, the data of Assets/Resources.
+	/// the engine reset, random choices seeded, the data of Assets/Resources or of the test's own folder.
 	/// </summary>
 	public abstract class HostTest : IDisposable
 	{
 		protected readonly string m_root = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid());
 
-		protected HostTest()
+		protected HostTest(string resourcesRoot = null)
 		{
 			Directory.CreateDirectory(m_root);
 			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", Path.Combine(m_root, "prefs.json"));
 			Environment.SetEnvironmentVariable("GPGS_SAVES_PATH", Path.Combine(m_root, "saves"));
 			EngineHost.Reset();
-			EngineHost.ResourcesRoot = null;
+			EngineHost.ResourcesRoot = resourcesRoot;
 			// The level's random block choices are the same at every run of a test.
 			UnityEngine.Random.InitState(1);
 		}
@@ -27,7 +28,16 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			EngineHost.Reset();
+			EngineHost.ResourcesRoot = null;
 			Directory.Delete(m_root, true);
+		}
+
+		/// <summary>
+		/// The tests' own data folder, tests/Game.Tests/Data.
+		/// </summary>
+		protected static string TestData([CallerFilePath] string file = "")
+		{
+			return Path.Combine(Path.GetDirectoryName(file), "Data");
 		}
 
 		/// <summary>

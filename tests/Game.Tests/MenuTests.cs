@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,27 +9,10 @@ namespace Game.Tests
 	/// <summary>
 	/// The menu built from Data/Menu/World.json: global managers and ARMenuManager with its panels.
 	/// </summary>
-	public class MenuTests : IDisposable
+	public class MenuTests : HostTest
 	{
-		private readonly string m_prefsPath = Path.Combine(Path.GetTempPath(), "menu-tests-" + Guid.NewGuid() + ".json");
-
-		public MenuTests()
+		public MenuTests() : base(TestData())
 		{
-			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", m_prefsPath);
-			EngineHost.Reset();
-			EngineHost.ResourcesRoot = Path.Combine(SourceDir(), "Data");
-		}
-
-		public void Dispose()
-		{
-			EngineHost.Reset();
-			EngineHost.ResourcesRoot = null;
-			File.Delete(m_prefsPath);
-		}
-
-		private static string SourceDir([CallerFilePath] string file = "")
-		{
-			return Path.GetDirectoryName(file);
 		}
 
 		/// <summary>
