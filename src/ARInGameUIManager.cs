@@ -369,12 +369,14 @@ public class ARInGameUIManager : REIInGameUIManager
 	private void DisplayResult()
 	{
 		m_inGameManager.OnGameEndConfirmed();
+		int score = m_inGameManager.LastGameStatsData.m_lastGameFood;
 		// The run's score reaches the leaderboard, its new stats the cloud save once back in the menu.
-		UnityCustom.Social.SocialNetworksManager.Instance.SendGoogleScore(m_inGameManager.LastGameStatsData.m_lastGameFood, (int)ARSocialNetworkManager.Leaderboards.BEST_SCORE);
-		(UnityCustom.Social.SocialNetworksManager.Instance as ARSocialNetworkManager).MustSaveOnGoogle = true;
+		ARSocialNetworkManager socialNetworksManager = UnityCustom.Social.SocialNetworksManager.Instance as ARSocialNetworkManager;
+		socialNetworksManager.SendGoogleScore(score, (int)ARSocialNetworkManager.Leaderboards.BEST_SCORE);
+		socialNetworksManager.MustSaveOnGoogle = true;
 		int consecutiveRewards = REPlayerSettingsManager.Instance.TryFulfillDailyReward();
 
-		m_resultPanel.Display(m_inGameManager.LastGameStatsData.m_lastGameFood, Singleton<REStatsManager>.Instance.GetBestScore(), REPlayerSettingsManager.Instance.GetMoney());
+		m_resultPanel.Display(score, Singleton<REStatsManager>.Instance.GetBestScore(), REPlayerSettingsManager.Instance.GetMoney());
 
 		int bonusScore = Mathf.RoundToInt(m_bonusScore);
 		if (bonusScore > 0)

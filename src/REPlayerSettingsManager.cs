@@ -151,14 +151,15 @@ public class REPlayerSettingsManager : Singleton<REPlayerSettingsManager>
 	public int TryFulfillDailyReward()
 	{
 		string lastDate = GetLastFullfilledRewardDate();
-		if (lastDate == DateTime.Now.Date.ToShortDateString())
+		DateTime today = DateTime.Now.Date;
+		if (lastDate == today.ToShortDateString())
 		{
 			return -1;
 		}
 
-		int consecutiveRewards = lastDate == DateTime.Now.Date.AddDays(-1).ToShortDateString() ? GetConsecutiveRewardsCnt() : 0;
+		int consecutiveRewards = lastDate == today.AddDays(-1).ToShortDateString() ? GetConsecutiveRewardsCnt() : 0;
 		AddMoney(REAchievementsManager.Instance.GetDailyReward(consecutiveRewards));
-		PlayerPrefs.SetString(LAST_FULLFILLED_REWARD_KEY, DateTime.Now.Date.ToShortDateString());
+		PlayerPrefs.SetString(LAST_FULLFILLED_REWARD_KEY, today.ToShortDateString());
 		SaveInt(CONSECUTIVE_REWARDS_KEY, consecutiveRewards + 1);
 		return consecutiveRewards;
 	}
