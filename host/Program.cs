@@ -4,6 +4,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>The host's scene map and commands, also driven by tests.</summary>
@@ -54,15 +55,15 @@ public static class HostCommands
 		return !EngineHost.QuitRequested;
 	}
 
-	/// <summary>Invokes onClick of the active, interactable Button, under an enabled Canvas, whose GameObject has that name.</summary>
+	/// <summary>Invokes onClick of the active, interactable Button, or flips the Toggle, under an enabled Canvas, whose GameObject has that name.</summary>
 	private static void Click(string name, TextWriter output)
 	{
-		foreach(Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+		foreach(Selectable selectable in UnityEngine.Object.FindObjectsOfType<Selectable>())
 		{
-			Canvas canvas = button.GetComponentInParent<Canvas>();
-			if(button.gameObject.name == name && button.isActiveAndEnabled && button.IsInteractable() && canvas != null && canvas.enabled)
+			Canvas canvas = selectable.GetComponentInParent<Canvas>();
+			if((selectable is Button || selectable is Toggle) && selectable.gameObject.name == name && selectable.isActiveAndEnabled && selectable.IsInteractable() && canvas != null && canvas.enabled)
 			{
-				button.onClick.Invoke();
+				((ISubmitHandler)selectable).OnSubmit(null);
 				return;
 			}
 		}

@@ -71,16 +71,33 @@ namespace UnityEngine.UI
 		}
 	}
 
+	/// <summary>Setting isOn to another value fires onValueChanged with it.</summary>
 	public class Toggle : Selectable, ISubmitHandler
 	{
-		[SerializeField] private bool m_isOn = true;
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool> { }
 
-		public bool isOn { get { return m_isOn; } set { m_isOn = value; } }
+		[SerializeField] private bool m_isOn = true;
+		[SerializeField] private ToggleEvent m_onValueChanged = new ToggleEvent();
+
+		public ToggleEvent onValueChanged { get { return m_onValueChanged; } set { m_onValueChanged = value; } }
+
+		public bool isOn
+		{
+			get { return m_isOn; }
+			set
+			{
+				if (m_isOn == value)
+					return;
+				m_isOn = value;
+				m_onValueChanged.Invoke(value);
+			}
+		}
 
 		public void OnSubmit(BaseEventData eventData)
 		{
 			if (isActiveAndEnabled && IsInteractable())
-				m_isOn = !m_isOn;
+				isOn = !isOn;
 		}
 	}
 
