@@ -37,7 +37,7 @@ public class ARMenuManager : REMenuManager
 	[SerializeField] private REPanel m_optionsPanel = null;
 	[SerializeField] private REPanel m_shopPanel = null;
 	[SerializeField] private ARStatsPanel m_statsPanel = null;
-	[SerializeField] private REPanel m_achievementsPanel = null;
+	[SerializeField] private ARAchievementsPanel m_achievementsPanel = null;
 	[SerializeField] private ARCloudSavePopup m_cloudSavePopup = null;
 	[SerializeField] private ARGalleryPanel m_galleryPanel = null;
 

@@ -204,6 +204,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RunThatValidatesAMissionShowsTheFamilysNextLevelInTheMissionsPanelAfterARestart()
+		{
+			ARInGameManager game = REIInGameManager.Instance as ARInGameManager;
+			game.LastGameStatsData.m_fruitFoodCollected = 60f;
+			EndGame();
+			string fruits = Mathf.RoundToInt(game.LastGameStatsData.m_fruitFoodCollected).ToString();
+			Assert.Contains("MissionItem(Clone)/MissionProgress: " + fruits + " / 200", Run("click RewardOkButton", "click HomeButton", "wait 3", "click MissionsButton", "show"));
+
+			EngineHost.Quit();
+			EngineHost.Reset();
+			StartToHome();
+			string missions = Run("click MissionsButton", "show");
+			Assert.Contains("MissionItem(Clone)/MissionProgress: " + fruits + " / 200", missions);
+			Assert.Contains("MissionItem(Clone)/MissionReward: + 100", missions);
+		}
+
+		[Fact]
 		public void DailyRewardStreakGoesOnAfterARewardFulfilledYesterday()
 		{
 			PlayerPrefs.SetString("Settings-LastFullfilledReward", DateTime.Now.Date.AddDays(-1).ToShortDateString());

@@ -34,7 +34,8 @@ namespace Game.Tests
 
 			Assert.Contains("StatTitle: Games played", Run("click StatsButton", "show"));
 			string missions = Run("click MissionsButton", "show");
-			Assert.Contains("Canvas/Missions/FruitMission/FruitMissionTitle: Fruit picker", missions);
+			Assert.Contains("Canvas/Missions/MissionsScroll/MissionsContent/MissionItem(Clone)/MissionTitle: Fruit picker", missions);
+			Assert.Contains("MissionItem(Clone)/MissionProgress: 0 / 50", missions);
 			Assert.DoesNotContain("Canvas/Stats", missions);
 			Assert.Contains("Canvas/Stats/StatsTitle", Run("back", "show"));
 			Assert.Contains("Canvas/Home/PlayButton", Run("back", "show"));
