@@ -167,12 +167,13 @@ public class REPlayerSettingsManager : Singleton<REPlayerSettingsManager>
 
 	#region Saves
 	/// <summary>
-	/// Joins the shop, missions, stats and tutorials blocks (header, key and value lines, footer)
+	/// Joins the money, shop, missions, stats and tutorials blocks (header, key and value lines, footer)
 	/// in one UTF-8 text. The tutorial managers live in their own scenes and are left out when absent.
 	/// </summary>
 	public byte[] ReadSavesBytes()
 	{
 		StringBuilder savesStringBuilder = new StringBuilder(2048);
+		savesStringBuilder.Append("<!money>\n").Append(MONEY_KEY).Append('\n').Append(GetMoney()).Append("\n</money>\n");
 		REShopManager.Instance.ReadSaves(savesStringBuilder);
 		REAchievementsManager.Instance.ReadSaves(savesStringBuilder);
 		REStatsManager.Instance.ReadSaves(savesStringBuilder);
@@ -213,8 +214,15 @@ public class REPlayerSettingsManager : Singleton<REPlayerSettingsManager>
 
 	private void WriteSavesBlock(string[] saves)
 	{
+		int money;
 		switch (saves[0])
 		{
+			case "<!money>":
+				if (int.TryParse(saves[2], out money))
+				{
+					PlayerPrefs.SetInt(MONEY_KEY, money);
+				}
+				break;
 			case "<!Shop>":
 				REShopManager.Instance.WriteSaves(saves);
 				break;

@@ -100,7 +100,9 @@ public class RESplashScreenManager : MonoBehaviour
             // A null callback means the login result is not awaited, and menu loading starts
             // regardless.
             socialNetworksManager.LoginToGooglePlayServices(null);
-            socialNetworksManager.TryOpenGoogleCloudSave(OnGoogleCloudSaveLoaded);
+            // A null callback leaves a loaded save to the social manager's default handler, which
+            // offers the restart that shows it in the menu.
+            socialNetworksManager.TryOpenGoogleCloudSave(null);
         }
 
         // load menu scene

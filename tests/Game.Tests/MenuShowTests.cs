@@ -64,12 +64,14 @@ namespace Game.Tests
 			ARDemoCharacter character = shown.GetComponentInChildren<ARDemoCharacter>();
 			Assert.Equal(0, character.m_characterID);
 			Assert.True(character.GetComponent<MeshRenderer>().enabled);
+			Assert.Equal("Skin0", character.GetComponent<MeshRenderer>().sharedMaterials[0].name);
 			Assert.Equal("MOMO", string.Concat(Array.ConvertAll(GameObject.Find("GalleryName").GetComponentsInChildren<CustomToggleImage>(), l => l.GetComponent<UnityEngine.UI.Image>().sprite.name)));
 			Assert.Contains("no active, interactable button SkinButton1", Run("click SkinButton1"));
 
 			Run("click ShopButton", "click BuySkinButton", "back", "click SkinButton1");
 			character = shown.GetComponentInChildren<ARDemoCharacter>();
 			Assert.Equal(1, character.m_characterCurrentSkin);
+			Assert.Equal("Skin1", character.GetComponent<MeshRenderer>().sharedMaterials[0].name);
 			Assert.Equal("on", GameObject.Find("SkinButton1").transform.GetChild(0).GetComponent<UnityEngine.UI.Image>().sprite.name);
 			Assert.Equal(0, REPlayerSettingsManager.Instance.GetMoney());
 		}

@@ -104,10 +104,11 @@ namespace Game.Tests
 			byte[] read = null;
 			Google.OpenGameSave("mainSave", data => conflict = data, (success, data, metadata) => read = data);
 			EngineHost.Wait(6f);
-			Assert.Equal(120, conflict.Value.original.TotalTimePlayed.TotalSeconds);
-			Assert.Equal(300, conflict.Value.unmerged.TotalTimePlayed.TotalSeconds);
+			// The cloud holds the other phone's copy; this device's own is the unmerged one
+			Assert.Equal(300, conflict.Value.original.TotalTimePlayed.TotalSeconds);
+			Assert.Equal(120, conflict.Value.unmerged.TotalTimePlayed.TotalSeconds);
 			Google.OnConflictChoiceConfirmed(false);
-			Assert.Equal(new byte[] { 7, 7 }, read);
+			Assert.Equal(new byte[] { 1 }, read);
 		}
 
 		[Fact]

@@ -29,34 +29,54 @@ namespace Game.Tests
 			Assert.DoesNotContain("AchievementPopup", Run("wait 5", "show"));
 		}
 
-		[Fact]
-		public void CloudSaveWrittenOnResumeIsLoadedBackAfterTheConflictPopup()
+		/// <summary>
+		/// Plays 2 minutes to a best score of 4200 and 777 coins, then saves on the cloud when back from the
+		/// background in the menu, past the 30 s between saves.
+		/// </summary>
+		private static void SaveOnResume()
 		{
 			PlayerPrefs.SetInt("Stats-Time", 120);
 			PlayerPrefs.SetInt("Stats-BestScore", 4200);
+			PlayerPrefs.SetInt("Settings-Money", 777);
 			StartToHome();
-			// Back from the background in the menu, past the 30 s between saves
 			Run("wait 30");
 			EngineHost.SetPause(true);
 			EngineHost.SetPause(false);
 			Assert.Contains("[GPGS] Saved game mainSave committed", Run("wait 6"));
+		}
 
-			// On a new phone, that save could not be merged with an older one in the cloud
-			string saves = Path.Combine(m_root, "saves");
-			Directory.CreateDirectory(Path.Combine(saves, "unmerged"));
-			File.Move(Path.Combine(saves, "mainSave.bin"), Path.Combine(saves, "unmerged", "mainSave.bin"));
-			File.Move(Path.Combine(saves, "mainSave.meta"), Path.Combine(saves, "unmerged", "mainSave.meta"));
-			File.WriteAllText(Path.Combine(saves, "mainSave.bin"), "<!stats>\nStats-BestScore\n10\n</Stats>\n");
-			File.WriteAllText(Path.Combine(saves, "mainSave.meta"), "60\nolder phone");
+		[Fact]
+		public void CloudSaveOpenedAtTheStartOfANewPhoneShowsItsBestScoreAndMoneyAfterTheRestart()
+		{
+			SaveOnResume();
 			Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_PATH", Path.Combine(m_root, "new-prefs.json"));
 			EngineHost.Reset();
 			StartToHome();
 
-			string popup = Run("wait 5", "show");
+			Assert.Contains("Canvas/Confirmation/ConfirmationTitle: Save loaded", Run("wait 2", "show"));
+			string menu = Run("click ConfirmButton", "wait 3", "show");
+			Assert.Contains("Canvas/Common/BestScore: 4200 t", menu);
+			Assert.Contains("Canvas/Common/Money: 777 t", menu);
+		}
+
+		[Fact]
+		public void CloudSaveConflictKeepsThisPhonesProgressWhenChosen()
+		{
+			SaveOnResume();
+			// Another phone's older save reached the cloud and could not be merged with this one's
+			string unmerged = Path.Combine(m_root, "saves", "unmerged");
+			Directory.CreateDirectory(unmerged);
+			File.WriteAllText(Path.Combine(unmerged, "mainSave.bin"), "<!stats>\nStats-BestScore\n10\n</Stats>\n");
+			File.WriteAllText(Path.Combine(unmerged, "mainSave.meta"), "60\nolder phone");
+			EngineHost.Reset();
+			StartToHome();
+
+			string popup = Run("wait 2", "show");
 			Assert.Contains("Canvas/CloudSave/CloudGameTime: 00:01:00", popup);
 			Assert.Contains("Canvas/CloudSave/LocalGameTime: 00:02:", popup);
 			string stats = Run("click LocalSaveButton", "click StatsButton", "show");
 			Assert.DoesNotContain("Canvas/CloudSave", stats);
+			Assert.DoesNotContain("Canvas/Confirmation", stats);
 			Assert.Contains("StatValue: 4200", stats);
 		}
 

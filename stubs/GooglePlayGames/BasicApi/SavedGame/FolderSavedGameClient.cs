@@ -1,8 +1,9 @@
 // Stand-in for the Google Play Games cloud saved-game client: saves are real files in a folder, the path from the
 // environment variable GPGS_SAVES_PATH when set, else "GPGSSaves" beside the program. NAME.bin holds a save's data,
 // NAME.meta its played seconds (first line) and description (second line). A copy of NAME committed from another
-// place, which the cloud could not merge, sits under the same names in the "unmerged" sub-folder: opening NAME then
-// raises a conflict.
+// device, which the cloud could not merge, sits under the same names in the "unmerged" sub-folder: opening NAME then
+// raises a conflict whose original is that other device's copy, the cloud's, and whose unmerged is this device's own
+// copy, NAME itself.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -91,7 +92,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			{
 				Debug.Log("[GPGS] Saved game " + filename + " is in conflict");
 				ConflictResolver resolver = new ConflictResolver(this, original, unmerged, source, conflictCallback, completedCallback);
-				conflictCallback(resolver, original, original.ReadData(), unmerged, unmerged.ReadData());
+				// The other device's copy is the cloud's, this device's own is unmerged.
+				conflictCallback(resolver, unmerged, unmerged.ReadData(), original, original.ReadData());
 				return;
 			}
 			Debug.Log("[GPGS] Saved game " + filename + " opened");
@@ -182,7 +184,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 				}
 				File.Delete(m_unmerged.DataPath);
 				File.Delete(m_unmerged.MetaPath);
-				Debug.Log("[GPGS] Saved game " + m_original.m_filename + ": kept the " + (chosenMetadata == m_unmerged ? "unmerged" : "original") + " copy");
+				Debug.Log("[GPGS] Saved game " + m_original.m_filename + ": kept " + (chosenMetadata == m_unmerged ? "the other device's" : "this device's") + " copy");
 				m_client.OpenWithCustomConflictResolution(m_original.m_filename, m_source, m_conflictCallback, m_completedCallback);
 			}
 		}
