@@ -107,6 +107,7 @@ public class ARMenuManager : REMenuManager
 	{
 		m_commonMenuPanel.Init();
 		m_optionsPanel.Init();
+		m_optionsPanel.GetComponentInChildren<ARLanguageMenuItem>(true).Init(REPlayerSettingsManager.Instance.GetLanguage());
 		m_shopPanel.Init();
 		m_statsPanel.Init();
 		m_achievementsPanel.Init();

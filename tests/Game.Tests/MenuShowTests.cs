@@ -94,5 +94,21 @@ namespace Game.Tests
 			Assert.DoesNotContain("MenuTutorial", Run("click CloseTutorialButton", "show"));
 			Assert.Equal(1, PlayerPrefs.GetInt("Tuto-10"));
 		}
+
+		[Fact]
+		public void WalkthroughDontShowAgainTickedCompletesAllTutorials()
+		{
+			PlayerPrefs.SetInt("Tuto-0", 1);
+			HostCommands.Start();
+
+			Run("wait 5", "click DontShowToggle", "click CloseTutorialButton");
+			// The run's tips too, not only this walkthrough
+			Assert.Equal(1, PlayerPrefs.GetInt("Tuto-1"));
+			Assert.Equal(1, PlayerPrefs.GetInt("Tuto-19"));
+
+			EngineHost.Reset();
+			HostCommands.Start();
+			Assert.DoesNotContain("MenuTutorial", Run("wait 5", "show"));
+		}
 	}
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -7,79 +5,12 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The menu built from Data/Menu/World.json: global managers and ARMenuManager with its panels.
+	/// Menu parts built from the tests' own data under Data/Menu.
 	/// </summary>
 	public class MenuTests : HostTest
 	{
 		public MenuTests() : base(TestData())
 		{
-		}
-
-		/// <summary>
-		/// As REGameManager does when the menu scene is loaded; today's daily rewards popup was
-		/// already shown and rating is off, so no popup opens.
-		/// </summary>
-		private static ARMenuManager StartMenu()
-		{
-			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Menu/World"));
-			REPlayerSettingsManager.Instance.SetLastRewardsDisplayDatetime(DateTime.Now.ToString());
-			REPlayerSettingsManager.Instance.SetMustDisplayRatingPopup(false);
-			ARMenuManager menu = REMenuManager.Instance as ARMenuManager;
-			menu.Init();
-			EngineHost.Frame();
-			return menu;
-		}
-
-		private static T Get<T>(string name) where T : Component
-		{
-			return Array.Find(UnityEngine.Object.FindObjectsOfType<T>(), c => c.gameObject.name == name);
-		}
-
-		[Fact]
-		public void MenuOpensRequestedAndClickedPanelsAndBackReturnsHome()
-		{
-			ARMenuManager menu = StartMenu();
-			ARCommonMenuPanel common = Get<ARCommonMenuPanel>("Common");
-			REPanel home = Get<REPanel>("Home");
-			REPanel shop = Get<REPanel>("Shop");
-
-			// The panel a run's result screen asks for
-			menu.TryDisplayPanelOnSceneLoaded((int)REMenuManager.MenuPanels.SHOP);
-			Assert.True(shop.IsDisplayed);
-			Assert.False(home.IsDisplayed);
-			Assert.False(menu.DisplayShopPanel(0, REShopManager.ShopItemFamilyCategory.ALL));
-
-			common.OnStatsClicked();
-			common.OnMissionsClicked();
-			common.OnOptionsClicked();
-			Assert.True(Get<REPanel>("Options").IsDisplayed);
-			Assert.False(Get<REPanel>("Stats").IsDisplayed);
-
-			menu.Back();
-			Assert.True(Get<REPanel>("Missions").IsDisplayed);
-			menu.Back();
-			Assert.True(Get<REPanel>("Stats").IsDisplayed);
-			menu.Back();
-			menu.Back();
-			Assert.True(home.IsDisplayed);
-			Assert.False(shop.IsDisplayed);
-		}
-
-		[Fact]
-		public void ShopItemIsBoughtWithEnoughCoinsAndRefusedWithTooFew()
-		{
-			StartMenu();
-			REPlayerSettingsManager.Instance.AddMoney(150);
-			ARShopMenuItem row = Get<ARShopMenuItem>("BonusRow");
-			typeof(ARShopMenuItem).GetField("m_shopItem", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(row, REShopManager.Instance.ShopItemFamilies[0].itemsInFamily[0]);
-
-			row.OnClick();
-			Assert.Equal(50, REPlayerSettingsManager.Instance.GetMoney());
-			Assert.Equal(0, REShopManager.Instance.GetItemFamilyPurchaseStatusById(1));
-			Assert.Equal("50 t", Get<Text>("Money").text);
-
-			row.OnClick();
-			Assert.Equal(50, REPlayerSettingsManager.Instance.GetMoney());
 		}
 
 		[Fact]

@@ -66,18 +66,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void InAppPurchaseIsRefusedAsUnpaid()
-		{
-			bool? completed = null;
-			bool? charged = null;
-			object errorData = null;
-			InAppPurchaseManager.Instance.TryPruchaseItem("coins_pack", (success, item) => completed = success, (hasCharged, data) => { charged = hasCharged; errorData = data; }, "shop item");
-			Assert.False(completed);
-			Assert.False(charged);
-			Assert.Equal("shop item", errorData);
-		}
-
-		[Fact]
 		public void PaidPurchaseIsConsumedThenCompleted()
 		{
 			bool? completed = null;

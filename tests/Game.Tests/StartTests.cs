@@ -32,6 +32,11 @@ namespace Game.Tests
 		{
 			StartToHome();
 
+			// The panel a run's pause or result screen asks for
+			(REMenuManager.Instance as ARMenuManager).TryDisplayPanelOnSceneLoaded((int)REMenuManager.MenuPanels.SHOP);
+			Assert.Contains("Canvas/Shop/ShopTitle", Run("show"));
+			Assert.DoesNotContain("Canvas/Shop", Run("back", "show"));
+
 			Assert.Contains("StatTitle: Games played", Run("click StatsButton", "show"));
 			string missions = Run("click MissionsButton", "show");
 			Assert.Contains("Canvas/Missions/FruitMission/FruitMissionTitle: Fruit picker", missions);
@@ -53,6 +58,31 @@ namespace Game.Tests
 			Assert.Contains("Canvas/Common/ShopButton/ShopLabel: Boutique", screen);
 			Assert.Contains("Canvas/Options/Languages/LanguagesTitle: Langues", screen);
 			Assert.Equal(SystemLanguage.French, REPlayerSettingsManager.Instance.GetLanguage());
+
+			// After a restart the highlight sits behind the saved language
+			EngineHost.Reset();
+			HostCommands.Start();
+			Run("wait 5", "click OptionsButton");
+			Assert.Equal(GameObject.Find("FrenchButton").transform.localPosition, GameObject.Find("ChosenLanguage").transform.localPosition);
+		}
+
+		[Fact]
+		public void StatsArrowsOpenOptionsAndShop()
+		{
+			StartToHome();
+
+			string options = Run("click StatsButton", "click StatsLeftArrowButton", "show");
+			Assert.Contains("Canvas/Options/OptionsTitle", options);
+			Assert.DoesNotContain("Canvas/Stats", options);
+			Assert.Contains("Canvas/Shop/ShopTitle", Run("back", "click StatsRightArrowButton", "show"));
+		}
+
+		[Fact]
+		public void StoreButtonOpensTheStoreLink()
+		{
+			StartToHome();
+
+			Assert.Contains("OpenURL: market://details?id=com.animoys", Run("click OptionsButton", "click StoreLinkButton", "wait 0.1"));
 		}
 
 		[Fact]
