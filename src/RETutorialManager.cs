@@ -189,9 +189,13 @@ public class RETutorialManager : REITutorialManager
 	{
 		base.CompleteAllTutorials();
 		// The queue is emptied so that tips already queued do not pop up after the player chose to
-		// skip them all.
+		// skip them all; they are marked completed, as their triggers read PlayerPrefs only once.
 		if(m_pendingTutorials != null)
 		{
+			for (int i = m_pendingTutorials.Count - 1; i > -1; --i)
+			{
+				m_pendingTutorials[i].wasCompleted = true;
+			}
 			m_pendingTutorials.Clear();
 		}
 	}

@@ -1,5 +1,6 @@
 // Stand-in for the Heyzap ads SDK (HeyzapAds, HZIncentivizedAd): a rewarded video is available once fetched and,
 // when shown, is watched to the end: the display listener hears "show", "incentivized_result_complete", "hide".
+// Only a test's own call to HZIncentivizedAd.TestFailNextShow makes the next video shown fail ("failed").
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,6 +29,7 @@ public class HZIncentivizedAd
 
 	private static AdDisplayListener s_displayListener;
 	private static readonly HashSet<string> s_fetchedTags = new HashSet<string>();
+	private static bool s_failNextShow;
 
 	public static void setDisplayListener(AdDisplayListener listener)
 	{
@@ -60,10 +62,24 @@ public class HZIncentivizedAd
 			Notify("failed", tag);
 			return;
 		}
+		if (s_failNextShow)
+		{
+			s_failNextShow = false;
+			Notify("failed", tag);
+			return;
+		}
 		Notify("show", tag);
 		Debug.Log("[Heyzap] Rewarded video " + tag + " watched to the end");
 		Notify("incentivized_result_complete", tag);
 		Notify("hide", tag);
+	}
+
+	/// <summary>
+	/// For tests only, called by nothing in the game: the next video shown fails.
+	/// </summary>
+	public static void TestFailNextShow()
+	{
+		s_failNextShow = true;
 	}
 
 	private static void Notify(string state, string tag)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -257,6 +258,80 @@ namespace Game.Tests
 			Assert.DoesNotContain("TutorialPanel", Run("click TutorialResumeButton", "show"));
 			Assert.Equal(1f, Time.timeScale);
 			Assert.True(RETutorialManager.Instance.WasTutorialCompleted(0));
+		}
+
+		[Fact]
+		public void TipsToggleTickedThenResumeShowsNoFurtherTipThatRunNorTheNext()
+		{
+			RETutorialManager.Instance.ResetAllTutorials();
+			Run("click PauseButton", "click MenuButton", "wait 3", "click PlayButton");
+			Assert.Contains("GameUI/TutorialPanel/TutorialToggle/TutorialToggleLabel: Don't show tips again", Run("wait 12", "show"));
+
+			// Unticked, the obstacles' tip shows some seconds after the plants' one
+			Run("click TutorialToggle", "click TutorialResumeButton");
+			Assert.DoesNotContain("TutorialPanel", Run("wait 6", "show"));
+			Assert.DoesNotContain("TutorialPanel", Run("wait 10", "click NoThanksButton", "click PlayAgainButton", "wait 20", "show"));
+		}
+
+		[Fact]
+		public void PauseAndResultButtonsOpenTheirPanelInTheMenu()
+		{
+			foreach (string[] button in new[] { new[] { "PauseShopButton", "Shop/ShopTitle: Shop" },
+				new[] { "PauseMissionsButton", "Missions/MissionsTitle: Missions" }, new[] { "PauseStatsButton", "Stats/StatsTitle: Stats" } })
+			{
+				Assert.Contains("Canvas/" + button[1], Run("click PauseButton", "click " + button[0], "wait 3", "show"));
+				Run("back", "click PlayButton", "wait 1");
+			}
+			foreach (string[] button in new[] { new[] { "ResultShopButton", "Shop/ShopTitle: Shop" }, new[] { "ResultMissionsButton", "Missions/MissionsTitle: Missions" },
+				new[] { "ResultOptionsButton", "Options/OptionsTitle: Options" }, new[] { "ResultStatsButton", "Stats/StatsTitle: Stats" } })
+			{
+				EndGame();
+				Assert.Contains("Canvas/" + button[1], Run("click " + button[0], "wait 3", "show"));
+				Run("back", "click PlayButton", "wait 1");
+			}
+		}
+
+		[Fact]
+		public void FailedReviveVideoShowsTheAdErrorPopupWhoseOkTriesAgain()
+		{
+			DropInHole(Group.GetLeader());
+			HZIncentivizedAd.TestFailNextShow();
+			string popup = Run("wait 2", "click ReviveButton", "show");
+			Assert.Contains("GameUI/ConfirmationPopup/ConfirmTitle: Oops!", popup);
+			Assert.Contains("GameUI/ConfirmationPopup/ConfirmSubtitle: No video is available right now.", popup);
+			Assert.Contains("GameUI/ConfirmationPopup/ValidateButton/ValidateLabel: OK", popup);
+			Assert.DoesNotContain("CancelButton", popup);
+
+			// The video tried again is watched: the group is revived
+			Assert.DoesNotContain("ConfirmationPopup", Run("click ValidateButton", "wait 1", "show"));
+			Assert.Equal(1, Group.GetGroupSize());
+		}
+
+		[Fact]
+		public void LandscapePanelListsTheLandscapesAndTheOneLeftTickedIsEachNextLandscape()
+		{
+			string panel = Run("click PauseButton", "click LandscapesButton", "show");
+			foreach (string name in new[] { "Plain", "Lava", "Ice", "Flappy", "Gravity", "Flying", "Samourai", "Snow", "Tsunami" })
+			{
+				Assert.Contains("GameUI/LandscapeTestPanel/LandscapeChoices/LandscapeChoicePart(Clone)/LandscapeName: " + name, panel);
+			}
+
+			Run("click ClearLandscapesButton");
+			// The parts share one name: Lava's toggle is clicked as host's click does
+			RELandscapeTestChoicePart lava = UnityEngine.Object.FindObjectsOfType<RELandscapeTestChoicePart>().First(p => p.GetComponentInChildren<UnityEngine.UI.Text>().text == "Lava");
+			((UnityEngine.EventSystems.ISubmitHandler)lava.GetComponent<UnityEngine.UI.Toggle>()).OnSubmit(null);
+			Assert.DoesNotContain("LandscapeTestPanel", Run("click LandscapesButton", "click ResumeButton", "show"));
+
+			// Each next landscape drawn from here is Lava
+			ARLevelBuilder builder = UnityEngine.Object.FindObjectOfType<ARLevelBuilder>();
+			BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+			MethodInfo chooseNext = typeof(ARLevelBuilder).GetMethod("ChooseNextLandscape", flags);
+			FieldInfo nextIdx = typeof(ARLevelBuilder).GetField("m_nextLandscapeIdx", flags);
+			for (int i = 0; i < 5; ++i)
+			{
+				chooseNext.Invoke(builder, null);
+				Assert.Equal("Lava", RELevelConfig.Instance.GetLansdcapeByIdx((int)nextIdx.GetValue(builder)).m_landscapeName);
+			}
 		}
 
 		[Fact]
