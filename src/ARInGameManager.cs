@@ -942,6 +942,11 @@ public class ARInGameManager : REIInGameManager
 
 		switch (category)
 		{
+			case ARGroupTriggerableObject.GroupObjectCategory.SMALL_PLANT:
+			case ARGroupTriggerableObject.GroupObjectCategory.BIG_PLANT:
+				OnPlantEaten();
+				break;
+
 			case ARGroupTriggerableObject.GroupObjectCategory.SMALL_ANIMAL:
 				m_ingameStatsData.m_smallAnimalsEaten++;
 				break;

@@ -116,6 +116,9 @@ public class ARStatsManager : REStatsManager
 
 	private InGameStatsData m_inGameData;
 
+	// Seconds of this session already added to the game time item at a game end.
+	private int m_foldedSessionTime;
+
 	void OnDestroy()
 	{
 		OnDestroyCommon();
@@ -123,8 +126,8 @@ public class ARStatsManager : REStatsManager
 	}
 
 	/// <summary>
-	/// The game time item keeps the earlier sessions only (ARStatsPanel adds the running one), so
-	/// the running session is written to its key alone, to be read at the next start.
+	/// The game time item keeps the earlier sessions and this one up to its last game end, so the
+	/// rest of the running session is written to its key alone, to be read at the next start.
 	/// </summary>
 	void OnApplicationPause(bool pause)
 	{
@@ -177,7 +180,7 @@ public class ARStatsManager : REStatsManager
 	public override int GetGameTime()
 	{
 		Init();
-		return GetStatsValue((int)StatsIds.GAME_TIME) + Mathf.RoundToInt(Time.time);
+		return GetStatsValue((int)StatsIds.GAME_TIME) + Mathf.RoundToInt(Time.time) - m_foldedSessionTime;
 	}
 
 	/// <summary>
@@ -191,6 +194,9 @@ public class ARStatsManager : REStatsManager
 		InGameStatsData data = m_inGameData;
 
 		AddStatsValue((int)StatsIds.GAMES_CNT, 1);
+		int sessionTime = Mathf.RoundToInt(Time.time) - m_foldedSessionTime;
+		AddStatsValue((int)StatsIds.GAME_TIME, sessionTime);
+		m_foldedSessionTime += sessionTime;
 		if (data.m_lastGameFood > GetStatsValue((int)StatsIds.BEST_SCORE))
 		{
 			SetStatsNewValue((int)StatsIds.BEST_SCORE, data.m_lastGameFood);

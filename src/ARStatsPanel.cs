@@ -340,12 +340,9 @@ public class ARStatsPanel : ARBaseMenuPanel
 
 	private System.Collections.IEnumerator UpdateGameTimeItem()
 	{
-		// The stored value excludes the running game, so its elapsed seconds are added once here
-		// and then one per tick.
-		int startTime = m_gameTimeItem.StatsItem.GetStatsValue();
-
-		// Add game time for current game
-		startTime += Mathf.RoundToInt(Time.time - REGameManager.Instance.GetStartTime());
+		// The played time, the running session included, is read once here and then one second
+		// is added per tick.
+		int startTime = REStatsManager.Instance.GetGameTime();
 
 		LocalizationManager localizationManager = LocalizationManager.Instance;
 

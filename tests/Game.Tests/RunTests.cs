@@ -228,21 +228,56 @@ namespace Game.Tests
 			Assert.Contains("GameUI/RevivePopup/ReviveTitle", Run("wait 2", "show"));
 		}
 
+		/// <summary>
+		/// Puts a group object ahead, set to that config of Game/GroupObjectFactoryCenter, between the leader and the
+		/// first follower so that both run into it at once.
+		/// </summary>
+		private static ARGroupTriggerableObject PutGroupObjectOnTheGroup(int configID)
+		{
+			ARPlayableCharacter leader = Group.GetLeader();
+			ARPlayableCharacter follower = UnityEngine.Object.FindObjectsOfType<ARPlayableCharacter>().First(c => c != leader && c.m_isAlive);
+			ARGroupTriggerableObject groupObject = UnityEngine.Object.FindObjectsOfType<ARGroupTriggerableObject>()
+				.First(p => p.GetComponent<Collider2D>().enabled && p.transform.position.x > leader.transform.position.x + 5f);
+			groupObject.TryChangeSkin(configID, 0);
+			groupObject.transform.position = new Vector3((leader.transform.position.x + follower.transform.position.x) / 2f, 0f, 0f);
+			Run("wait 0.1");
+			return groupObject;
+		}
+
 		[Fact]
-		public void GroupObjectEatenByTheGroupRaisesTheScore()
+		public void AnimalNeedingMoreCharactersThanTheGroupHasIsRefusedAndOneItCanEatRaisesTheScore()
 		{
 			ARInGameManager game = REIInGameManager.Instance as ARInGameManager;
-			ARPlayableCharacter leader = Group.GetLeader();
-			Run("wait 2");
-			ARGroupTriggerableObject plant = UnityEngine.Object.FindObjectsOfType<ARGroupTriggerableObject>()
-				.First(p => p.GetComponent<Collider2D>().enabled && p.transform.position.x > leader.transform.position.x + 5f);
-			float food = game.LastGameStatsData.m_fruitFoodCollected;
+			RunIntoJail();
+			float meat = game.LastGameStatsData.m_meatFoodCollected;
 
-			plant.transform.position = leader.transform.position;
-			Run("wait 0.1");
+			ARGroupTriggerableObject mediumAnimal = PutGroupObjectOnTheGroup(3);
+			Assert.Equal(3, mediumAnimal.m_requiredCharacters);
+			Assert.True(mediumAnimal.GetComponent<Collider2D>().enabled);
+			Assert.Equal(meat, game.LastGameStatsData.m_meatFoodCollected);
 
-			Assert.Equal(food + 10f, game.LastGameStatsData.m_fruitFoodCollected);
-			Assert.False(plant.GetComponent<Collider2D>().enabled);
+			Run("wait 1");
+			ARGroupTriggerableObject smallAnimal = PutGroupObjectOnTheGroup(2);
+			Assert.False(smallAnimal.GetComponent<Collider2D>().enabled);
+			Assert.Equal(meat + 10f, game.LastGameStatsData.m_meatFoodCollected);
+			Assert.Equal(1, game.LastGameStatsData.m_smallAnimalsEaten);
+			Assert.Equal(2, Group.GetGroupSize());
+		}
+
+		[Fact]
+		public void RavenousPowerBoughtInTheShopLowersTheNumberOfCharactersShownOnAGroupObject()
+		{
+			REPlayerSettingsManager.Instance.AddMoney(100);
+			Run("click PauseButton", "click MenuButton", "wait 3");
+			string shop = Run("click ShopButton", "show");
+			Assert.Contains("Canvas/Shop/ShieldRow/ShieldTitle: Reborn - level 1", shop);
+			Assert.Contains("Canvas/Shop/RavenousRow/RavenousTitle: Ravenous - level 1", shop);
+			Run("click BuyRavenousButton", "back", "click PlayButton", "wait 3");
+
+			// A small animal needs 2 characters, 1 with the power's first level.
+			ARGroupTriggerableObject smallAnimal = UnityEngine.Object.FindObjectsOfType<ARGroupTriggerableObject>()
+				.First(p => p.GetComponent<Collider2D>().enabled && p.m_category == ARGroupTriggerableObject.GroupObjectCategory.SMALL_ANIMAL);
+			Assert.Equal("1", smallAnimal.GetComponentsInChildren<CustomToggleImage>().First(i => i.name == "Required").GetComponent<UnityEngine.UI.Image>().sprite.name);
 		}
 
 		[Fact]
@@ -273,6 +308,69 @@ namespace Game.Tests
 			Assert.True(leader.GetComponent<Rigidbody2D>().velocity.x > speed * 1.2f);
 			Run("wait 1");
 			Assert.Equal(0f, leader.m_acceleratorSpeed);
+		}
+
+		/// <summary>
+		/// The value shown beside the first stat of that title in a stats panel printed by show.
+		/// </summary>
+		private static string StatValue(string screen, string title)
+		{
+			string[] lines = screen.Split('\n');
+			int i = Array.FindIndex(lines, l => l.EndsWith("/StatTitle: " + title));
+			return lines[i + 1].Substring(lines[i + 1].IndexOf("StatValue: ") + "StatValue: ".Length).Trim();
+		}
+
+		[Fact]
+		public void StatsPanelAfterARunShowsFreedCharactersDeathsByCausePlantsEatenAndTheLandscapeCrossed()
+		{
+			RunIntoJail();
+			PutGroupObjectOnTheGroup(0);
+			DropInHole(Group.GetLeader());
+			DropInHole(Group.GetLeader());
+			Run("wait 2", "click NoThanksButton", "click RewardOkButton", "click HomeButton", "wait 3");
+
+			string stats = Run("click StatsButton", "show");
+			Assert.Equal("1", StatValue(stats, "Characters freed"));
+			Assert.Equal("2", StatValue(stats, "Falls"));
+			Assert.Equal("1", StatValue(stats, "Plants eaten"));
+			int plain = stats.IndexOf("CategoryTitle: Runimoys");
+			Assert.Equal("1", StatValue(stats.Substring(plain), "Visits"));
+			Assert.Equal("1", StatValue(stats.Substring(plain), "Game overs"));
+			Assert.Equal("2", StatValue(stats.Substring(plain), "Characters lost"));
+		}
+
+		[Fact]
+		public void GameEndFoldsTheSessionTimeIntoTheSavedPlayTimeOnce()
+		{
+			Run("wait 5");
+			EndGame();
+			int seconds = Mathf.RoundToInt(Time.time);
+			Assert.InRange(PlayerPrefs.GetInt("Stats-Time"), seconds - 3, seconds);
+			Assert.InRange(REStatsManager.Instance.GetGameTime(), seconds - 1, seconds + 1);
+		}
+
+		[Fact]
+		public void SecondObstacleTypeShowsItsOwnTipOnce()
+		{
+			RETutorialManager.Instance.ResetAllTutorials();
+			Run("click PauseButton", "click MenuButton", "wait 3");
+			// A level whose first biting plant comes before a hole
+			UnityEngine.Random.InitState(1);
+			Run("click PlayButton", "wait 1");
+			// The samourai cuts the obstacles he runs into, so the group lives to reach the plant.
+			REPoolsManager.Instance.GetLanscapeChangeTrigger().Init(Group.GetLeaderPosition() + Vector3.right, RELevelConfig.Instance.GetLandscape(7));
+
+			int shown = 0;
+			for (int i = 0; i < 30; ++i)
+			{
+				if (Run("wait 1", "show").Contains("GameUI/TutorialPanel/PlantObstacleTip(Clone)/PlantObstacleTipText: Jump over biting plants"))
+				{
+					++shown;
+				}
+				Run("click TutorialResumeButton");
+			}
+			Assert.Equal(1, shown);
+			Assert.True(RETutorialManager.Instance.WasTutorialCompleted(2));
 		}
 
 		[Fact]
