@@ -184,6 +184,13 @@ public class ARDangerousWave : ARIWave {
     ////////////////////////
     // DEATH BEHAVIOURS   //
     ////////////////////////
+    /// <summary>
+    /// Wave colliders kill nothing here: kills go through the death triggers, throttled by CanWaveKill.
+    /// </summary>
+    public override void OnChildTriggerEnter2D(Collider2D other)
+    {
+    }
+
     public void OnCharacterDeath(REIPlayableCharacter character)
     {
         // Each kill slows the wave to give the group room before it accelerates again.

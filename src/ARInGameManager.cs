@@ -887,6 +887,8 @@ public class ARInGameManager : REIInGameManager
 
 		GameplayTypes gameplay = newARLandscape.GetGameplayType();
 
+		Singleton<ARLiquidManager>.Instance.OnLandscapeBeginCamera(gameplay == GameplayTypes.NORMAL);
+
 		if (gameplay != GameplayTypes.NORMAL && newARLandscape.DisplayGameplayChangePanelWithCameraDetection())
 		{
 			(Singleton<REIInGameUIManager>.Instance as ARInGameUIManager).DisplayGameplayChangePanel(gameplay);

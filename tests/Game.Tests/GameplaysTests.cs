@@ -44,6 +44,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TappingEveryHalfSecondTheGroupFliesOutOfFlappyAndFlyingIntoTheNextLandscape()
+		{
+			ARInGameManager game = REIInGameManager.Instance as ARInGameManager;
+			RELandscapeChangeTrigger2D trigger = REPoolsManager.Instance.GetLanscapeChangeTrigger();
+			foreach (int landscapeID in new[] { 4, 6 })
+			{
+				trigger.Init(Group.GetLeaderPosition() + Vector3.right, RELevelConfig.Instance.GetLandscape(landscapeID));
+				Run("wait 0.5");
+				ARInGameManager.GameplayTypes gameplay = game.CurrentGameplay;
+				for (int i = 0; i < 120 && game.CurrentGameplay == gameplay; ++i)
+				{
+					Run("tap", "wait 0.5");
+				}
+				Assert.NotEqual(gameplay, game.CurrentGameplay);
+				Assert.True(Group.GetLeader().m_isAlive);
+			}
+		}
+
+		[Fact]
+		public void CameraEntersANewLandscapeBeforeTheGroup()
+		{
+			ARInGameManager game = REIInGameManager.Instance as ARInGameManager;
+			RELandscapeChangeTrigger2D trigger = REPoolsManager.Instance.GetLanscapeChangeTrigger();
+			trigger.Init(REGameCamera.Instance.transform.position + Vector3.right, RELevelConfig.Instance.GetLandscape(1));
+
+			Run("wait 0.2");
+			Assert.Equal("Lava", game.GetCurrentLanscapeCamera().m_landscapeName);
+			Assert.Equal(ARInGameManager.GameplayTypes.NORMAL, game.CurrentGameplay);
+			Run("wait 1");
+			Assert.Equal(ARInGameManager.GameplayTypes.LAVA_WAVE, game.CurrentGameplay);
+		}
+
+		[Fact]
 		public void BannerOfANewLandscapeLeavesWhenTheGameIsOver()
 		{
 			Assert.Contains("GameplayName: Flappymoys", EnterLandscape(4));
@@ -123,6 +156,30 @@ namespace Game.Tests
 			Run("wait 0.1");
 			Assert.False(leader.m_isAlive);
 			Assert.Equal(1, (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_sharkDeath);
+		}
+
+		[Fact]
+		public void LavaWaveKillsOneCharacterAtATimeThroughItsDeathTrigger()
+		{
+			UnityEngine.Object.FindObjectOfType<ARCharacterJail>().Init(Group.GetLeaderPosition() + new Vector3(2f, -0.5f, 0f), 1);
+			Run("wait 2");
+			EnterLandscape(1);
+			Transform wave = ARLiquidManager.Instance.DangerousWave.transform;
+			ARPlayableCharacter[] group = UnityEngine.Object.FindObjectsOfType<ARPlayableCharacter>();
+			Assert.Equal(2, Group.GetGroupSize());
+
+			foreach (ARPlayableCharacter character in group)
+			{
+				character.transform.position = wave.position;
+			}
+			Run("wait 0.1");
+			Assert.Equal(1, Group.GetGroupSize());
+
+			Run("wait 2");
+			Group.GetLeader().transform.position = wave.position;
+			Run("wait 0.1");
+			Assert.Equal(0, Group.GetGroupSize());
+			Assert.Equal(2, (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_lavaWaveDeath);
 		}
 
 		[Fact]
