@@ -77,6 +77,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LandscapeBringsItsMaterialsAmbianceAndFlyingItsCameraView()
+		{
+			Assert.Equal("Plain", RELevelMaterialsManager.Instance.GetGroundBlockMaterial(0).name);
+			AudioSource ambiance = REAmbiantSoundsManager.Instance.m_audioSources[1];
+			Assert.Equal("Plain", ambiance.clip.name);
+			Assert.Equal(-10f, REGameCamera.Instance.transform.position.z, 1);
+
+			EnterLandscape(6);
+			Run("wait 1.5");
+			Assert.Equal("Flying", ambiance.clip.name);
+			Assert.True(ambiance.isPlaying);
+			Assert.Equal(-14f, REGameCamera.Instance.transform.position.z, 1);
+		}
+
+		[Fact]
 		public void BannerOfANewLandscapeLeavesWhenTheGameIsOver()
 		{
 			Assert.Contains("GameplayName: Flappymoys", EnterLandscape(4));
