@@ -77,9 +77,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LandscapeBringsItsMaterialsAmbianceAndFlyingItsCameraView()
+		public void LandscapeBringsItsMaterialsBackgroundAmbianceAndFlyingItsCameraView()
 		{
 			Assert.Equal("Plain", RELevelMaterialsManager.Instance.GetGroundBlockMaterial(0).name);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<REDecorationBlock>(), b => b.m_renderer.enabled && b.m_renderer.sharedMaterial.name == "Plain");
 			AudioSource ambiance = REAmbiantSoundsManager.Instance.m_audioSources[1];
 			Assert.Equal("Plain", ambiance.clip.name);
 			Assert.Equal(-10f, REGameCamera.Instance.transform.position.z, 1);
