@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Pooled wave of a specific gameplay (lava, snow, tsunami): it moves at m_speed from where it is
-/// shown and kills the characters it reaches (the tsunami through its wave colliders) until it is made inoffensive.
+/// shown and kills the characters it reaches (the tsunami through its wave colliders, the lava and
+/// snow waves through their death triggers) until it is made inoffensive.
 /// </summary>
 public abstract class ARIWave : MonoBehaviour, IPoolableObject
 {
