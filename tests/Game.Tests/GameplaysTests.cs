@@ -184,15 +184,14 @@ namespace Game.Tests
 			ARPlayableCharacter[] group = UnityEngine.Object.FindObjectsOfType<ARPlayableCharacter>();
 			Assert.Equal(2, Group.GetGroupSize());
 
-			foreach (ARPlayableCharacter character in group)
-			{
-				character.transform.position = wave.position;
-			}
+			// Both well inside the wave's trigger, one above the other so they do not push each other out.
+			group[0].transform.position = wave.position + new Vector3(-1f, 2f, 0f);
+			group[1].transform.position = wave.position + new Vector3(-1f, -2f, 0f);
 			Run("wait 0.1");
 			Assert.Equal(1, Group.GetGroupSize());
 
 			Run("wait 2");
-			Group.GetLeader().transform.position = wave.position;
+			Group.GetLeader().transform.position = wave.position + Vector3.left;
 			Run("wait 0.1");
 			Assert.Equal(0, Group.GetGroupSize());
 			Assert.Equal(2, (REIInGameManager.Instance as ARInGameManager).LastGameStatsData.m_lavaWaveDeath);
