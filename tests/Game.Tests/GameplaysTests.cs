@@ -81,6 +81,7 @@ namespace Game.Tests
 		{
 			Assert.Equal("Plain", RELevelMaterialsManager.Instance.GetGroundBlockMaterial(0).name);
 			Assert.Contains(UnityEngine.Object.FindObjectsOfType<REDecorationBlock>(), b => b.m_renderer.enabled && b.m_renderer.sharedMaterial.name == "Plain");
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<REGroundBlock>(), b => b.m_renderers[0].enabled && b.m_renderers[0].sharedMaterial.name == "Plain");
 			AudioSource ambiance = REAmbiantSoundsManager.Instance.m_audioSources[1];
 			Assert.Equal("Plain", ambiance.clip.name);
 			Assert.Equal(-10f, REGameCamera.Instance.transform.position.z, 1);
