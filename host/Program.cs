@@ -61,9 +61,9 @@ public static class HostCommands
 		foreach(Selectable selectable in UnityEngine.Object.FindObjectsOfType<Selectable>())
 		{
 			Canvas canvas = selectable.GetComponentInParent<Canvas>();
-			if((selectable is Button || selectable is Toggle) && selectable.gameObject.name == name && selectable.isActiveAndEnabled && selectable.IsInteractable() && canvas != null && canvas.enabled)
+			if(selectable is ISubmitHandler submitHandler && selectable.gameObject.name == name && selectable.isActiveAndEnabled && selectable.IsInteractable() && canvas != null && canvas.enabled)
 			{
-				((ISubmitHandler)selectable).OnSubmit(null);
+				submitHandler.OnSubmit(null);
 				return;
 			}
 		}
