@@ -458,6 +458,9 @@ namespace Game.Tests
 				if (Run("wait 1", "show").Contains("GameUI/TutorialPanel/PlantObstacleTip(Clone)/PlantObstacleTipText: Jump over biting plants"))
 				{
 					++shown;
+					// The tip comes ahead of the plant, while the leader can still jump it.
+					float leaderX = Group.GetLeaderPosition().x;
+					Assert.Contains(UnityEngine.Object.FindObjectsOfType<REObstacle>(), o => o.m_obstacleID == 2 && o.transform.position.x > leaderX + 2f);
 				}
 				Run("click TutorialResumeButton");
 			}
