@@ -425,7 +425,7 @@ namespace Game.Tests
 			Assert.Equal("1", StatValue(stats, "Characters freed"));
 			Assert.Equal("2", StatValue(stats, "Falls"));
 			Assert.Equal("1", StatValue(stats, "Plants eaten"));
-			int plain = stats.IndexOf("CategoryTitle: Runimoys");
+			int plain = stats.IndexOf("CategoryTitle: Normal");
 			Assert.Equal("1", StatValue(stats.Substring(plain), "Visits"));
 			Assert.Equal("1", StatValue(stats.Substring(plain), "Game overs"));
 			Assert.Equal("2", StatValue(stats.Substring(plain), "Characters lost"));
