@@ -121,13 +121,7 @@ namespace UnityCustom
 							// is requested, one index at a time.
 							if(currentDependentRes.m_resourceId < 0)
 							{
-								ResourcePackContainer currentPack = currentDependentRes.m_resourcePackContainer;
-								for(int k = currentPack.GetResourcesCnt() - 1; k > -1; --k)
-								{
-									// The loop index is passed where the method expects a resource
-									// ID, so this matches only when IDs equal their position.
-									currentPack.LoadResourceAsync(k);
-								}
+								currentDependentRes.m_resourcePackContainer.LoadAllResourcesAsync();
 							}
 							else
 							{
@@ -171,11 +165,7 @@ namespace UnityCustom
 							DependantResourcesPack currentDependentRes = m_resourcesPack[i].m_dependantResourcesToLoad[j];
 							if(currentDependentRes.m_resourceId < 0)
 							{
-								ResourcePackContainer currentPack = currentDependentRes.m_resourcePackContainer;
-								for(int k = currentPack.GetResourcesCnt() - 1; k > -1; --k)
-								{
-									currentPack.LoadResourceAsync(k);
-								}
+								currentDependentRes.m_resourcePackContainer.LoadAllResourcesAsync();
 							}
 							else
 							{
@@ -253,11 +243,11 @@ namespace UnityCustom
 			ResourcePackInfo info = null;
 			int packIdx = m_idToPackIdxDictionnary[resourceID];
 			info = m_resourcesPack[packIdx];
-			// When the pack has dependants only they are started; the requested resource itself is
-			// not queued on this path.
+			// When the pack has dependants they are started first, then the requested resource.
 			if(info.HasDependantResources)
 			{
 				LoadDependantResourcesAsync(info);
+				info.m_resourcePack.LoadResourceAsync(resourceID);
 			}
 			else
 			{
@@ -274,6 +264,7 @@ namespace UnityCustom
 			if(info.HasDependantResources)
 			{
 				LoadDependantResourcesAsync(info);
+				info.m_resourcePack.LoadResourceAsync<T>(resourceID);
 			}
 			else
 			{

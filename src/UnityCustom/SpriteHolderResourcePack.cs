@@ -12,7 +12,7 @@ namespace UnityCustom {
 
         public override void LoadResource(int resourceID) {
             int idx = m_idToIdxDictionnary[resourceID];
-            LoadResourceByIdxBase(idx);
+            LoadResourceByIdxBase<SpriteResourceHolder>(idx);
         }
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace UnityCustom {
 
         public override void LoadResourceAsync(int resourceID) {
             int idx = m_idToIdxDictionnary[resourceID];
-            LoadResourceAsyncByIdxBase(idx);
+            LoadResourceAsyncByIdxBase<SpriteResourceHolder>(idx);
         }
     }
 }

@@ -114,6 +114,7 @@ namespace UnityCustom
 					{
 						m_loadedAssetBundle = AssetBundlesManager.Instance.GetAssetBundle(m_packPath);
 					}
+					parentResource.m_assetBundleRequest = m_loadedAssetBundle.LoadAssetWithSubAssetsAsync<T1>(parentResource.m_path);
 				}
 				else
 				{
@@ -144,6 +145,7 @@ namespace UnityCustom
 					{
 						m_loadedAssetBundle = AssetBundlesManager.Instance.GetAssetBundle(m_packPath);
 					}
+					parentResource.m_assetBundleRequest = m_loadedAssetBundle.LoadAssetWithSubAssetsAsync(parentResource.m_path);
 				}
 				else
 				{
@@ -445,10 +447,7 @@ namespace UnityCustom
 					{
 						m_loadedAssetBundle = AssetBundlesManager.Instance.GetAssetBundle(m_packPath);
 					}
-					// The returned bundle request is not stored on the entry, so
-					// WasLoadAsyncStarted cannot see it and later polls through this overload may
-					// start it again.
-					m_loadedAssetBundle.LoadAssetAsync(resource.m_path);
+					resource.m_assetBundleRequest = m_loadedAssetBundle.LoadAssetAsync(resource.m_path);
 				}
 				else
 				{
@@ -494,7 +493,7 @@ namespace UnityCustom
 					{
 						m_loadedAssetBundle = AssetBundlesManager.Instance.GetAssetBundle(m_packPath);
 					}
-					m_loadedAssetBundle.LoadAssetAsync<T1>(resource.m_path);
+					resource.m_assetBundleRequest = m_loadedAssetBundle.LoadAssetAsync<T1>(resource.m_path);
 				}
 				else
 				{
@@ -907,6 +906,7 @@ namespace UnityCustom
 					if(resource.IsStartedLoadAsyncComplete(m_useAssetBundle))
 					{
 						resource.m_loadedResource = resource.GetAsyncLoadedAsset(m_useAssetBundle);
+						resource.ClearAsyncRequests();
 					}
 				}
 				else if(m_useAssetBundle)
@@ -915,16 +915,12 @@ namespace UnityCustom
 					{
 						m_loadedAssetBundle = AssetBundlesManager.Instance.GetAssetBundle(m_packPath);
 					}
-					m_loadedAssetBundle.LoadAssetAsync(resource.m_path);
+					resource.m_assetBundleRequest = m_loadedAssetBundle.LoadAssetAsync(resource.m_path);
 				}
 				else
 				{
 					resource.m_resourceRequest = Resources.LoadAsync(m_packPath + resource.m_path);
 				}
-
-				// Clearing right after starting a request drops it, so in this overload
-				// WasLoadAsyncStarted does not report the request on the next call.
-				resource.ClearAsyncRequests();
 			}
 		}
 
