@@ -135,6 +135,10 @@ namespace UnityCustom
 		
 		private IEnumerator LoadAssetBundle( int assetBundleIdx )
 		{
+			// A bundle already loading is not loaded a second time.
+			if( m_assetBundles[ assetBundleIdx ].isLoading ) { yield break; }
+			m_assetBundles[ assetBundleIdx ].LoadAssetBundle();
+			
 			// Start a download of the given URL
 			string url = "jar:file://" + Application.dataPath + "!/assets/" + m_bundlesPath + m_assetBundles[ assetBundleIdx ].assetBundleName + ".unity3d";
 			
@@ -146,6 +150,8 @@ namespace UnityCustom
 			yield return www;
 			
 			m_assetBundles[ assetBundleIdx ].loadedAssetBundle = www.assetBundle;
+			m_assetBundles[ assetBundleIdx ].isLoading = false;
+			www.Dispose();
 		}
 
 		/// <summary>
@@ -156,8 +162,8 @@ namespace UnityCustom
 			// An unknown name throws a KeyNotFoundException.
 			int assetBundleIdx = m_assetBundleNamesToIdx[ assetBundleName ];
 			
-			// Returns null and starts a load when the bundle is not loaded yet. The caller must
-			// ask again later.
+			// Returns null and starts a load, unless one is running, when the bundle is not loaded
+			// yet. The caller must ask again later.
 			if( m_assetBundles[ assetBundleIdx ].loadedAssetBundle == null ) 
 			{ 
 				StartCoroutine( LoadAssetBundle( assetBundleIdx ) );
