@@ -155,10 +155,7 @@ public class ARLevelMaterialsManager : RELevelMaterialsManager
                     int materialType = rMType.m_renderersMaterialsType[i].materialsType[j];
                     if (materialType > -1)
                     {
-                        // Index 0 of the per-type list is GROUND_BLOCKS in
-                        // MaterialsObjectTypesIdx, so obstacles read from the ground-block
-                        // materials here.
-                        m_dualMaterialsChachedArray[j] = activeLandscapeMaterials.m_materialsPerObjectType[0][materialType];
+                        m_dualMaterialsChachedArray[j] = activeLandscapeMaterials.m_materialsPerObjectType[(int)MaterialsObjectTypesIdx.OBSTACLES][materialType];
                     }
                     else
                     {
@@ -172,7 +169,7 @@ public class ARLevelMaterialsManager : RELevelMaterialsManager
                 int materialType = rMType.m_renderersMaterialsType[i].materialsType[0];
                 if (materialType > -1)
                 {
-                    rend.sharedMaterial = activeLandscapeMaterials.m_materialsPerObjectType[0][materialType];
+                    rend.sharedMaterial = activeLandscapeMaterials.m_materialsPerObjectType[(int)MaterialsObjectTypesIdx.OBSTACLES][materialType];
                 }
             }
         }

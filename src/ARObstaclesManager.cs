@@ -77,7 +77,7 @@ public class ARObstaclesManager : REObstaclesManager
                     }
                 }
             }
-            else if (obstacleChoice != obstacleToSpawn.premadeChoice)
+            else
             {
                 obstacle = Singleton<REPoolsManager>.Instance.GetObstacle(obstacleChoice);
 
@@ -85,8 +85,7 @@ public class ARObstaclesManager : REObstaclesManager
                 {
                     int[] allowedObstaclesIds = landscapeInfo.m_allowedObstaclesIDs;
 
-                    // With only one allowed type, that type has just failed, so no other pool can
-                    // be used.
+                    // With only one allowed type, no other pool can be used.
                     if (allowedObstaclesIds.Length == 1)
                     {
                         return false;
@@ -102,7 +101,6 @@ public class ARObstaclesManager : REObstaclesManager
             }
         }
 
-        // Reached when the premade choice itself was kept but never fetched from the pool.
         if (obstacle == null)
         {
             return false;

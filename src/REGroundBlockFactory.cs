@@ -285,7 +285,7 @@ public class REGroundBlockFactory : IResourceFactory
 		}
 
 		// Load ground block parts resources
-		int partsCnt = config.m_additionalPartsInfo.Length;
+		int partsCnt = config.m_additionalPartsInfo == null ? 0 : config.m_additionalPartsInfo.Length;
 		for(int i = partsCnt - 1; i > -1; i--)
 		{
 			factoryCenter.PreloadGroundBlockPartResources(config.m_additionalPartsInfo[i].m_additionalPartId, landscapeInfo);
@@ -332,7 +332,7 @@ public class REGroundBlockFactory : IResourceFactory
 		}
 
 		// Load ground block parts resources
-		int partsCnt = config.m_additionalPartsInfo.Length;
+		int partsCnt = config.m_additionalPartsInfo == null ? 0 : config.m_additionalPartsInfo.Length;
 		for(int i = partsCnt - 1; i > -1; i--)
 		{
 			factoryCenter.LoadGroundBlockPartResources(config.m_additionalPartsInfo[i].m_additionalPartId, landscapeInfo);

@@ -158,10 +158,7 @@ public class REGroundBlockFactoryCenter : FactoryCenter
 	/// <param name="maxPoolSize">Max pool size.</param>
 	public GameObject GetGroundBlockPartPrefab(int partId, out int startPoolSize, out int maxPoolSize)
 	{
-		// The container index is taken from m_blockPartFactoryId, not from
-		// m_additionalPartPrefabsContainerIdx, so the two counts of parts depend on the factory
-		// id.
-		return m_resourcesPackContainers[m_blockPartFactoryId]
+		return m_resourcesPackContainers[m_additionalPartPrefabsContainerIdx]
 			.GetPoolableResource(partId, out startPoolSize, out maxPoolSize);
 	}
 
@@ -171,7 +168,7 @@ public class REGroundBlockFactoryCenter : FactoryCenter
 	/// <returns>The ground blocks parts count.</returns>
 	public int GetGroundBlocksPartsCnt()
 	{
-		return m_resourcesPackContainers[m_blockPartFactoryId].GetResourcesCnt();
+		return m_resourcesPackContainers[m_additionalPartPrefabsContainerIdx].GetResourcesCnt();
 	}
 
 	/// <summary>
@@ -181,8 +178,6 @@ public class REGroundBlockFactoryCenter : FactoryCenter
 	/// <param name="partId">Part identifier.</param>
 	public REAdditionalGroundBlockPart GetGroundBlockPartConfigured(int partId)
 	{
-		// m_blockPartFactoryId is used both as a factory id here and as a container index in
-		// GetGroundBlockPartPrefab.
 		int factoryIdx = m_factoryIdToIdx[m_blockPartFactoryId];
 		return (m_factoriesInfo[factoryIdx].factory as REGroundBlockAdditionalPartFactory).GetGroundBlockPartConfigured(partId);
 	}

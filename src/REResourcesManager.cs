@@ -295,7 +295,7 @@ public class REResourcesManager : Singleton<REResourcesManager>
 			SpriteResourceInfo resourceInfo = m_resourcesInfo[m_idToIdxDictionnary[spriteID]];
 			if (resourceInfo.sprite == null)
 			{
-				if (resourceInfo.m_resourceRequest != null && resourceInfo.m_resourceRequest.asset != null)
+				if (resourceInfo.m_resourceRequest != null && resourceInfo.m_resourceRequest.isDone && resourceInfo.m_resourceRequest.asset != null)
 				{
 					resourceInfo.sprite = resourceInfo.m_resourceRequest.asset as Sprite;
 					return true;
@@ -317,7 +317,7 @@ public class REResourcesManager : Singleton<REResourcesManager>
 			SpriteResourceInfo resourceInfo = m_resourcesInfo[spriteIdx];
 			if (resourceInfo.sprite == null)
 			{
-				if (resourceInfo.m_resourceRequest != null && resourceInfo.m_resourceRequest.asset != null)
+				if (resourceInfo.m_resourceRequest != null && resourceInfo.m_resourceRequest.isDone && resourceInfo.m_resourceRequest.asset != null)
 				{
 					resourceInfo.sprite = resourceInfo.m_resourceRequest.asset as Sprite;
 					return true;
@@ -664,7 +664,10 @@ public class REResourcesManager : Singleton<REResourcesManager>
 	public virtual void OnSceneLoading(int levelID)
 	{
 		m_audioClipsResources.TryPreloadResources(levelID);		
-		m_obstacleFactoryCenter.GetPrefabPackContainer().TryPreloadResources(levelID);
+		if (m_obstacleFactoryCenter != null)
+		{
+			m_obstacleFactoryCenter.GetPrefabPackContainer().TryPreloadResources(levelID);
+		}
 	}
 
 	public void PreloadAllLevelAndDecoBlocksInfo()
