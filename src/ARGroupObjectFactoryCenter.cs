@@ -68,9 +68,9 @@ public class ARGroupObjectFactoryCenter : FactoryCenter
             {
                 for(int j = meshConfig.m_materialIDs.Length - 1; j > -1; j--)
                 {
-                    // This offsets every material id, including multiples of 100, unlike
-                    // ChangeConfig in the factory.
-                    materialsResources.LoadResourceAsync<Material>(meshConfig.m_materialIDs[j] + variant * ARGroupObjectFactory.C_MATERIAL_OFFSET_PER_VARIANT);
+                    // As in ChangeConfig in the factory, multiples of 100 are shared by all
+                    // variants and not offset.
+                    materialsResources.LoadResourceAsync<Material>(meshConfig.m_materialIDs[j] + (meshConfig.m_materialIDs[j] % 100 != 0 ? variant * ARGroupObjectFactory.C_MATERIAL_OFFSET_PER_VARIANT : 0));
                 }
             }
         }
@@ -118,7 +118,7 @@ public class ARGroupObjectFactoryCenter : FactoryCenter
             {
                 for (int j = meshConfig.m_materialIDs.Length - 1; j > -1; j--)
                 {
-                    materialsResources.LoadResource<Material>(meshConfig.m_materialIDs[j] + variant * ARGroupObjectFactory.C_MATERIAL_OFFSET_PER_VARIANT);
+                    materialsResources.LoadResource<Material>(meshConfig.m_materialIDs[j] + (meshConfig.m_materialIDs[j] % 100 != 0 ? variant * ARGroupObjectFactory.C_MATERIAL_OFFSET_PER_VARIANT : 0));
                 }
             }
         }

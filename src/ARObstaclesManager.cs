@@ -106,6 +106,9 @@ public class ARObstaclesManager : REObstaclesManager
             return false;
         }
 
+        // A fallback pool may have given another type than the one chosen.
+        obstacleChoice = obstacle.m_obstacleID;
+
         Singleton<REResourcesManager>.Instance.m_obstacleFactoryCenter.ChangeObstacleConfig(obstacle, obstacle.m_obstacleID, obstacleToSpawn.landscapeID);
 
         obstacle.Init(obstacleToSpawn.worldPosition, obstacleToSpawn.groundNormal, obstacleToSpawn.isInverted, obstacleToSpawn.parent);

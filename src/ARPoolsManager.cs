@@ -205,6 +205,12 @@ public class ARPoolsManager : REPoolsManager
         }
 
         m_batPool = null;
+
+        if (m_jumperPool != null)
+        {
+            m_jumperPool.Destroy();
+            m_jumperPool = null;
+        }
     }
 
     #endregion Callbacks

@@ -199,9 +199,8 @@ public class REGroundBlockFactory : IResourceFactory
 			REAdditionalGroundBlockPart partInstance = factoryCenter.GetGroundBlockPartConfigured(partInfo.m_additionalPartId);
 			if(partInstance == null)
 			{
-				// The first part that cannot be fetched ends the loop, so parts with lower indices
-				// are skipped too.
-				break;
+				// A part that cannot be fetched is skipped; the others are still added.
+				continue;
 			}
 
 			Transform partTransform = partInstance.transform;
