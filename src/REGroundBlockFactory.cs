@@ -199,9 +199,8 @@ public class REGroundBlockFactory : IResourceFactory
 			REAdditionalGroundBlockPart partInstance = factoryCenter.GetGroundBlockPartConfigured(partInfo.m_additionalPartId);
 			if(partInstance == null)
 			{
-				// The first part that cannot be fetched ends the loop, so parts with lower indices
-				// are skipped too.
-				break;
+				// A part that cannot be fetched is skipped; the others are still added.
+				continue;
 			}
 
 			Transform partTransform = partInstance.transform;
@@ -285,7 +284,7 @@ public class REGroundBlockFactory : IResourceFactory
 		}
 
 		// Load ground block parts resources
-		int partsCnt = config.m_additionalPartsInfo.Length;
+		int partsCnt = config.m_additionalPartsInfo == null ? 0 : config.m_additionalPartsInfo.Length;
 		for(int i = partsCnt - 1; i > -1; i--)
 		{
 			factoryCenter.PreloadGroundBlockPartResources(config.m_additionalPartsInfo[i].m_additionalPartId, landscapeInfo);
@@ -332,7 +331,7 @@ public class REGroundBlockFactory : IResourceFactory
 		}
 
 		// Load ground block parts resources
-		int partsCnt = config.m_additionalPartsInfo.Length;
+		int partsCnt = config.m_additionalPartsInfo == null ? 0 : config.m_additionalPartsInfo.Length;
 		for(int i = partsCnt - 1; i > -1; i--)
 		{
 			factoryCenter.LoadGroundBlockPartResources(config.m_additionalPartsInfo[i].m_additionalPartId, landscapeInfo);
