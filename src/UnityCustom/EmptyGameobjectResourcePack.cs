@@ -12,7 +12,7 @@ namespace UnityCustom {
 
         public override void LoadResource(int resourceID) {
             int idx = m_idToIdxDictionnary[resourceID];
-            LoadComponentResource<T>(idx);
+            LoadComponentResourceByIdx<T>(idx);
         }
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace UnityCustom {
 
         public override void LoadResourceAsync(int resourceID) {
             int idx = m_idToIdxDictionnary[resourceID];
-            LoadComponentResourceAsync<T>(idx);
+            LoadComponentResourceAsyncByIdx<T>(idx);
         }
     }
 }
