@@ -224,8 +224,8 @@ namespace UnityCustom.Social
             {
                 // When the plugin reports completion but IsAuthenticated is still false, the
                 // result is re-polled for up to m_loginCompletedRetryDelay seconds before the
-                // callback sees it. With the defaults, 10 seconds of real time pass with checks in
-                // the first 0.2 seconds.
+                // callback sees it. With the defaults, it is checked every 0.2 seconds for up to 10
+                // seconds of real time.
                 Singleton<SocialNetworksManager>.Instance.StartCoroutine(OnLoginCompletedConfirmed());
             }
             else
@@ -256,11 +256,9 @@ namespace UnityCustom.Social
 
             while (Time.unscaledTime - startTime < m_loginCompletedRetryDelay)
             {
-                // Once the interval has passed, this condition stays false because lastTryTime
-                // only moves inside it. After that the loop just yields until
-                // m_loginCompletedRetryDelay runs out. Authentication is then read once more after
-                // the loop.
-                if (Time.unscaledTime - lastTryTime < m_loginCompletedRetryInterval)
+                // Authentication is checked each time the interval has passed, and read once more
+                // after the loop.
+                if (Time.unscaledTime - lastTryTime >= m_loginCompletedRetryInterval)
                 {
                     if (PlayGamesPlatform.Instance.IsAuthenticated())
                     {
@@ -291,15 +289,19 @@ namespace UnityCustom.Social
                 m_onLoginCompleted = null;
             }
             
-            // On failure every queued request is discarded rather than retried, so callers waiting
-            // on queued work get no callback from here.
+            // On failure every queued request is discarded rather than retried; of the callers
+            // waiting on queued work, only the cloud save operation's is answered, and cleared.
             if (success)
             {
                 TryLaunchPendingTask();
             }
-            else if (m_tasksQueue != null)
+            else
             {
-                m_tasksQueue.Clear();
+                if (m_tasksQueue != null)
+                {
+                    m_tasksQueue.Clear();
+                }
+                OnCloudSaveFailure();
             }
         }
 
@@ -914,10 +916,9 @@ namespace UnityCustom.Social
             }
             if (m_lastCloudSaveOperation == null)
             {
-                // The operation is created as WRITING, so when an open is needed OnSavedGameOpened
-                // treats it as a write. In that case it queues WRITE_SAVED_GAME, or
-                // READ_SAVED_GAME if the local save is out of date.
-                m_lastCloudSaveOperation = new GoogleCloudSaveOperationsParams(saveName, SaveOperationType.WRITING, onConflictDelegate, onGameReadDelegate);
+                // The operation is created as READING, so when an open is needed OnSavedGameOpened
+                // only records the metadata and the queued READ_SAVED_GAME runs next.
+                m_lastCloudSaveOperation = new GoogleCloudSaveOperationsParams(saveName, SaveOperationType.READING, onConflictDelegate, onGameReadDelegate);
             }
 
             if (!PlayGamesPlatform.Instance.IsAuthenticated())
