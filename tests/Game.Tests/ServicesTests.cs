@@ -69,6 +69,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EvenlySpreadVideosGoToEachPluginFlaggedForVideoInTurn()
+		{
+			Load("Ads");
+			AdsManager.Instance.Init();
+
+			Assert.True(AdsManager.Instance.TryDisplayVideoAd(result => {}));
+			Assert.True(AdsManager.Instance.TryDisplayVideoAd(result => {}));
+
+			AdsPluginSettings[] plugins = Field<AdsPluginSettings[]>(typeof(AdsManager), "m_adPluginsSettings", AdsManager.Instance);
+			Assert.Equal(1, plugins[0].VideoAdsShownCnt);
+			Assert.Equal(1, plugins[1].VideoAdsShownCnt);
+		}
+
+		[Fact]
+		public void FetchFailingAfterAWatchedVideoGivesTheGameNoSecondResult()
+		{
+			Load("Ad");
+			AdsManager.Instance.Init();
+			List<AdShowResult> results = new List<AdShowResult>();
+			Assert.True(AdsManager.Instance.TryDisplayVideoAd(results.Add));
+
+			// The next video's fetch fails, as when the SDK cannot be reached.
+			FieldInfo started = typeof(HeyzapAds).GetField("s_isStarted", BindingFlags.Static | BindingFlags.NonPublic);
+			started.SetValue(null, false);
+			AdsManager.Instance.IsVideoAdAvailable(true);
+			started.SetValue(null, true);
+
+			Assert.Equal(new[] { AdShowResult.FINISHED }, results);
+		}
+
+		[Fact]
 		public void CloudReadOfTheSaveThisPhoneWroteReturnsItsData()
 		{
 			Load("Social");

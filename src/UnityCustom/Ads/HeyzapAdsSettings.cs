@@ -100,6 +100,7 @@ namespace UnityCustom.Ads
 					if( m_lastVideoWasSuccess == true )
 					{
 						m_lastVideoFinishedDelegate( AdShowResult.FINISHED );
+						m_lastVideoFinishedDelegate = null;
 					}
 					else 
 					{
@@ -113,12 +114,12 @@ namespace UnityCustom.Ads
 			if (adState.Equals("failed")) 
 			{
 				// Failures are reported immediately, without waiting for hide.
-				if( m_lastVideoFinishedDelegate != null ) m_lastVideoFinishedDelegate( AdShowResult.FAILED );
+				if( m_lastVideoFinishedDelegate != null ) { m_lastVideoFinishedDelegate( AdShowResult.FAILED ); m_lastVideoFinishedDelegate = null; }
 			}
 			if (adState.Equals("available")) {
 			}
 			if (adState.Equals("fetch_failed")) {
-				if( m_lastVideoFinishedDelegate != null ) m_lastVideoFinishedDelegate( AdShowResult.FAILED );
+				if( m_lastVideoFinishedDelegate != null ) { m_lastVideoFinishedDelegate( AdShowResult.FAILED ); m_lastVideoFinishedDelegate = null; }
 			} 
 			if (adState.Equals("incentivized_result_complete") && m_lastVideoFinishedDelegate != null)
 			{
@@ -126,6 +127,7 @@ namespace UnityCustom.Ads
 				if( m_lastVideoWasHidden == true )
 				{
 					m_lastVideoFinishedDelegate( AdShowResult.FINISHED );
+					m_lastVideoFinishedDelegate = null;
 				}
 				else 
 				{
@@ -135,7 +137,7 @@ namespace UnityCustom.Ads
 			}
 			if (adState.Equals("incentivized_result_incomplete"))
 			{
-				if( m_lastVideoFinishedDelegate != null ) m_lastVideoFinishedDelegate( AdShowResult.SKIPPED );
+				if( m_lastVideoFinishedDelegate != null ) { m_lastVideoFinishedDelegate( AdShowResult.SKIPPED ); m_lastVideoFinishedDelegate = null; }
 			}
 		}
 		
@@ -181,6 +183,7 @@ namespace UnityCustom.Ads
 				m_lastVideoFinishedDelegate = videoEndDelegate;
 						
 				HZIncentivizedAd.show("default");
+				OnVideoAdShown();
 				
 				return true;
 			} 
