@@ -119,5 +119,29 @@ namespace Game.Tests
 			Assert.True(read);
 			Assert.Equal(new byte[] { 4, 2 }, readData);
 		}
+
+		[Fact]
+		public void LanguageChangedWhileNoTextIsShownGivesTheNewLanguagesTexts()
+		{
+			Load("Texts");
+			Assert.Equal("Play", LocalizationManager.Instance.GetString(1));
+
+			(REPlayerSettingsManager.Instance as ARPlayerSettingsManager).SetLanguage(SystemLanguage.French);
+			LocalizationManager.Instance.ChangeLanguage();
+
+			Assert.Equal("Jouer", LocalizationManager.Instance.GetString(1));
+		}
+
+		[Fact]
+		public void HiddenLabelGivenATextToForceDisplayIsShown()
+		{
+			LocalizedUIText label = Load("Label").GetComponent<LocalizedUIText>();
+
+			label.RefreshText("42 s", true);
+
+			Text text = label.GetComponent<Text>();
+			Assert.True(text.enabled);
+			Assert.Equal("42 s", text.text);
+		}
 	}
 }

@@ -131,9 +131,9 @@ namespace UnityCustom.Localization
 
         public void ChangeLanguage()
         {
+            LoadTextContainer(REPlayerSettingsManager.Instance.GetLanguage());
             if (OnLanguageChanged != null)
             {
-                LoadTextContainer(REPlayerSettingsManager.Instance.GetLanguage());
                 OnLanguageChanged(m_loadedTextsContainer, GetCurrentFont());
             }
         }
@@ -202,7 +202,7 @@ namespace UnityCustom.Localization
             {
                 stringBuilder.Append(tmpHour).Append(" ").Append(GetString(m_dateFormatingIds.m_hoursText));
             }
-            if (tmpSec > 0 || tmpMin > 0)
+            if ((tmpSec > 0 && tmpHour > 0) || tmpMin > 0)
             {
                 stringBuilder.Append(" ");
                 if (tmpMin < 10 && tmpHour > 0)
