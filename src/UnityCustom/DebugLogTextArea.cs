@@ -44,8 +44,8 @@ namespace UnityCustom
 			{
 				if( s_instance == null )
 				{
-					// FindObjectOfType skips inactive objects, so this returns null once Awake has
-					// deactivated the object.
+					// FindObjectOfType skips inactive objects, so this returns null while the
+					// object is inactive.
 					s_instance = (DebugLogTextArea) FindObjectOfType( typeof( DebugLogTextArea ) );
 				}
 				
@@ -55,8 +55,9 @@ namespace UnityCustom
 
 		private void Awake()
 		{
-			// Starts inactive whatever m_displayAtStart says.
-			gameObject.SetActive( false );
+			// Stays active, so Instance finds it; m_displayAtStart picks whether it starts shown.
+			if( m_displayAtStart ) { Display(); }
+			else { Hide(); }
 		}
 
 		private void Display()

@@ -143,5 +143,19 @@ namespace Game.Tests
 			Assert.True(text.enabled);
 			Assert.Equal("42 s", text.text);
 		}
+
+		[Fact]
+		public void DebugTextAreaHiddenAtStartIsFoundAndTheToggleShowsIt()
+		{
+			Load("Debug");
+			DebugLogTextArea area = DebugLogTextArea.Instance;
+			Assert.NotNull(area);
+			CanvasGroup group = area.GetComponent<CanvasGroup>();
+			Assert.Equal(0f, group.alpha);
+
+			area.ToggleDisplay();
+
+			Assert.Equal(1f, group.alpha);
+		}
 	}
 }
