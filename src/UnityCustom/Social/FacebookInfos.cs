@@ -81,6 +81,7 @@ namespace UnityCustom.Social
 				break;
 			case (int)FacebookPendingOperation.LOGOUT:
 				Logout();
+				TryLaunchPendingTask();
 				break;
 			}
 		}
@@ -197,11 +198,16 @@ namespace UnityCustom.Social
 			else
 			{
 				// Login failed or was cancelled, so pending tasks that need a session are
-				// discarded.
+				// discarded, and the feeds waiting on them are answered.
 				if(m_tasksQueue != null)
 				{
 					m_tasksQueue.Clear();
 				}
+				if(m_onFeedCompleted != null)
+				{
+					m_onFeedCompleted(false);
+				}
+				m_onFeedCompleted = null;
 			}
 		}
 		#endregion
