@@ -166,11 +166,9 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 		}
 
 
-		// The count only grows here; families already checked add nothing, so a lower total must
-		// not replace the cached one.
-		if(m_lastValidatedMissionsCnt < 0 || cnt > m_lastValidatedMissionsCnt) {
-			m_lastValidatedMissionsCnt = cnt;
-		}
+		// Families already checked are in the cached count (-1 when none is), so only the ones
+		// read here are added to it.
+		m_lastValidatedMissionsCnt = Mathf.Max(m_lastValidatedMissionsCnt, 0) + cnt;
 	}
 
 
@@ -207,6 +205,8 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 
 			m_achievementsFamiliesContainer.m_achievementItemsFamilies[familyIdx].m_lastLevelValidated = familyValidationStatus;
 			m_achievementsFamiliesContainer.m_achievementItemsFamilies[familyIdx].m_wasValidationChecked = true;
+			// Counted here, since the other checks skip a family already read.
+			m_lastValidatedMissionsCnt = Mathf.Max(m_lastValidatedMissionsCnt, 0) + familyValidationStatus + 1;
 
 			return familyValidationStatus;
 		}
@@ -250,8 +250,11 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 		for (int i = achievementItemsFamilies.Length-1; i > -1 ; i--) {
 			REAchievementsFamiliesContainer.AchievementItemFamily family = achievementItemsFamilies[i];
 
-			// Don't run if no stat is linked.
-			if(family.m_statsLinkedId < 0) continue;
+			// Don't run if no stat is linked, but still count its validated missions.
+			if(family.m_statsLinkedId < 0) {
+				m_lastValidatedMissionsCnt += family.m_lastLevelValidated + 1;
+				continue;
+			}
 
 			// Get achievement data.
 			int familyValidationStatus = family.m_lastLevelValidated;
@@ -286,6 +289,9 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 				
 				// Display achievement popups.
 				for (int j = familyValidationStatus; j < newFamilyValidationStatus; j ++) {
+					// Only items whose threshold was met, as items are not assumed sorted.
+					if(statValue < family.itemsInFamily[j+1].ValidationValue) continue;
+
 					RequestPopupDisplay(family, j+1);
 
 					// Send GPS achievement unlock signal.
@@ -517,8 +523,11 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 			if(int.TryParse(saves[i+1], out validationStatus)) {
 				PlayerPrefs.SetInt(saves[i], validationStatus);
 
-				achievementItemsFamilies[familyIdx].m_lastLevelValidated = validationStatus;
-				achievementItemsFamilies[familyIdx].m_wasValidationChecked = true;
+				// A pair past the current families (one since removed) is only stored.
+				if(familyIdx < achievementItemsFamilies.Length) {
+					achievementItemsFamilies[familyIdx].m_lastLevelValidated = validationStatus;
+					achievementItemsFamilies[familyIdx].m_wasValidationChecked = true;
+				}
 			}
 
 			familyIdx ++;

@@ -171,8 +171,8 @@ public class REShopManager : Singleton<REShopManager>
     }
 
     /// <summary>
-    /// Unlike CheckPurchaseStatus, this lazy path ignores IsUnlockedAtStart and returns only the
-    /// stored value.
+    /// A family not checked yet is checked here as CheckPurchaseStatus does, unlocked-at-start
+    /// items included.
     /// </summary>
     int GetItemFamilyPurchaseStatus(REShopFamiliesContainer.ShopItemFamily family)
     {
@@ -182,11 +182,9 @@ public class REShopManager : Singleton<REShopManager>
             return family.m_lastLevelPurchased;
         }
 
-        int levelIdx = PlayerPrefs.GetInt(family.saveKey, NO_PURCHASE);
-        family.m_lastLevelPurchased = levelIdx;
-        family.m_wasPurchasedCheck = true;
+        CheckPurchaseStatus(family);
 
-        return levelIdx;
+        return family.m_lastLevelPurchased;
     }
 
     public bool WasItemFamilyPurchased(int familyId)
@@ -395,8 +393,14 @@ public class REShopManager : Singleton<REShopManager>
             if (int.TryParse(saves[i + 1], out value ))
             {
                 PlayerPrefs.SetInt(saves[i], value);
-                m_shopFamiliesContainer.m_shopItemFamilies[familyCnt].m_lastLevelPurchased = value;
-                m_shopFamiliesContainer.m_shopItemFamilies[familyCnt].m_wasPurchasedCheck = true;
+                // A pair past the current families (one since removed) is only stored.
+                if (familyCnt < m_shopFamiliesContainer.m_shopItemFamilies.Length)
+                {
+                    m_shopFamiliesContainer.m_shopItemFamilies[familyCnt].m_lastLevelPurchased = value;
+                    // Left unchecked, so its next read checks the stored value with the
+                    // unlocked-at-start items.
+                    m_shopFamiliesContainer.m_shopItemFamilies[familyCnt].m_wasPurchasedCheck = false;
+                }
             }
             familyCnt++;
         }

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Menus and progress: walkthrough, stats panel, shop ownership, missions count and popups, scene and list helpers.
+	/// </summary>
+	public class MenuProgressTests : HostTest
+	{
+		/// <summary>
+		/// Shop families of 1 and 3 items whose first ones are unlocked at start, and missions with no items.
+		/// </summary>
+		private const string WorldJson = @"{
+  ""components"": [
+    { ""type"": ""REPlayerPowersManager"", ""m_playerPowers"": [] },
+    { ""type"": ""REShopManager"", ""m_shopFamiliesContainer"": ""#shop"" },
+    { ""type"": ""REAchievementsManager"", ""m_achievementsFamiliesContainer"": ""#missions"" }
+  ],
+  ""subAssets"": [
+    { ""type"": ""REShopFamiliesContainer"", ""id"": ""shop"", ""m_shopItemFamilies"": [
+      { ""familyId"": 1, ""itemFamilyCategory"": ""WORLD"", ""itemsInFamily"": [""#world""], ""saveKey"": ""ShopWorlds"" },
+      { ""familyId"": 2, ""itemFamilyCategory"": ""SKINS"", ""itemsInFamily"": [""#skin1"", ""#skin2"", ""#skin3""], ""saveKey"": ""ShopSkins"" } ] },
+    { ""type"": ""REShopItem"", ""id"": ""world"", ""m_isUnlockedAtStart"": true },
+    { ""type"": ""REShopItem"", ""id"": ""skin1"", ""m_isUnlockedAtStart"": true },
+    { ""type"": ""REShopItem"", ""id"": ""skin2"", ""m_isUnlockedAtStart"": true },
+    { ""type"": ""REShopItem"", ""id"": ""skin3"", ""m_price"": 100 },
+    { ""type"": ""REAchievementsFamiliesContainer"", ""id"": ""missions"", ""m_achievementItemsFamilies"": [
+      { ""familyId"": 1, ""m_statsLinkedId"": -1, ""itemsInFamily"": [], ""saveKey"": ""MissionsA"" },
+      { ""familyId"": 2, ""m_statsLinkedId"": -1, ""itemsInFamily"": [], ""saveKey"": ""MissionsB"" },
+      { ""familyId"": 3, ""m_statsLinkedId"": -1, ""itemsInFamily"": [], ""saveKey"": ""MissionsC"" } ] }
+  ]
+}";
+
+		/// <summary>
+		/// Creates the world; the shop and missions start checking their families one a frame.
+		/// </summary>
+		private void NewWorld()
+		{
+			File.WriteAllText(Path.Combine(m_root, "World.json"), WorldJson);
+			EngineHost.ResourcesRoot = m_root;
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("World"));
+		}
+
+		/// <summary>
+		/// Missions A, B and C with 2, 1 and 3 missions done.
+		/// </summary>
+		private static void SixMissionsDone()
+		{
+			PlayerPrefs.SetInt("MissionsA", 1);
+			PlayerPrefs.SetInt("MissionsB", 0);
+			PlayerPrefs.SetInt("MissionsC", 2);
+		}
+
+		[Fact]
+		public void ShopFamilyAskedBeforeItsStartupCheckOwnsItsItemsUnlockedAtStart()
+		{
+			NewWorld();
+
+			Assert.Equal(1, REShopManager.Instance.GetItemFamilyPurchaseStatusById(2));
+		}
+
+		[Fact]
+		public void SaveImportedWithNothingBoughtKeepsTheItemsUnlockedAtStart()
+		{
+			NewWorld();
+			EngineHost.Wait(0.1f);
+
+			REShopManager.Instance.WriteSaves(new[] { "<!Shop>", "ShopWorlds", "-1", "ShopSkins", "-1", "</Shop>" });
+			Assert.Equal(0, REShopManager.Instance.GetItemFamilyPurchaseStatusById(1));
+			Assert.Equal(1, REShopManager.Instance.GetItemFamilyPurchaseStatusById(2));
+		}
+
+		[Fact]
+		public void MissionsCheckedAtOnceDuringTheirStartupCheckCountThemAll()
+		{
+			SixMissionsDone();
+			NewWorld();
+
+			REAchievementsManager.Instance.CheckAchievementValidationStatus();
+			Assert.Equal(6, REAchievementsManager.Instance.GetCompletedAchievementsCnt());
+		}
+
+		[Fact]
+		public void MissionFamilyReadBeforeTheStartupCheckReachesItIsCounted()
+		{
+			SixMissionsDone();
+			NewWorld();
+
+			Assert.Equal(2, REAchievementsManager.Instance.GetItemFamilyValidationStatus(2));
+			EngineHost.Wait(0.1f);
+			Assert.Equal(6, REAchievementsManager.Instance.GetCompletedAchievementsCnt());
+		}
+
+		[Fact]
+		public void UnsortedMissionFamilyUnlocksOnlyTheMissionWhoseThresholdIsMet()
+		{
+			StartToHome();
+			// 200 fruits first, then 50
+			Array.Reverse(REAchievementsManager.Instance.AchievementItemsFamilies[0].itemsInFamily);
+			REStatsManager.Instance.SetStatsNewValue(6, 100);
+
+			string validated = Capture(REAchievementsManager.Instance.TryValidateMissions);
+			Assert.Contains("[GPGS] Achievement CgkIfruit1 unlocked", validated);
+			Assert.DoesNotContain("CgkIfruit2", validated);
+		}
+
+		/// <summary>
+		/// What the action printed.
+		/// </summary>
+		private static string Capture(Action action)
+		{
+			StringWriter output = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			return output.ToString();
+		}
+	}
+}
