@@ -30,6 +30,8 @@ public class ARShopMenuItem : ARUnlockableMenuItem
 		// instead.
 		transform.SetParent(null, false);
 		gameObject.SetActive(false);
+		// The store price belongs to the item shown, not to the pooled entry.
+		m_inAppItemPriceString = string.Empty;
 	}
 	
 	public void InitShopItem(Sprite buttonSprite, Sprite mainIconSprite, REShopItem shopItem, bool wasBought, int buyButtonSubtextID, int levelStringID, int powerLevel, REShopManager.ShopItemFamilyCategory category)

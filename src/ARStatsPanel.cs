@@ -157,7 +157,12 @@ public class ARStatsPanel : ARBaseMenuPanel
 		// Call categories to finish setup
 		for (int i = m_categories.Length - 1; i > -1; --i)
 		{
-			m_statsCategoriesById[m_categories[i].m_id].OnItemsCreationEnd();
+			// A category with no displayed stat has no container.
+			ARStatsMenuCategory category;
+			if (m_statsCategoriesById.TryGetValue(m_categories[i].m_id, out category))
+			{
+				category.OnItemsCreationEnd();
+			}
 		}
 
 		StartCoroutine(RebuildCanvas());

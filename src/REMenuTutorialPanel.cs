@@ -68,7 +68,7 @@ public class REMenuTutorialPanel : REPanel
         m_currentActionIdx = 0;
         m_currentPageTextIdx = 0;
 
-        RefreshTexts();
+        PrepareCurrentPage();
 
         if(m_loadedTutorialContent.m_animatorController != null)
         {
@@ -78,7 +78,12 @@ public class REMenuTutorialPanel : REPanel
         }
 
         m_dontShowNextTutorialToggle.isOn = false;
-        m_isWaitingClickOnSelectable = false;
+        // A first action waiting for a click on its only page is armed at once.
+        m_isWaitingClickOnSelectable = m_loadedTutorialContent.m_sequenceActions[0].m_waitForClickToCompleteAction && m_loadedTutorialContent.m_sequenceActions[0].m_textIds.Length == 1;
+        if(m_isWaitingClickOnSelectable)
+        {
+            SetSelectableFilter();
+        }
 
         Display((int)DisplayTypes.CenterScaleIn);
     }
@@ -206,6 +211,13 @@ public class REMenuTutorialPanel : REPanel
             ++m_currentActionIdx;
             m_currentPageTextIdx = 0;
             PrepareCurrentPage();
+
+            // A following action waiting for a click on its only page is armed at once.
+            if(m_loadedTutorialContent.m_sequenceActions[m_currentActionIdx].m_waitForClickToCompleteAction && m_loadedTutorialContent.m_sequenceActions[m_currentActionIdx].m_textIds.Length == 1)
+            {
+                SetSelectableFilter();
+                m_isWaitingClickOnSelectable = true;
+            }
         }
         else
         {
@@ -271,12 +283,13 @@ public class REMenuTutorialPanel : REPanel
         // turning the page.
         if(m_isWaitingClickOnSelectable)
         {
+            // Cleared before the click is forwarded, so a next action that click arms stays armed.
+            m_isWaitingClickOnSelectable = false;
             Selectable selectable = m_raycastFilter.GetSelectable();
             if (selectable != null)
             {
                 ExecuteEvents.Execute(selectable.gameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
             }
-            m_isWaitingClickOnSelectable = false;
             return;
         }
 

@@ -109,6 +109,60 @@ namespace Game.Tests
 			Assert.DoesNotContain("CgkIfruit2", validated);
 		}
 
+		[Fact]
+		public void ShopEntryResetThenShowingAnotherInAppItemShowsThatItemsPrice()
+		{
+			StartToHome();
+			Run("click ShopButton");
+			ARShopMenuItem entry = GameObject.Find("CoinsRow").GetComponent<ARShopMenuItem>();
+			Text price = GameObject.Find("CoinsPrice").GetComponent<Text>();
+			entry.SetInAppItemPrice("0,99 EUR");
+			entry.ResetObject();
+
+			REShopItem other = UnityEngine.Object.Instantiate(entry.ShopItem);
+			typeof(REShopItem).GetField("m_price", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(other, 1.99f);
+			entry.InitShopItem(null, null, other, false, (int)ARTextsIDs.BUY, (int)ARTextsIDs.POWER_LEVEL, 0, REShopManager.ShopItemFamilyCategory.MONEY_PACK);
+			Assert.Equal("1.99", price.text);
+		}
+
+		[Fact]
+		public void WalkthroughOfClicksOnOnePageActionsGoesOnWithNext()
+		{
+			StartToHome();
+			REMenuTutorialContent content = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Menu/Walkthrough/Content")).GetComponent<REMenuTutorialContent>();
+			// Open the shop twice, then the welcome pages
+			REMenuTutorialContent.SequenceAction openShop = content.m_sequenceActions[1];
+			content.m_sequenceActions = new[] { openShop, openShop, content.m_sequenceActions[0] };
+			REMenuManager.Instance.DisplayMenuTutorialPanel(null, content, null);
+
+			string first = Run("show");
+			Assert.Contains("Canvas/MenuTutorial/TutorialStep: 1/3", first);
+			Assert.Contains("Canvas/MenuTutorial/NextButton/NextLabel: OK", first);
+			string second = Run("click NextButton", "show");
+			Assert.Contains("Canvas/MenuTutorial/TutorialStep: 2/3", second);
+			Assert.Contains("Shop/ShopTitle: Shop", second);
+			Assert.Contains("Canvas/MenuTutorial/TutorialStep: 3/3", Run("click NextButton", "show"));
+		}
+
+		[Fact]
+		public void StatsPanelWithACategoryLeftWithoutStatsShowsTheOthersAndTicksThePlayTime()
+		{
+			StartToHome();
+			FieldInfo displayed = typeof(REStatsItem).GetField("m_isDisplayed", BindingFlags.Instance | BindingFlags.NonPublic);
+			foreach (REStatsItem item in (REStatsManager.Instance as ARStatsManager).StatsItems)
+			{
+				// The missions category
+				if (item.m_subCategoryId == 1)
+				{
+					displayed.SetValue(item, false);
+				}
+			}
+
+			string stats = Run("click StatsButton", "show");
+			Assert.Contains("Time played", stats);
+			Assert.Contains("StatValue:  7 s", Run("wait 2", "show"));
+		}
+
 		/// <summary>
 		/// What the action printed.
 		/// </summary>
