@@ -189,9 +189,9 @@ public static class Utils {
 		float contentWidth = scrollRect.content.rect.width;
 		float scrollableWidth = contentWidth-visibleWidth;
 		
-		// Content narrower than the viewport has nothing to scroll, so it stays pinned at the
+		// Content no wider than the viewport has nothing to scroll, so it stays pinned at the
 		// start.
-		if (scrollableWidth < 0) {
+		if (scrollableWidth <= 0) {
 			scrollRect.horizontalNormalizedPosition = 0.0f;
 			return;
 		}
@@ -201,7 +201,7 @@ public static class Utils {
 		float itemCenterX = ((float)childrenIdx+0.5f)*childrenSize;
         
         // Clamping keeps the result inside 0..1 when the item sits near either end of the content.
-        float newXPos = (2f * itemCenterX - scrollableWidth) / visibleWidth;
+        float newXPos = (itemCenterX - 0.5f * visibleWidth) / scrollableWidth;
         scrollRect.horizontalNormalizedPosition = Mathf.Clamp01(newXPos);
     }    
     

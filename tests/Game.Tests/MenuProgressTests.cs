@@ -163,6 +163,33 @@ namespace Game.Tests
 			Assert.Contains("StatValue:  7 s", Run("wait 2", "show"));
 		}
 
+		[Fact]
+		public void ClickOnTheLastSceneLoadsNoFurtherScene()
+		{
+			File.WriteAllText(Path.Combine(m_root, "Last.json"), "{ \"children\": [ { \"name\": \"Clicker\", \"components\": [ { \"type\": \"NextSceneOnClick\" } ] } ] }");
+			EngineHost.ResourcesRoot = m_root;
+			EngineHost.SetScenes("Last");
+			Application.LoadLevel(0);
+			EngineHost.Frame();
+
+			EngineHost.Tap();
+			EngineHost.Wait(0.1f);
+			Assert.NotNull(GameObject.Find("Clicker"));
+		}
+
+		[Fact]
+		public void CenteringAMiddleItemScrollsTheListHalfway()
+		{
+			File.WriteAllText(Path.Combine(m_root, "List.json"), "{ \"transform\": { \"type\": \"RectTransform\", \"sizeDelta\": [100, 50] }, \"components\": [ { \"type\": \"ScrollRect\", \"m_content\": \"#Content:RectTransform\" } ], "
+				+ "\"children\": [ { \"name\": \"Content\", \"id\": \"Content\", \"transform\": { \"type\": \"RectTransform\", \"sizeDelta\": [500, 50] } } ] }");
+			EngineHost.ResourcesRoot = m_root;
+			ScrollRect list = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("List")).GetComponent<ScrollRect>();
+
+			// Five items of 100: the third one's centre, 250, is half the list's scroll
+			Utils.CenterScrollrectOnItemHorizontal(list, null, 2, 100f);
+			Assert.Equal(0.5f, list.horizontalNormalizedPosition, 3);
+		}
+
 		/// <summary>
 		/// What the action printed.
 		/// </summary>

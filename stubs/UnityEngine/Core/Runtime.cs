@@ -108,6 +108,8 @@ namespace UnityEngine
 		internal static int s_loadedLevel;
 
 		public static int loadedLevel { get { return s_loadedLevel; } }
+		/// <summary>Number of scenes the host maps to build indices.</summary>
+		public static int levelCount { get { return Engine.s_scenes.Length; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
