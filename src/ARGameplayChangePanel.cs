@@ -61,6 +61,7 @@ public class ARGameplayChangePanel : REPanel
 
 			if (panel == null)
 			{
+				m_currentContentIdx = -1;
 				return false;
 			}
 		}
@@ -90,7 +91,7 @@ public class ARGameplayChangePanel : REPanel
 	{
 		if (m_currentContentIdx > -1 && m_loadedContents != null)
 		{
-			// Assumes the current slot was loaded; if Display returned false here it is null.
+			// The current slot was loaded: a Display that found no content reset the index.
 			m_loadedContents[m_currentContentIdx].Hide();
 		}
 	}

@@ -154,11 +154,11 @@ public class ARSocialNetworkManager : SocialNetworksManager
         {
             if (MustSaveOnGoogle && Singleton<REPlayerSettingsManager>.Instance.UseGoogle() && Singleton<REScenesManager>.Instance.IsMenuScene(Application.loadedLevel))
             {
-                TrySaveGameOnGoogleCloud();
+                bool isSaving = TrySaveGameOnGoogleCloud();
                 m_lastGameGoogleSaveTime = Time.time;
-                // Cleared even if the save attempt returned false, so a refused save is not
-                // retried until gameplay sets the flag again.
-                MustSaveOnGoogle = false;
+                // Cleared only when the save was attempted, so a refused save is retried at the
+                // next poll.
+                MustSaveOnGoogle = !isSaving;
             }
 
             yield return new WaitForSeconds(m_minTimeBetweenGoogleAutoSaves);
@@ -259,9 +259,9 @@ public class ARSocialNetworkManager : SocialNetworksManager
             m_onGameOpened = OnDefaultGoogleGameReadCompleted;
         }
 
-        // Local saves are only overwritten when the cloud returned data; otherwise the callback
-        // reports that nothing was written.
-        if (success && data != null)
+        // Local saves are only overwritten when the cloud returned data; otherwise (none, or an
+        // empty save) the callback reports that nothing was written.
+        if (success && data != null && data.Length > 0)
         {
             // Can't leave a key empty on PlayerPrefs
             WriteOnLocalSaves(data, saveMetadata);

@@ -27,10 +27,11 @@ public class REGameOverPanel : REPanel
 		else if(m_useOpacityAnimation)
 		{
 			StartCoroutine(AnimatePanelImage());
+			return;
 		}
 
-		// Started in every mode, so with opacity animation enabled OnGameOverScreenEnd can be
-		// called twice.
+		// The opacity animation reports the end itself; the other modes end after the display
+		// duration.
 		StartCoroutine(EnsureResultPanelDisplaying());
 	}
 

@@ -18,6 +18,7 @@ public class RELoadingPanel : REPanel
 	[SerializeField] private float m_startAnimDuration = 0.5f;
 
 	private OnStartAnimEndedDelegate m_onStartAnimEnded = null;
+	private Coroutine m_waitForStartAnimEndRoutine = null;
 
 	private void Awake()
 	{
@@ -45,10 +46,14 @@ public class RELoadingPanel : REPanel
 
 		if(onStartAnimEnded != null)
 		{
-			// Only the last callback given is kept; it runs after m_startAnimDuration seconds of
-			// scaled time.
+			// Only the last callback given is kept; it runs once, m_startAnimDuration seconds of
+			// scaled time after the last call.
 			m_onStartAnimEnded = onStartAnimEnded;
-			StartCoroutine(WaitForStartAnimEnd());
+			if(m_waitForStartAnimEndRoutine != null)
+			{
+				StopCoroutine(m_waitForStartAnimEndRoutine);
+			}
+			m_waitForStartAnimEndRoutine = StartCoroutine(WaitForStartAnimEnd());
 		}
 
 		Display(displayType);
