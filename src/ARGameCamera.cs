@@ -93,6 +93,9 @@ public class ARChildCameraParameters {
 
         // A view that does not override falls back to view 0, and if the camera is already on view
         // 0 there is nothing to blend.
+        if (!m_viewsPerLandscape[currentView].m_overrideDefaultView) {
+            currentView = 0;
+        }
         if (!m_viewsPerLandscape[nextView].m_overrideDefaultView) {
             if (currentView == 0) {
                 return 0;
@@ -407,9 +410,9 @@ public class ARGameCamera : REGameCamera {
             // UpdateView lerps toward TotalOffsetToTarget.
             TryComputeAdditionalOffset(m_nextViewID);
 
-            // Keeps half of the current extra offset on the view being left, so the blend starts
-            // near where the camera is now.
-            m_cameraViews[m_currentViewID].m_additionalOffset = (m_currentOffsetToTarget - m_cameraViews[m_currentViewID].m_offsetToTarget) * 0.5f;
+            // Keeps the current extra offset on the view being left, so the blend starts where the
+            // camera is now.
+            m_cameraViews[m_currentViewID].m_additionalOffset = m_currentOffsetToTarget - m_cameraViews[m_currentViewID].m_offsetToTarget;
 
             m_justChangedView = true;
             m_lastChangeViewDeltaOffset = Vector3.zero;
@@ -445,7 +448,7 @@ public class ARGameCamera : REGameCamera {
                 m_childCameras[i].OnForcedViewChange();
             }
 
-            TryComputeAdditionalOffset(m_nextViewID);
+            TryComputeAdditionalOffset(viewID);
 
             // The old target becomes the blend source, so the camera turns back from its present
             // pose.
@@ -512,9 +515,7 @@ public class ARGameCamera : REGameCamera {
         }
 
         int runningCount = 0;
-        // The loop stops one short of m_childCamerasCnt, so the last child camera is never updated
-        // here.
-        for (int i = 0; i < m_childCamerasCnt-1; ++i) {
+        for (int i = 0; i < m_childCamerasCnt; ++i) {
             runningCount += m_childCameras[i].UpdateView(m_currentViewID, m_nextViewID, elapsed, parentPosition);
         }
 
@@ -613,9 +614,7 @@ public class ARGameCamera : REGameCamera {
 
             transform.Translate(offset, Space.World);
 
-            // m_lastOffsetAdded is added on top of a total that already holds the same additional
-            // offset, so the distance counts twice in the follow offset.
-            m_currentOffsetToTarget = m_cameraViews[m_currentViewID].TotalOffsetToTarget + m_lastOffsetAdded;
+            m_currentOffsetToTarget = m_cameraViews[m_currentViewID].TotalOffsetToTarget;
 
             for (int i = 0; i < m_childCamerasCnt; ++i) {
                 if (!m_childCameras[i].freezeY) {
