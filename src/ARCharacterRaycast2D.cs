@@ -8,8 +8,8 @@ public class ARCharacterRaycast2D : RECharacterRaycast2D
 	}
 
 	/// <summary>
-	/// Casts from the character position plus the offset into a one-slot reused buffer, so only the
-	/// nearest hit is kept and no array is allocated per call.
+	/// Casts from the character position plus the offset into a reused buffer of 3 hits, as
+	/// RERaycastInfo2D sizes it, so no array is allocated per call; the nearest hit gives the distance.
 	/// </summary>
 	public RaycastHit2D[] ForceGroundRaycast()
 	{
@@ -19,7 +19,7 @@ public class ARCharacterRaycast2D : RECharacterRaycast2D
 
 		if (groundRaycastInfo.lastHits == null)
 		{
-			groundRaycastInfo.lastHits = new RaycastHit2D[1];
+			groundRaycastInfo.lastHits = new RaycastHit2D[3];
 		}
 		int hitCnt = Physics2D.RaycastNonAlloc(raycastOrigin, groundRaycastInfo.direction, groundRaycastInfo.lastHits,
 		                                       groundRaycastInfo.raycastLength, groundRaycastInfo.raycastMask.value);
@@ -51,7 +51,7 @@ public class ARCharacterRaycast2D : RECharacterRaycast2D
 
 			if (groundRaycastInfo.lastHits == null)
 			{
-				groundRaycastInfo.lastHits = new RaycastHit2D[1];
+				groundRaycastInfo.lastHits = new RaycastHit2D[3];
 			}
 			int hitCnt = Physics2D.RaycastNonAlloc(raycastOrigin, groundRaycastInfo.direction, groundRaycastInfo.lastHits,
 			                                       groundRaycastInfo.raycastLength, groundRaycastInfo.raycastMask.value);

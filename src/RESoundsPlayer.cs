@@ -120,9 +120,6 @@ public class RESoundsPlayer : MonoBehaviour
 		if (sourceIdx > -1)
 		{
 			AudioSource aSource = m_audioSources[sourceIdx];
-			// Read before the clip is swapped, since the non-playing branch below only applies its
-			// time nudge when the source was busy.
-			bool wasPlaying = aSource.isPlaying;
 			
 			// Init was never called or the object was destroyed, so there is no history to record
 			// in.
@@ -166,11 +163,8 @@ public class RESoundsPlayer : MonoBehaviour
 			}
 			else
 			{
-				if (wasPlaying)
-				{
-					// on met un délai de 10 ms pour empêcher l'avancement automatique du temps quand l'AudioSource n'est pas en Running
-					m_audioSources[sourceIdx].time = 0.01f;
-				}
+				// on met un délai de 10 ms pour empêcher l'avancement automatique du temps quand l'AudioSource n'est pas en Running
+				m_audioSources[sourceIdx].time = 0.01f;
 			}
 		}
 	}
@@ -330,7 +324,7 @@ public class RESoundsPlayer : MonoBehaviour
 	/// </summary>
 	public void StopSound(int soundIdx)
 	{
-		if (m_sounds[soundIdx].m_audioSourceIdx != -1)
+		if (m_sounds[soundIdx].m_audioSourceIdx != -1 && m_audioSources[m_sounds[soundIdx].m_audioSourceIdx] != null)
 			m_audioSources[m_sounds[soundIdx].m_audioSourceIdx].Stop();
 	}
 	

@@ -68,5 +68,58 @@ namespace Game.Tests
 			// Half way from view 2 (depth -10) to view 1 (depth -14, pulled back by 4 * cos 30).
 			Assert.Equal(-13.7f, camera.transform.position.z, 0);
 		}
+
+		private static void Box(Vector3 position, bool isTrigger)
+		{
+			GameObject box = new GameObject("Box");
+			box.layer = 8;
+			box.transform.position = position;
+			box.AddComponent<BoxCollider2D>().isTrigger = isTrigger;
+		}
+
+		[Fact]
+		public void GroundRayOfACharacterFindsTheGroundBeyondATrigger()
+		{
+			ARCharacterRaycast2D raycasts = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Game/Characters/Character0")).GetComponent<ARCharacterRaycast2D>();
+			raycasts.transform.position = new Vector3(0f, -100f, 0f);
+			Box(new Vector3(0f, -103f, 0f), true);
+			Box(new Vector3(0f, -106f, 0f), false);
+
+			raycasts.GetLastGroundHitNoTrigger();
+			// From the feet, 0.45 below the character, to the ground's top at -105.5.
+			Assert.Equal(5.05f, raycasts.GetGroundDistance(), 2);
+		}
+
+		/// <summary>
+		/// A sounds player of two sources at the menu: sound 0 takes a free source, sound 1 is pinned to source 1.
+		/// </summary>
+		private static RESoundsPlayer SoundsPlayer()
+		{
+			StartToHome();
+			RESoundsPlayer player = new GameObject("Sounds").AddComponent<RESoundsPlayer>();
+			player.m_audioSources = new AudioSource[2];
+			player.m_sounds = new[] { new RESoundsPlayer.AmbiantSoundInfo { m_clipID = 2 }, new RESoundsPlayer.AmbiantSoundInfo { m_clipID = 2, m_audioSourceIdx = 1 } };
+			player.Init();
+			return player;
+		}
+
+		[Fact]
+		public void SoundPreparedOnAnIdleSourceStartsWhenSourcesResume()
+		{
+			RESoundsPlayer player = SoundsPlayer();
+			player.PlaySound(0, false);
+			Assert.False(player.m_audioSources[0].isPlaying);
+			player.ResumeAllPlayingSources();
+			Assert.True(player.m_audioSources[0].isPlaying);
+		}
+
+		[Fact]
+		public void StoppingAPinnedSoundNotYetPlayedDoesNothing()
+		{
+			RESoundsPlayer player = SoundsPlayer();
+			player.StopSound(1);
+			player.PlaySound(1);
+			Assert.True(player.m_audioSources[1].isPlaying);
+		}
 	}
 }
