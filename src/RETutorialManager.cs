@@ -66,9 +66,9 @@ public class RETutorialManager : REITutorialManager
 		tutorialInfo.spawnX = triggerX + tutorialInfo.spawnOffset;
 		tutorialInfo.isPending = true;
 
-		// PlayerPrefs is read only once per trigger info. After that the result is cached on the
-		// info itself.
-		if (!tutorialInfo.wasPlayerPrefsChecked)
+		// A completion is cached on the info itself; until then it is read again (PlayerPrefs once
+		// per ID), so a skip of all tips reaches infos checked before it.
+		if (!tutorialInfo.wasPlayerPrefsChecked || !tutorialInfo.wasCompleted)
 		{
 			tutorialInfo.wasCompleted = Instance.WasTutorialCompleted(tutorialInfo.tutorialID);
 			tutorialInfo.wasPlayerPrefsChecked = true;

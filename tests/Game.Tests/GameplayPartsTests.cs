@@ -121,5 +121,20 @@ namespace Game.Tests
 			player.PlaySound(1);
 			Assert.True(player.m_audioSources[1].isPlaying);
 		}
+
+		[Fact]
+		public void SkippedTipIsNotShownWhenATriggerCheckedBeforeIsPassedAgain()
+		{
+			HostCommands.Start();
+			Run("wait 5", "click CloseRewardButton", "click PlayButton", "wait 1");
+			RETutorialTriggerInfo first = new RETutorialTriggerInfo { tutorialID = 1 }, second = new RETutorialTriggerInfo { tutorialID = 1 };
+			float x = ARCharactersManager.Instance.GetLeaderPosition().x;
+			RETutorialManager.Instance.DisplayIngameTutorial(first, x + 1000f);
+			RETutorialManager.Instance.DisplayIngameTutorial(second, x + 1000f);
+			RETutorialManager.Instance.CompleteAllTutorials();
+
+			RETutorialManager.Instance.DisplayIngameTutorial(second, x);
+			Assert.DoesNotContain("TutorialPanel", Run("wait 0.5", "show"));
+		}
 	}
 }
