@@ -460,8 +460,8 @@ public class ARGroupTriggerableObject : MonoBehaviour, IPoolableObject {
 		// Play default sound
 		if(m_idleAudioSource != null && m_idleSoundID > -1) {
 			
-			// The clip is loaded only once; a later UpdateSoundIDs call does not replace a clip
-			// already set.
+			// The clip is loaded once per idle sound ID; UpdateSoundIDs drops it when the ID
+			// changes.
 			if(m_idleAudioSource.clip == null)
 				m_idleAudioSource.clip = Singleton<REResourcesManager>.Instance.GetAudioClip(m_idleSoundID);
 			
@@ -553,8 +553,11 @@ public class ARGroupTriggerableObject : MonoBehaviour, IPoolableObject {
 		
 		/* -- SOUND -- */
 		// Stop default sound
-		if(m_idleAudioSource != null)
+		if(m_idleAudioSource != null) {
+
 			m_idleAudioSource.Stop();
+			m_idleAudioSource.enabled = false;
+		}
 		
 		// Play trigger sound
 		if(m_triggeredSoundID > -1)
@@ -1036,6 +1039,10 @@ public class ARGroupTriggerableObject : MonoBehaviour, IPoolableObject {
 	
 	// Updates sounds parameters (ids and low pass settings automatically load)
 	public void UpdateSoundIDs(int idleSoundID, int triggeredSoundID) {
+		
+		// A new idle sound drops the clip loaded for the old one
+		if(m_idleAudioSource != null && m_idleSoundID != idleSoundID)
+			m_idleAudioSource.clip = null;
 		
 		m_idleSoundID 		= idleSoundID;
 		m_triggeredSoundID 	= triggeredSoundID;

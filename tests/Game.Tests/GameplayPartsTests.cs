@@ -136,5 +136,22 @@ namespace Game.Tests
 			RETutorialManager.Instance.DisplayIngameTutorial(second, x);
 			Assert.DoesNotContain("TutorialPanel", Run("wait 0.5", "show"));
 		}
+
+		[Fact]
+		public void GroupObjectGivenANewIdleSoundPlaysItAtItsNextInit()
+		{
+			HostCommands.Start();
+			Run("wait 5", "click CloseRewardButton", "click PlayButton", "wait 1");
+			// The test's own group object, with an idle sound source, from Data/GameplayParts (a path of its own).
+			GameObject prefab = Resources.Load<GameObject>(System.IO.Path.Combine(TestData(), "GameplayParts", "GroupObject"));
+			ARGroupTriggerableObject groupObject = UnityEngine.Object.Instantiate(prefab).GetComponent<ARGroupTriggerableObject>();
+			groupObject.Init(Vector3.zero, Vector3.up, false, null, Vector3.forward);
+
+			groupObject.UpdateSoundIDs(11, -1);
+			groupObject.Init(Vector3.zero, Vector3.up, false, null, Vector3.forward);
+			AudioSource idle = groupObject.GetComponent<AudioSource>();
+			Assert.Same(REResourcesManager.Instance.GetAudioClip(11), idle.clip);
+			Assert.True(idle.isPlaying);
+		}
 	}
 }
