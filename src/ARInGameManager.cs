@@ -158,6 +158,10 @@ public class ARInGameManager : REIInGameManager
 				gameplayName = "Skimoys";
 				break;
 
+			case GameplayTypes.TSUNAMI:
+				gameplayName = "Surfymoys";
+				break;
+
 			case GameplayTypes.ICE_SPIKES:
 				gameplayName = "Icymoys";
 				break;

@@ -302,8 +302,9 @@ public class ARWindBat : Trigger2DListener, IPoolableObject
                 }
             }
             transform.localPosition = targetPosition;
-            // Force begins only once the preparation time has passed after the squall started.
-            if (m_currentWindDirection != WindDirection.NONE && Time.time - m_lastWindSquallStartTime > m_batPhasesInfo[(int)m_currentWindDirection].m_preparationDuration)
+            // Force begins only once the new pose is reached and the preparation time has passed
+            // after the squall started.
+            if (m_currentWindDirection != WindDirection.NONE && m_lastWindDirection == m_currentWindDirection && Time.time - m_lastWindSquallStartTime > m_batPhasesInfo[(int)m_currentWindDirection].m_preparationDuration)
             {
                 ApplySqualForce(deltaTime);
             }
@@ -370,6 +371,11 @@ public class ARWindBat : Trigger2DListener, IPoolableObject
         yield return null;
 
         float startAngleX = m_renderersParent.localEulerAngles.x;
+        // The angle reads back from 0 to 360, so a tilt of -30 reads 330; it eases back from -30.
+        if (startAngleX > 180f)
+        {
+            startAngleX -= 360f;
+        }
         float angle, deltaTime, deltaHeight, height;
         m_changePositionPercent = 0f;
 

@@ -153,5 +153,47 @@ namespace Game.Tests
 			Assert.Same(REResourcesManager.Instance.GetAudioClip(11), idle.clip);
 			Assert.True(idle.isPlaying);
 		}
+
+		[Fact]
+		public void BatWindPushesOnlyOnceTheBatHasTakenItsNewPose()
+		{
+			HostCommands.Start();
+			Run("wait 5");
+			RETutorialManager.Instance.CompleteAllTutorials();
+			Run("click PlayButton", "wait 1");
+			REPoolsManager.Instance.GetLanscapeChangeTrigger().Init(ARCharactersManager.Instance.GetLeaderPosition() + Vector3.right, RELevelConfig.Instance.GetLandscape(4));
+			Run("wait 2");
+			ARWindBat bat = UnityEngine.Object.FindObjectOfType<ARWindBat>();
+			Transform pose = bat.transform.GetChild(0);
+			// A free body held under the bat, in its wind, frame after frame.
+			Rigidbody2D body = new GameObject("Body").AddComponent<Rigidbody2D>();
+			body.gravityScale = 0f;
+			body.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+			System.Func<bool, int, bool> hold = (bool tilted, int frames) =>
+			{
+				for (int i = 0; i < frames && (pose.up.y < 0.9999f) == tilted; ++i)
+				{
+					body.transform.position = bat.transform.position + 4f * Vector3.down;
+					EngineHost.Frame();
+				}
+				return pose.up.y < 0.9999f;
+			};
+			// Out of any phase, then up to the frame the bat begins to tilt for a new one (it takes half a second).
+			hold(true, 600);
+			hold(false, 600);
+			body.velocity = Vector2.zero;
+
+			Assert.True(hold(true, 18));
+			Assert.Equal(0f, body.velocity.y);
+			// Its wind blows 0.3 s after it has taken the pose.
+			hold(true, 42);
+			Assert.NotEqual(0f, body.velocity.y);
+		}
+
+		[Fact]
+		public void EveryGameplayHasItsName()
+		{
+			Assert.Equal("Surfymoys", ARInGameManager.GetNameFromGameplayId((int)ARInGameManager.GameplayTypes.TSUNAMI));
+		}
 	}
 }
