@@ -232,8 +232,9 @@ public class ARDangerousWave : ARIWave {
         else
         {
             // Without ground, the wave keeps the character's height plus the offset, and
-            // m_lastHeight is left unchanged.
+            // m_lastHeight follows it.
             transform.localPosition = characterPosition - Vector3.right * m_rebornDistanceX + m_heightOffset * Vector3.up;
+            m_lastHeight = characterPosition.y;
         }
 	}
 }

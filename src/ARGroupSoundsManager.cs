@@ -128,8 +128,8 @@ public class ARGroupSoundsManager : RESoundsPlayer
         if (m_isDoubleJumping)
             OnDoubleJumpEnd();
 
-        // Footsteps are rebuilt only when the group size changed during the jump; otherwise the
-        // paused clip just resumes.
+        // Footsteps are rebuilt only when the group size differs from the one their clip was
+        // chosen for; otherwise the paused clip just resumes.
         if (m_lastCharactersCnt != charactersCnt)
         {
             PlayFootSteps(charactersCnt, true);
@@ -143,6 +143,7 @@ public class ARGroupSoundsManager : RESoundsPlayer
     /// </summary>
     private void PlayFootSteps(int charactersCnt, bool beginPlayingNow, bool justChangeClip = false)
     {
+        m_lastCharactersCnt = charactersCnt;
         int numOffset;
         if (charactersCnt < 2)
             numOffset = (int)EARFootstepFamilyNumber.EAR_LOW_CHARACTERS_COUNT;

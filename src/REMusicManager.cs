@@ -39,7 +39,7 @@ public class REMusicManager : Singleton<REMusicManager> {
 
 	/// <summary>
 	/// Pitch comes directly from the curve at speedCoef, without the m_speedPitchInfluence scaling
-	/// that OnGameSpeedChanged applies.
+	/// that OnGameSpeedChanged applies; it is 1 when the curve is not in use.
 	/// </summary>
 	public void Init(float speedCoef, bool isMusicMute, int musicID = 0)
 	{
@@ -57,7 +57,7 @@ public class REMusicManager : Singleton<REMusicManager> {
 
 		m_audioSource.clip = m_musicsInfo[musicID].m_clip;
 		m_audioSource.volume = m_musicsInfo[musicID].m_volume;
-		m_audioSource.pitch = m_pitchCurve.Evaluate(speedCoef);
+		m_audioSource.pitch = m_usePitchCurve ? m_pitchCurve.Evaluate(speedCoef) : 1f;
 
 		m_isMusicMute = isMusicMute;
 	}
