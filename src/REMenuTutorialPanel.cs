@@ -78,12 +78,8 @@ public class REMenuTutorialPanel : REPanel
         }
 
         m_dontShowNextTutorialToggle.isOn = false;
-        // A first action waiting for a click on its only page is armed at once.
-        m_isWaitingClickOnSelectable = m_loadedTutorialContent.m_sequenceActions[0].m_waitForClickToCompleteAction && m_loadedTutorialContent.m_sequenceActions[0].m_textIds.Length == 1;
-        if(m_isWaitingClickOnSelectable)
-        {
-            SetSelectableFilter();
-        }
+        m_isWaitingClickOnSelectable = false;
+        TryWaitForClickOnLastPage();
 
         Display((int)DisplayTypes.CenterScaleIn);
     }
@@ -126,6 +122,19 @@ public class REMenuTutorialPanel : REPanel
         RefreshTexts();
     }
 
+
+    /// <summary>
+    /// Arms the highlight at once when the page shown is the last one of an action waiting for a
+    /// click, as on an action's only page.
+    /// </summary>
+    private void TryWaitForClickOnLastPage()
+    {
+        if(m_loadedTutorialContent.m_sequenceActions[m_currentActionIdx].m_waitForClickToCompleteAction && m_currentPageTextIdx + 1 == m_loadedTutorialContent.m_sequenceActions[m_currentActionIdx].m_textIds.Length)
+        {
+            SetSelectableFilter();
+            m_isWaitingClickOnSelectable = true;
+        }
+    }
 
     private void RefreshTexts()
     {
@@ -211,13 +220,7 @@ public class REMenuTutorialPanel : REPanel
             ++m_currentActionIdx;
             m_currentPageTextIdx = 0;
             PrepareCurrentPage();
-
-            // A following action waiting for a click on its only page is armed at once.
-            if(m_loadedTutorialContent.m_sequenceActions[m_currentActionIdx].m_waitForClickToCompleteAction && m_loadedTutorialContent.m_sequenceActions[m_currentActionIdx].m_textIds.Length == 1)
-            {
-                SetSelectableFilter();
-                m_isWaitingClickOnSelectable = true;
-            }
+            TryWaitForClickOnLastPage();
         }
         else
         {
