@@ -45,21 +45,33 @@ namespace Game.Tests
 		/// </summary>
 		protected static string Run(params string[] lines)
 		{
+			string output = Capture(() =>
+			{
+				foreach (string line in lines)
+				{
+					HostCommands.Run(line, Console.Out);
+				}
+			});
+			Assert.DoesNotContain("Exception", output);
+			return output;
+		}
+
+		/// <summary>
+		/// What the action printed.
+		/// </summary>
+		protected static string Capture(Action action)
+		{
 			StringWriter output = new StringWriter();
 			TextWriter console = Console.Out;
 			Console.SetOut(output);
 			try
 			{
-				foreach (string line in lines)
-				{
-					HostCommands.Run(line, output);
-				}
+				action();
 			}
 			finally
 			{
 				Console.SetOut(console);
 			}
-			Assert.DoesNotContain("Exception", output.ToString());
 			return output.ToString();
 		}
 

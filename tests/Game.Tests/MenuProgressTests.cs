@@ -189,24 +189,5 @@ namespace Game.Tests
 			Utils.CenterScrollrectOnItemHorizontal(list, null, 2, 100f);
 			Assert.Equal(0.5f, list.horizontalNormalizedPosition, 3);
 		}
-
-		/// <summary>
-		/// What the action printed.
-		/// </summary>
-		private static string Capture(Action action)
-		{
-			StringWriter output = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(output);
-			try
-			{
-				action();
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			return output.ToString();
-		}
 	}
 }
