@@ -109,8 +109,8 @@ public class ARCharacterPhysics2D : RECharacterPhysics2D
 		// Blend factor shrinks as the requested speed drifts from last frame's, floored at 0.4.
 		// Example: last 5, wanted 10 gives max(0.4, 0.5) = 0.5, so wanted becomes 7.5. A negative
 		// wanted speed flips the signs of these ratios.
-		float smoothedSpeed = Mathf.Max(0.4f, 1.0f - (Mathf.Abs(wantedSpeed - m_lastRunningSpeed) / wantedSpeed));
-		wantedSpeed = Mathf.Lerp(m_lastRunningSpeed, wantedSpeed, smoothedSpeed);
+		float speedBlendFactor = Mathf.Max(0.4f, 1.0f - (Mathf.Abs(wantedSpeed - m_lastRunningSpeed) / wantedSpeed));
+		wantedSpeed = Mathf.Lerp(m_lastRunningSpeed, wantedSpeed, speedBlendFactor);
 		float speedDiffRatio = (wantedSpeed - m_rigidbody.velocity.x) / (wantedSpeed);
 
 		float appliedForce;

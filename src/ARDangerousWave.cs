@@ -117,12 +117,11 @@ public class ARDangerousWave : ARIWave {
             m_currentBrakingCoef = Mathf.Max(0, m_currentBrakingCoef - m_accelerationCoef * deltaTime);
         }
 
-        Vector3 newPosition = transform.localPosition;
+        Vector3 currentPosition = transform.localPosition;
         Vector3 moveSpeed = m_speed * (1 - m_currentBrakingCoef) * deltaTime;
 
-        Vector3 moveVec = newPosition + moveSpeed;
+        Vector3 moveVec = currentPosition + moveSpeed;
 
-        float heightDiff;
         if (m_useRaycastForHeight)
         {
             // Ground is sampled only every m_raycastTimeInterval seconds; between samples the
@@ -134,13 +133,13 @@ public class ARDangerousWave : ARIWave {
                 m_lastRaycastTime = Time.time;
                 // The ray starts m_raycastHeightOffset above the wave so ground higher than the
                 // wave is still hit.
-                if (Singleton<REGlobalRaycastManager>.Instance.RaycastAgainstGroundNoTrigger(newPosition + Vector3.up * m_raycastHeightOffset,
+                if (Singleton<REGlobalRaycastManager>.Instance.RaycastAgainstGroundNoTrigger(currentPosition + Vector3.up * m_raycastHeightOffset,
                                                                           ref m_lastHitPoint,
                                                                           ref m_heightSmoothSpeed,
                                                                           m_raycastDistance,
                                                                           false))
                 {
-                    Vector3 heightDiffVec = m_lastHitPoint - newPosition;
+                    Vector3 heightDiffVec = m_lastHitPoint - currentPosition;
                     m_heightSmoothSpeed.y = 0;
                     // Vertical speed is set from the height gap to the ground plus the offset,
                     // scaled by the sampling interval.
@@ -151,14 +150,12 @@ public class ARDangerousWave : ARIWave {
                 {
                     m_heightSmoothSpeed = Vector3.zero;
                     // On a miss the last ground height is kept so the wave does not drop.
-                    m_lastHitPoint = new Vector3(newPosition.x, previousHitPoint.y, newPosition.z);
+                    m_lastHitPoint = new Vector3(currentPosition.x, previousHitPoint.y, currentPosition.z);
 
                     // it is better to keep the height instead of falling down in case of MISSED raycast
                 }
             }
-            heightDiff = m_lastHeight - m_heightSmoothSpeed.x * moveSpeed.x + m_heightSmoothSpeed.y * deltaTime + m_heightOffset;
-
-            moveVec.y = heightDiff;
+            moveVec.y = m_lastHeight - m_heightSmoothSpeed.x * moveSpeed.x + m_heightSmoothSpeed.y * deltaTime + m_heightOffset;
         }
         else
         {

@@ -251,10 +251,10 @@ public class ARGameCamera : REGameCamera {
     public void InitCamera(float speed,int viewID) {
 
         if (!m_wasInit) {
-            for (int i = m_cameraViews.Length, j = 0; j < i; j++)
+            for (int i = 0; i < m_cameraViews.Length; i++)
             {
-                m_cameraViews[j].m_viewRotation = Quaternion.Euler(m_cameraViews[j].m_viewEulerAngles);
-                m_cameraViews[j].m_additionalOffset = Vector3.zero;
+                m_cameraViews[i].m_viewRotation = Quaternion.Euler(m_cameraViews[i].m_viewEulerAngles);
+                m_cameraViews[i].m_additionalOffset = Vector3.zero;
             }
             m_wasInit = true;
         } else {
@@ -533,7 +533,7 @@ public class ARGameCamera : REGameCamera {
             TryComputeAdditionalOffsetCurrentView();
         }
 
-        // m_pendingViewIDChange is only ever set to -1 in the code shown, so this branch does not
+        // m_pendingViewIDChange is only ever set to -1, so this branch does not
         // run from here.
         if (!m_isChangingView && m_pendingViewIDChange > -1) {
             m_isChangingView = true;

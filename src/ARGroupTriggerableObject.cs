@@ -831,7 +831,7 @@ public class ARGroupTriggerableObject : MonoBehaviour, IPoolableObject {
 
 
 			// Retrieve animal component
-			ARPlayableCharacter character = (ARPlayableCharacter)(coll.attachedRigidbody.GetComponent<ARPlayableCharacter>());
+			ARPlayableCharacter character = coll.attachedRigidbody.GetComponent<ARPlayableCharacter>();
 			
 			// No animal component (code : description, but should not happen)
 			if(character == null)
@@ -1083,10 +1083,10 @@ public class ARGroupTriggerableObject : MonoBehaviour, IPoolableObject {
 	}
 	
 	// Changes FX
-	public void LoadTriggerFx(ObjectConfig triggerFxConfigs) {
+	public void LoadTriggerFx(ObjectConfig triggerFxConfig) {
 		
 		// Retrieve from pool
-		m_triggerFX = Singleton<REPoolsManager>.Instance.GetFX(triggerFxConfigs.id);
+		m_triggerFX = Singleton<REPoolsManager>.Instance.GetFX(triggerFxConfig.id);
 		
 		if(m_triggerFX != null) {
 			
@@ -1095,8 +1095,8 @@ public class ARGroupTriggerableObject : MonoBehaviour, IPoolableObject {
 			fxTransform.parent = this.transform;
 				
 			// Reset position and rotation
-			fxTransform.localEulerAngles = triggerFxConfigs.localEulerAngles;
-			fxTransform.localPosition = triggerFxConfigs.localPosition;
+			fxTransform.localEulerAngles = triggerFxConfig.localEulerAngles;
+			fxTransform.localPosition = triggerFxConfig.localPosition;
 		}
 	}
 

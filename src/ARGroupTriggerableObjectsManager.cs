@@ -192,8 +192,8 @@ public class ARGroupTriggerableObjectsManager : Singleton<ARGroupTriggerableObje
         // skips an entry that has not been checked yet.
         for (int i = m_objectsToSpawn.Count - 1; i > -1 ; i--)
         {
-            GroupObjectToSpawn obj = m_objectsToSpawn[i];
-            deltaX = obj.worldPosition.x - referencePosition.x;
+            GroupObjectToSpawn objectToSpawn = m_objectsToSpawn[i];
+            deltaX = objectToSpawn.worldPosition.x - referencePosition.x;
             if (deltaX < m_spawnDistance)
             {
                 ARLandscapeInfo.GroupObjectInfo  info = m_objectsToSpawn[i].groupObjectInfo;

@@ -454,7 +454,7 @@ public class ARInGameManager : REIInGameManager
 			m_blendingMaterialsManager.UpdateManager();
 		}
 
-		if (m_simpleTouchDetector.UpdateTouches3(out m_lastTouchInfo))
+		if (m_simpleTouchDetector.UpdateSingleTouch(out m_lastTouchInfo))
 		{
 			// Only a new input index forwards a touch. Holding the same finger down does not
 			// re-trigger OnNewTouch, and releasing every touch resets the index to -1.
@@ -586,10 +586,10 @@ public class ARInGameManager : REIInGameManager
 		{
 			m_lastCharacterDeathPosition = (deadCharacter as ARPlayableCharacter).GetLocalPosition();
 			m_lastDeathOrigin = deathOrigin;
-			ARPlayerPowersManager sm = (Singleton<REPlayerPowersManager>.Instance as ARPlayerPowersManager);
+			ARPlayerPowersManager playerPowersManager = (Singleton<REPlayerPowersManager>.Instance as ARPlayerPowersManager);
 			// A reborn power, if available, resurrects the group without ending the game, so no
 			// game over is counted.
-			bool triggeredPower = sm.TryTriggerRebornPower();
+			bool triggeredPower = playerPowersManager.TryTriggerRebornPower();
 
 			//Try to revive first if power is available
 			if (!triggeredPower)

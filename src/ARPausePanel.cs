@@ -65,7 +65,7 @@ public class ARPausePanel : REPausePanel
 		ARPlayerSettingsManager playerSettingsManager = REPlayerSettingsManager.Instance as ARPlayerSettingsManager;
 
 		REMusicManager musicManager = REMusicManager.Instance;
-		musicManager.OnMuseMute(playerSettingsManager.IsMusicMute());
+		musicManager.OnMusicMute(playerSettingsManager.IsMusicMute());
 
 		SoundMixingManager soundfxManager = SoundMixingManager.Instance;
 		soundfxManager.OnSoundFxMute(playerSettingsManager.IsSoundFxMute());

@@ -58,8 +58,8 @@ public class ARPowerIconsManager : MonoBehaviour
 			{
 				if (playerPowers[i].CanBeDisplayedInGame())
 				{
-					GameObject obj = Instantiate(m_powerIconPrefab);
-					RectTransform iconRT = obj.transform as RectTransform;
+					GameObject iconObject = Instantiate(m_powerIconPrefab);
+					RectTransform iconRT = iconObject.transform as RectTransform;
 
 					// Anchors are fractions of the parent width; with defaults the third icon
 					// starts at 2 * (0.02 + 0.1) = 0.24.
@@ -70,7 +70,7 @@ public class ARPowerIconsManager : MonoBehaviour
 					iconRT.anchorMax = new Vector2(startPosition + m_iconMaxAnchorWidth, m_iconAnchorY.y);
 					iconRT.anchoredPosition = Vector2.zero;
 
-					ARPowerIcon icon = obj.GetComponent<ARPowerIcon>();
+					ARPowerIcon icon = iconObject.GetComponent<ARPowerIcon>();
 					m_icons[currentPowerCnt] = icon;
 					icon.Init(playerPowers[i], OnIconStateChanged);
 

@@ -46,7 +46,7 @@ public class EyesTest : MonoBehaviour {
             {
                 // Copies are scattered up to 3 units vertically and 4 horizontally around the
                 // template.
-                m_currentInstances[i] = Instantiate(m_eyesTypes[m_currentEyeType], center + UnityEngine.Random.Range(-3.0f, 3.0f) * Vector3.up + UnityEngine.Random.Range(-4.0f, 4.0f) * Vector3.right, rot) as GameObject;
+                m_currentInstances[i] = Instantiate(m_eyesTypes[m_currentEyeType], center + UnityEngine.Random.Range(-3.0f, 3.0f) * Vector3.up + UnityEngine.Random.Range(-4.0f, 4.0f) * Vector3.right, rot);
             }
             m_eyesTypes[m_currentEyeType].SetActive(false);
         }

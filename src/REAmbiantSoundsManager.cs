@@ -7,7 +7,7 @@ using UnityCustom;
 public class REAmbiantSoundsManager : RESoundsPlayer
 {
 	// Delegates --------------------------------------------------
-	public delegate void OnPauseDelegate(bool isMute);
+	public delegate void OnPauseDelegate(bool isPaused);
 	public static event OnPauseDelegate OnPause;
 	public static void FireOnPauseEvent(bool isPaused)
 	{
@@ -62,7 +62,7 @@ public class REAmbiantSoundsManager : RESoundsPlayer
 		PlaySound(m_obstacleSoundsIdx + soundIdx);
 	}
 
-	public int GeObstacletSoundID(int soundIdx)
+	public int GetObstacleSoundID(int soundIdx)
 	{
 		return m_sounds[m_obstacleSoundsIdx + soundIdx].m_clipID;
 	}

@@ -100,13 +100,13 @@ public class REGroupJumpManager
         }
 
         // Wraps to slot 0 after the last slot.
-        int currentJumpID = (lastJumpId + 1) % m_jumpsCount;
+        int nextJumpID = (lastJumpId + 1) % m_jumpsCount;
 
         // The next slot counts as a following jump only if it was started and is newer than the
         // given one; otherwise it still holds an older jump that wrapped around.
-        if (m_jumps[currentJumpID].jumpStartTime > 0f && m_jumps[lastJumpId].jumpStartTime < m_jumps[currentJumpID].jumpStartTime)
+        if (m_jumps[nextJumpID].jumpStartTime > 0f && m_jumps[lastJumpId].jumpStartTime < m_jumps[nextJumpID].jumpStartTime)
         {
-            return m_jumps[currentJumpID];
+            return m_jumps[nextJumpID];
         }
 
         return null;

@@ -20,7 +20,7 @@ public abstract class REIInGameUIManager : Singleton<REIInGameUIManager>
     public void GoToHomeMenuSceneClick()
     {
         // The click sound plays only when the scene load was actually accepted.
-        if (REScenesManager.Instance.LoadMenuScene(0, false))
+        if (REScenesManager.Instance.LoadMenuScene((int)REMenuManager.MenuPanels.HOME, false))
         {
             REUISoundsManager.Instance.PlayClickOkSound();
         }

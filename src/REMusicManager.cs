@@ -128,7 +128,7 @@ public class REMusicManager : Singleton<REMusicManager> {
 	/// Unmuting resumes playback only if the source is not already playing; muting stops it rather
 	/// than pausing, so the track restarts from the beginning.
 	/// </summary>
-	public void OnMuseMute(bool isMute)
+	public void OnMusicMute(bool isMute)
 	{
 		m_isMusicMute = isMute;
 

@@ -658,7 +658,7 @@ public class REObstacle : Trigger2DListener, IPoolableObject
 		if (m_triggeredSoundID > -1)
 		{
 			// The obstacle sound index is mapped to its clip id before loading.
-			int soundID = REAmbiantSoundsManager.Instance.GeObstacletSoundID(m_triggeredSoundID);
+			int soundID = REAmbiantSoundsManager.Instance.GetObstacleSoundID(m_triggeredSoundID);
 			Singleton<REResourcesManager>.Instance.m_audioClipsResources.LoadResourceAsync<AudioClip>(soundID);
 		}
 

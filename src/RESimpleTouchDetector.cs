@@ -58,7 +58,6 @@ public class RESimpleTouchDetector : UnityEngine.MonoBehaviour
     private int m_lastTouchInfoIdxUsed;
     private TouchInfo  m_activeTouchInfo;
 
-    #region Use from RESimpleTouchDetector2
     /// <summary>
     /// Must run before either update method: it allocates the slots on first use and otherwise only
     /// deactivates them and drops their end delegates.
@@ -109,7 +108,7 @@ public class RESimpleTouchDetector : UnityEngine.MonoBehaviour
     /// just ended or has just been released; touchInfo is the followed info even when false is
     /// returned.
     /// </summary>
-    public bool UpdateTouches3(out TouchInfo touchInfo)
+    public bool UpdateSingleTouch(out TouchInfo touchInfo)
     {
         bool touchIsActive = false;
         bool previousTouchIsActive = false;
@@ -233,7 +232,6 @@ public class RESimpleTouchDetector : UnityEngine.MonoBehaviour
         touchInfo = m_activeTouchInfo;
         return touchIsActive; 
     }
-    #endregion // Use from RESimpleTouchDetector2
 
     /// <summary>
     /// Multitouch variant: every finger is tracked in the slot equal to its finger id, but only the

@@ -37,7 +37,7 @@ public class RESoundMixingManager : SoundMixingManager
             AudioMixerGroupInfo mixerGroupInfo = m_idToMixerGroup[m_gameLinkedAudioMiwerGroupsIds[iGrp]];
             // -80 dB is the mixer's floor, which silences the game-linked groups after a game
             // ends.
-            mixerInfo.audioMixer.SetFloat(mixerGroupInfo.m_volumeParameterName, -80f);
+            mixerInfo.audioMixer.SetFloat(mixerGroupInfo.m_volumeParameterName, C_MUTED_VOLUME);
         }
 
         PlayMusicNormal(isMusicMute, musicIdx);

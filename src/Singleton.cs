@@ -15,7 +15,7 @@ public abstract class Singleton< T > : MonoBehaviour where T : MonoBehaviour
 	
 	#region functions
 	/// <summary>
-	/// If _instance already exists, just return it. Else find it in the scene and return that.
+	/// If s_instance already exists, just return it. Else find it in the scene and return that.
 	/// </summary>
 	public static T Instance
 	{

@@ -102,8 +102,8 @@ public static class Utils {
     }
     
     
-    public static Vector2 DivVector2(Vector2 vec1, Vector2 vec2) {
-        return new Vector2(vec1.x / vec2.x, vec1.y / vec2.y);
+    public static Vector2 DivVector2(Vector2 dividend, Vector2 divisor) {
+        return new Vector2(dividend.x / divisor.x, dividend.y / divisor.y);
     }
     
     
