@@ -109,8 +109,7 @@ public class ARAnimatedLogo : MonoBehaviour
             // m_hornMaterial one.
             if(i == m_hornsRenderersIdx)
             {
-                Material[] mats = new Material[2]{mat, cachedFactCenter.GetMaterial(m_hornMaterial)};
-                m_renderers[i].sharedMaterials = mats;
+                m_renderers[i].sharedMaterials = new Material[2]{mat, cachedFactCenter.GetMaterial(m_hornMaterial)};
             }
             else
             {

@@ -27,12 +27,12 @@ public class ARCloudSavePopup : REPanel
     /// onChoiceConfirmed receives true for the cloud save and false for the local save; it is
     /// replaced on every Display, so only the latest caller is answered.
     /// </summary>
-    public void Display(string cloudGameTime, string cloudFood, string localGameTime, string localFood, Action<bool> onChoiceConfirmed, int displayType = 0)
+    public void Display(string cloudGameTime, string cloudSaveDate, string localGameTime, string localSaveDate, Action<bool> onChoiceConfirmed, int displayType = 0)
     {
         m_cloudSaveGameTime.text = cloudGameTime;
-        m_cloudModifiedSaveDate.text = cloudFood;
+        m_cloudModifiedSaveDate.text = cloudSaveDate;
         m_localSaveGameTime.text = localGameTime;
-        m_localModifiedSaveDatae.text = localFood;
+        m_localModifiedSaveDatae.text = localSaveDate;
 
         m_onChoiceConfirmed = onChoiceConfirmed;
 

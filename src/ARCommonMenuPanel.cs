@@ -31,8 +31,8 @@ public class ARCommonMenuPanel : REPanel
 		base.OnDisplay(displayType);
 		// Assumes the settings singleton is the AR subclass; a different type makes this null and
 		// the next line throws.
-		ARPlayerSettingsManager lARSettings = Singleton<REPlayerSettingsManager>.Instance as ARPlayerSettingsManager;
-		m_currentMoneyText.text = lARSettings.GetMoney()+" t";
+		ARPlayerSettingsManager playerSettingsManager = Singleton<REPlayerSettingsManager>.Instance as ARPlayerSettingsManager;
+		m_currentMoneyText.text = playerSettingsManager.GetMoney()+" t";
 		m_currentBestScoreText.text = Singleton<REStatsManager>.Instance.GetBestScore() + " t";
 		
 	}
@@ -43,7 +43,7 @@ public class ARCommonMenuPanel : REPanel
 	/// </summary>
 	public void OnOptionsClicked()
 	{
-		if((Singleton<REMenuManager>.Instance as ARMenuManager).DisplayOptions(0))
+		if((Singleton<REMenuManager>.Instance as ARMenuManager).DisplayOptions(ARMenuManager.OptionsDisplayTypes.DEFAULT))
 			REUISoundsManager.Instance.PlayClickOkSound();
 	}
 
@@ -88,7 +88,7 @@ public class ARCommonMenuPanel : REPanel
 	private void OnGamecenterLeaderboardDisplayed(bool success)
 	{
 		if(!success)
-			(Singleton<REMenuManager>.Instance as ARMenuManager).DisplayConfirmationPopup(0, (int)ARConfirmationPopup.Configurations.GAMECENTER_CONNECTION_ERROR, OnBestScoreClick, null);
+			(Singleton<REMenuManager>.Instance as ARMenuManager).DisplayConfirmationPopup(ARMenuManager.ConfirmationPopupType.DEFAULT, (int)ARConfirmationPopup.Configurations.GAMECENTER_CONNECTION_ERROR, OnBestScoreClick, null);
 	}
 
 	/// <summary>
@@ -98,11 +98,10 @@ public class ARCommonMenuPanel : REPanel
 	void OnGoogleLeaderboardDisplayed (bool success) 
 	{
 		if(!success)
-			(Singleton<REMenuManager>.Instance as ARMenuManager).DisplayConfirmationPopup(0, (int)ARConfirmationPopup.Configurations.GOOGLE_LOGIN_ERROR, OnBestScoreClick, null);
+			(Singleton<REMenuManager>.Instance as ARMenuManager).DisplayConfirmationPopup(ARMenuManager.ConfirmationPopupType.DEFAULT, (int)ARConfirmationPopup.Configurations.GOOGLE_LOGIN_ERROR, OnBestScoreClick, null);
 		else
 		{
-			SocialNetworksManager socialNetworksManager = SocialNetworksManager.Instance;
-			socialNetworksManager.SetUserAllowedGooglePlayServices(true);//Save this information to be sure not to throw again the same popup.
+			SocialNetworksManager.Instance.SetUserAllowedGooglePlayServices(true);//Save this information to be sure not to throw again the same popup.
 		}
 
 	}
@@ -112,7 +111,7 @@ public class ARCommonMenuPanel : REPanel
 	/// </summary>
 	public void UpdateMoneyUI()
 	{
-		ARPlayerSettingsManager lARSettings = Singleton<REPlayerSettingsManager>.Instance as ARPlayerSettingsManager;
-		m_currentMoneyText.text = lARSettings.GetMoney()+" t";
+		ARPlayerSettingsManager playerSettingsManager = Singleton<REPlayerSettingsManager>.Instance as ARPlayerSettingsManager;
+		m_currentMoneyText.text = playerSettingsManager.GetMoney()+" t";
 	}
 }

@@ -101,14 +101,14 @@ public class ARGameplayChangePanel : REPanel
 	private ARGameplayChangePanelContent LoadCurrentLandscapeChangeContent()
 	{
 		ARResourcesManager resourceManager = REResourcesManager.Instance as ARResourcesManager;
-		ARGameplayChangePanelContent obj = resourceManager.m_gameplayChangePanelFactoryCenter.GetGameplayPanelChangeContent(m_currentContentIdx);
+		ARGameplayChangePanelContent content = resourceManager.m_gameplayChangePanelFactoryCenter.GetGameplayPanelChangeContent(m_currentContentIdx);
 		// A null result is cached too, so a missing content is looked up again on the next
 		// display.
-		m_loadedContents[m_currentContentIdx] = obj;
+		m_loadedContents[m_currentContentIdx] = content;
 
-		if (obj != null)
+		if (content != null)
 		{
-			RectTransform rt = obj.transform as RectTransform;
+			RectTransform rt = content.transform as RectTransform;
 			// Stretched to fill the panel: zero size delta with zero offset.
 			rt.SetParent(transform, false);
 			rt.localScale = Vector3.one;
@@ -116,7 +116,7 @@ public class ARGameplayChangePanel : REPanel
 			rt.anchoredPosition = Vector2.zero;
 		}
 
-		return obj;
+		return content;
 	}
 	#endregion
 

@@ -50,8 +50,7 @@ public class ARPausePanel : REPausePanel
 	/// </summary>
 	public override void OnVibrationButtonClick(int vibrationButtonState)
 	{
-		DebugLogTextArea debugLogTextArea = DebugLogTextArea.Instance;
-		debugLogTextArea.ToggleDisplay();
+		DebugLogTextArea.Instance.ToggleDisplay();
 	}
 
 	/// <summary>
@@ -64,10 +63,8 @@ public class ARPausePanel : REPausePanel
 
 		ARPlayerSettingsManager playerSettingsManager = REPlayerSettingsManager.Instance as ARPlayerSettingsManager;
 
-		REMusicManager musicManager = REMusicManager.Instance;
-		musicManager.OnMusicMute(playerSettingsManager.IsMusicMute());
+		REMusicManager.Instance.OnMusicMute(playerSettingsManager.IsMusicMute());
 
-		SoundMixingManager soundfxManager = SoundMixingManager.Instance;
-		soundfxManager.OnSoundFxMute(playerSettingsManager.IsSoundFxMute());
+		SoundMixingManager.Instance.OnSoundFxMute(playerSettingsManager.IsSoundFxMute());
 	}
 }

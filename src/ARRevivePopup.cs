@@ -77,7 +77,7 @@ public class ARRevivePopup : REPanel
 			if (result == AdShowResult.FINISHED)
 				ARinGameUI.HideRevivePopup(true);
 			else
-				ARinGameUI.DisplayConfirmationPopup(0, 1, DisplayVideoAdNextFrame, HideRevivePopup);
+				ARinGameUI.DisplayConfirmationPopup(0, (int)ARConfirmationPopup.Configurations.AD_ERROR, DisplayVideoAdNextFrame, HideRevivePopup);
 		}
 	}
 

@@ -91,7 +91,7 @@ public class ARShopManager : REShopManager
             if (m_shopFamiliesContainer.m_shopItemFamilies[i].itemFamilyCategory == ShopItemFamilyCategory.SKINS)
             {
                 int itemPurchased = GetItemFamilyPurchaseStatus(i);
-                if (itemPurchased > -1)
+                if (itemPurchased > NO_PURCHASE)
                 {
                     cnt++;
                 }

@@ -188,8 +188,8 @@ public class ARStatsPanel : ARBaseMenuPanel
 	{
 		// Create stat item
 		GameObject prefab = factoryCenter.GetUiItemPrefab(m_statsMenuItemPrefabId);
-		GameObject obj = Instantiate(prefab);
-		ARStatsMenuItem menuItem = obj.GetComponent<ARStatsMenuItem>();
+		GameObject menuItemObject = Instantiate(prefab);
+		ARStatsMenuItem menuItem = menuItemObject.GetComponent<ARStatsMenuItem>();
 
 		// Initialize it
 		string itemText = RefreshStatsMenuItemText(statsItem);
@@ -237,7 +237,7 @@ public class ARStatsPanel : ARBaseMenuPanel
 				break;
 
 			case REStatsItem.StatValueType.PERCENT:
-				value = ((float)statsItem.GetStatsValue() * 0.01f).ToString() + " %";
+				value = (statsItem.GetStatsValue() * 0.01f).ToString() + " %";
 				break;
 
 			case REStatsItem.StatValueType.NUMBER:
@@ -285,21 +285,21 @@ public class ARStatsPanel : ARBaseMenuPanel
 		if (!m_statsCategoriesById.ContainsKey(statsItem.m_subCategoryId))
 		{
 			// Create category
-			StatsCategory stats = GetStatsCategory(statsItem.m_subCategoryId);
-			if (stats == null)
+			StatsCategory statsCategory = GetStatsCategory(statsItem.m_subCategoryId);
+			if (statsCategory == null)
 			{
 				return null;
 			}
 
 			GameObject prefab = factoryCenter.GetUiItemPrefab(m_statsCategoryContainerPrefabId);
-			GameObject obj = Instantiate(prefab);
-			ARStatsMenuCategory menuCategory = obj.GetComponent<ARStatsMenuCategory>();
+			GameObject categoryObject = Instantiate(prefab);
+			ARStatsMenuCategory menuCategory = categoryObject.GetComponent<ARStatsMenuCategory>();
 
 			// Retreive position in hierarchy
 			int preferedIdx = int.MaxValue;
 			for (int i = currentCategories.Count - 1; i > -1; --i)
 			{
-				if (currentCategories[i].m_category.order > stats.order)
+				if (currentCategories[i].m_category.order > statsCategory.order)
 				{
 					preferedIdx = Mathf.Min(i, preferedIdx);
 				}
@@ -316,7 +316,7 @@ public class ARStatsPanel : ARBaseMenuPanel
 
 			// The same index (or int.MaxValue) is passed so the container can place itself among
 			// its siblings.
-			menuCategory.Init(m_scrollRect.content, preferedIdx, stats);
+			menuCategory.Init(m_scrollRect.content, preferedIdx, statsCategory);
 			m_statsCategoriesById.Add(statsItem.m_subCategoryId, menuCategory);
 			return menuCategory;
 		}
@@ -347,7 +347,7 @@ public class ARStatsPanel : ARBaseMenuPanel
 	{
 		// The played time, the running session included, is read once here and then one second
 		// is added per tick.
-		int startTime = REStatsManager.Instance.GetGameTime();
+		int gameTime = REStatsManager.Instance.GetGameTime();
 
 		LocalizationManager localizationManager = LocalizationManager.Instance;
 
@@ -356,9 +356,9 @@ public class ARStatsPanel : ARBaseMenuPanel
 		// Runs until the panel is disabled or destroyed, which stops its coroutines.
 		while (true)
 		{
-			m_gameTimeItem.RefreshSubtitle(localizationManager.FormatSecondsToTime(startTime, REGameManager.GetStringBuilder()));
+			m_gameTimeItem.RefreshSubtitle(localizationManager.FormatSecondsToTime(gameTime, REGameManager.GetStringBuilder()));
 			yield return uiUpdateTimer;
-			startTime++;
+			gameTime++;
 		}
 	}
 	#endregion

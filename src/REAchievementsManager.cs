@@ -113,7 +113,7 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 		for (int i = 0; i < familiesCnt; i ++) {
 			// -1 is the same value GetInt falls back to, so a reset family reads as having nothing
 			// validated.
-			PlayerPrefs.SetInt(families[i].saveKey, -1);
+			PlayerPrefs.SetInt(families[i].saveKey, NO_MISSIONS_VALIDATED);
 		}
 
 		PlayerPrefs.Save();
@@ -126,7 +126,7 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 		int familiesCnt = families.Length;
 		for (int i = 0; i < familiesCnt; i ++) {
 			if(families[i].familyId == familyId) {
-				PlayerPrefs.SetInt(families[i].saveKey, -1);
+				PlayerPrefs.SetInt(families[i].saveKey, NO_MISSIONS_VALIDATED);
 				// Only the first family with a matching id is reset.
 				break;
 			}
@@ -154,7 +154,7 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 
 		for (int i = 0; i < familiesCnt ; i ++) {
 			if(!achievementItemsFamilies[i].m_wasValidationChecked) {
-				int familyValidationStatus = PlayerPrefs.GetInt(achievementItemsFamilies[i].saveKey, -1);
+				int familyValidationStatus = PlayerPrefs.GetInt(achievementItemsFamilies[i].saveKey, NO_MISSIONS_VALIDATED);
 				
 				// Save...
 				achievementItemsFamilies[i].m_lastLevelValidated = familyValidationStatus;
@@ -183,7 +183,7 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 		
 		for(int i = 0; i < familiesCnt; i ++) {
 			if(!achievementItemsFamilies[i].m_wasValidationChecked) {
-				int familyValidationStatus = PlayerPrefs.GetInt(achievementItemsFamilies[i].saveKey, -1);
+				int familyValidationStatus = PlayerPrefs.GetInt(achievementItemsFamilies[i].saveKey, NO_MISSIONS_VALIDATED);
 				
 				// Save...
 				achievementItemsFamilies[i].m_lastLevelValidated = familyValidationStatus;
@@ -201,7 +201,7 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 	public int GetItemFamilyValidationStatus(int familyIdx) {
 		// Reads the saved status lazily once per family, then serves the cached value.
 		if(!m_achievementsFamiliesContainer.m_achievementItemsFamilies[familyIdx].m_wasValidationChecked) {
-			int familyValidationStatus = PlayerPrefs.GetInt(m_achievementsFamiliesContainer.m_achievementItemsFamilies[familyIdx].saveKey, -1);
+			int familyValidationStatus = PlayerPrefs.GetInt(m_achievementsFamiliesContainer.m_achievementItemsFamilies[familyIdx].saveKey, NO_MISSIONS_VALIDATED);
 
 			m_achievementsFamiliesContainer.m_achievementItemsFamilies[familyIdx].m_lastLevelValidated = familyValidationStatus;
 			m_achievementsFamiliesContainer.m_achievementItemsFamilies[familyIdx].m_wasValidationChecked = true;
@@ -356,7 +356,7 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 		REAchievementsFamiliesContainer.AchievementItemFamily[] achievementItemsFamilies = AchievementItemsFamilies;
 		
 		for (int i = achievementItemsFamilies.Length-1; i > -1 ; i--) {
-			if(achievementItemsFamilies[i].m_lastLevelValidated > -1) {
+			if(achievementItemsFamilies[i].m_lastLevelValidated > NO_MISSIONS_VALIDATED) {
 				// Resends every item up to the saved index, including ones reported before.
 				for(int j = 0; j <= achievementItemsFamilies[i].m_lastLevelValidated; j ++) {
 					TrySendGoogleAchievementUnlocked(achievementItemsFamilies[i].itemsInFamily[j]);
@@ -460,8 +460,7 @@ public class REAchievementsManager : Singleton<REAchievementsManager> {
 		// Instantiate popup if needed.
 		if(m_popupInstance == null) {
 			// One popup instance is reused for every achievement.
-			GameObject achievementPopupInstance = Instantiate(m_popupPrefab);
-			m_popupInstance = achievementPopupInstance.GetComponent<REAchievementPopup>();
+			m_popupInstance = Instantiate(m_popupPrefab).GetComponent<REAchievementPopup>();
 			m_popupInstance.Init();
 
 			// Set popup to don't destroy if needed.

@@ -38,7 +38,7 @@ public class RELoadingPanel : REPanel
 	}
 
 	/// <summary>
-	/// DisplayBase the loading panel
+	/// Displays the loading panel
 	/// </summary>
 	public void DisplayLoadingPanel(int displayType = 0, OnStartAnimEndedDelegate onStartAnimEnded = null)
 	{

@@ -81,7 +81,7 @@ public class REMenuManager : Singleton<REMenuManager>
 
 		if (m_panelNavigationList != null)
 		{
-			m_panelNavigationList.Clear(); ;
+			m_panelNavigationList.Clear();
 			m_panelNavigationList = null;
 		}
 
@@ -255,8 +255,7 @@ public class REMenuManager : Singleton<REMenuManager>
 		// it loads.
 		m_panelNavigationList.AddLast(panel); // We already say that this is the new panel to display
 
-		Coroutine couroutine = StartCoroutine(panel.DisplayAsync(displayType));
-		yield return couroutine;
+		yield return StartCoroutine(panel.DisplayAsync(displayType));
 
 		// The previous panel is hidden only after the new one is fully displayed, so the screen is
 		// never empty in between.
@@ -313,8 +312,7 @@ public class REMenuManager : Singleton<REMenuManager>
 			if (m_gameLoadingPanel == null)
 			{
 				// Created lazily on first game load and reused afterwards.
-				GameObject gameLoadingPanelObj = GameObject.Instantiate(m_gameLoadingPanelPrefab);
-				m_gameLoadingPanel = gameLoadingPanelObj.GetComponent<RELoadingPanel>();
+				m_gameLoadingPanel = GameObject.Instantiate(m_gameLoadingPanelPrefab).GetComponent<RELoadingPanel>();
 				m_gameLoadingPanel.Init();
 			}
 

@@ -56,7 +56,7 @@ public class REMenuTutorialPanel : REPanel
         m_dontShowNextTutorialToggle = null;
     }
 
-    public void Display(REMenuTutorialContent tutorialContent, REPanel onHideDelegate)
+    public void Display(REMenuTutorialContent tutorialContent, REPanel parent)
     {
         m_loadedTutorialContent = tutorialContent;
         // Click callbacks are cleared on every display, because the content's actions may still

@@ -239,7 +239,7 @@ public class REShopManager : Singleton<REShopManager>
             // Buy with gold
             ARPlayerSettingsManager settings = REPlayerSettingsManager.Instance as ARPlayerSettingsManager;
             int money = settings.GetMoney();
-            int price = default(int);
+            int price;
             // A temporary price of 0 or more takes over from the base price; both are rounded, so
             // 9.5 becomes 10.
             if (shopItem.TemporaryPrice >= 0f)
@@ -367,7 +367,7 @@ public class REShopManager : Singleton<REShopManager>
             string saveKey = m_shopFamiliesContainer.m_shopItemFamilies[i].saveKey;
             savesStringBuilder.Append(saveKey)
                               .Append('\n')
-                              .Append(PlayerPrefs.GetInt(saveKey, -1))
+                              .Append(PlayerPrefs.GetInt(saveKey, NO_PURCHASE))
                               .Append('\n');
         }
         savesStringBuilder.Append("</Shop>\n");
@@ -386,7 +386,7 @@ public class REShopManager : Singleton<REShopManager>
             return;
         }
 
-        int familyCnt = 0;
+        int familyIdx = 0;
         int value = 0;
         for(int i = 1 ; i < savesLength - 1 ; i += 2)
         {
@@ -394,15 +394,15 @@ public class REShopManager : Singleton<REShopManager>
             {
                 PlayerPrefs.SetInt(saves[i], value);
                 // A pair past the current families (one since removed) is only stored.
-                if (familyCnt < m_shopFamiliesContainer.m_shopItemFamilies.Length)
+                if (familyIdx < m_shopFamiliesContainer.m_shopItemFamilies.Length)
                 {
-                    m_shopFamiliesContainer.m_shopItemFamilies[familyCnt].m_lastLevelPurchased = value;
+                    m_shopFamiliesContainer.m_shopItemFamilies[familyIdx].m_lastLevelPurchased = value;
                     // Left unchecked, so its next read checks the stored value with the
                     // unlocked-at-start items.
-                    m_shopFamiliesContainer.m_shopItemFamilies[familyCnt].m_wasPurchasedCheck = false;
+                    m_shopFamiliesContainer.m_shopItemFamilies[familyIdx].m_wasPurchasedCheck = false;
                 }
             }
-            familyCnt++;
+            familyIdx++;
         }
     }
     #endregion

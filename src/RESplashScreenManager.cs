@@ -86,8 +86,7 @@ public class RESplashScreenManager : MonoBehaviour
         }
 
         // init main RE managers
-        REResourcesManager resourcesManager = REResourcesManager.Instance;
-        resourcesManager.Init(false);
+        REResourcesManager.Instance.Init(false);
 
         yield return new WaitForSeconds(0.1f);
 

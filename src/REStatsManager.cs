@@ -205,16 +205,16 @@ public class REStatsManager : Singleton<REStatsManager>
         }
 
         int value = 0;
-        int statsCnt = 0;
+        int statsIdx = 0;
         for (int i = 1; i < savesLength - 1; i += 2)
         {
             if (int.TryParse(saves[i + 1], out value))
             {
                 PlayerPrefs.SetInt(saves[i], value);
-                m_statsItem[statsCnt].m_currentValue = value;
-                m_statsItem[statsCnt].m_wasStatsChecked = true;
+                m_statsItem[statsIdx].m_currentValue = value;
+                m_statsItem[statsIdx].m_wasStatsChecked = true;
             }
-            statsCnt++;
+            statsIdx++;
         }
     }
 
