@@ -149,17 +149,17 @@ public class ARAcceleratorsManager : Singleton<ARAcceleratorsManager>
     /// <param name="currentCharactersSpeed">Current speed of the player's character.</param>
     public void TrySpawnAccelerator(float currentCharactersSpeed)
     {
-        Transform cpsTransform;
-        ARAcceleratorSpawnInfo[] aspi = (Singleton<RELevelBuilder>.Instance as ARLevelBuilder).GetAcceleratorsSpawnInfo(out cpsTransform);
+        Transform blockTransform;
+        ARAcceleratorSpawnInfo[] spawnInfos = (Singleton<RELevelBuilder>.Instance as ARLevelBuilder).GetAcceleratorsSpawnInfo(out blockTransform);
 
-        if (aspi == null || aspi.Length == 0)
+        if (spawnInfos == null || spawnInfos.Length == 0)
         {
             return;
         }
 
         // Each spawn point is tried on its own, with m_spawnProbability (0.2 by default) as its
         // chance.
-        for (int i = 0, iMax = aspi.Length; i < iMax; ++i)
+        for (int i = 0, iMax = spawnInfos.Length; i < iMax; ++i)
         {
             float probability = UnityEngine.Random.Range(0f, 1.0f);
 
@@ -170,7 +170,7 @@ public class ARAcceleratorsManager : Singleton<ARAcceleratorsManager>
 
             // Spawn info positions are local to the returned transform and are turned into world
             // space here.
-            Vector3 worldPosition = cpsTransform.TransformPoint(aspi[i].position);
+            Vector3 worldPosition = blockTransform.TransformPoint(spawnInfos[i].position);
 
             int acceleratorType = UnityEngine.Random.Range(0, m_acceleratorsTypesCnt);
             ARAccelerator accelerator = (Singleton<REPoolsManager>.Instance as ARPoolsManager).GetAccelerator(acceleratorType);
@@ -181,7 +181,7 @@ public class ARAcceleratorsManager : Singleton<ARAcceleratorsManager>
                 return;
             }
 
-            float speedCoef = aspi[i].speedCoef;
+            float speedCoef = spawnInfos[i].speedCoef;
 
             // A zero coefficient in the spawn info means pick one at random, with equal odds of
             // speeding up or slowing down.

@@ -20,8 +20,7 @@ public class ARBatFactory : IResourceFactory
     {
         ARSpecificGameplaysFactoryCenter loadCenter = ((ARResourcesManager)REResourcesManager.Instance).m_specificGameplaysFactoryCenter;
         ResourcePackContainer prefabsContainer = loadCenter.GetPrefabsPackContainer();
-        GameObject prefab = prefabsContainer.GetPoolableResource(m_batPrefabId, out startPoolSize, out maxPoolSize);
-        return prefab;
+        return prefabsContainer.GetPoolableResource(m_batPrefabId, out startPoolSize, out maxPoolSize);
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ public class ARGroupObjectFactory : IResourceFactory
 
         GameObject basePrefab = groupObjectsFactoryCenter.GetBasePrefabsPackContainer().GetResource<GameObject>(m_basePrefabID);
 
-        GameObject instance = Object.Instantiate(basePrefab) as GameObject;//We should not destroy the base prefab...
+        GameObject instance = Object.Instantiate(basePrefab);//We should not destroy the base prefab...
         ARGroupTriggerableObject groupObject = instance.GetComponent<ARGroupTriggerableObject>();
 
         // A negative configIdx returns the instance with the base prefab's own setup untouched.
@@ -53,7 +53,7 @@ public class ARGroupObjectFactory : IResourceFactory
 
         GameObject basePrefab = groupObjectsFactoryCenter.GetBasePrefabsPackContainer().GetResource<GameObject>(m_basePrefabID);
 
-        GameObject instance = Object.Instantiate(basePrefab) as GameObject;//We should not destroy the base prefab...
+        GameObject instance = Object.Instantiate(basePrefab);//We should not destroy the base prefab...
         ARGroupTriggerableObject groupObject = instance.GetComponent<ARGroupTriggerableObject>();
 
         if (configIdx > -1)//Otherwise we will leave it as it is...
@@ -162,8 +162,7 @@ public class ARGroupObjectFactory : IResourceFactory
                     materialID += materialIdOffset;
                 }
 
-                Material currentArrayEntry = factoryCenter.GetMaterial(materialID);
-                s_monoMaterialArray[0] = currentArrayEntry;
+                s_monoMaterialArray[0] = factoryCenter.GetMaterial(materialID);
                 renderersInfo[i].renderer.sharedMaterials = s_monoMaterialArray;
             }
         }

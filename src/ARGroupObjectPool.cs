@@ -3,7 +3,7 @@ using UnityEngine;
 [System.Obsolete]
 public class ARGroupObjectPool : TObjectPool<ARGroupTriggerableObject> {
 
-    private GameObject m_blockPrefab;
+    private GameObject m_groupObjectPrefab;
 
     /// <summary>
     /// A negative fillCount pre-creates size objects; zero leaves all creation to AllocateOrCreate.
@@ -14,7 +14,7 @@ public class ARGroupObjectPool : TObjectPool<ARGroupTriggerableObject> {
         } else {
             m_fillCount = fillCount;
         }
-        m_blockPrefab = prefab;
+        m_groupObjectPrefab = prefab;
         SetSize(size);
     }
 
@@ -22,9 +22,9 @@ public class ARGroupObjectPool : TObjectPool<ARGroupTriggerableObject> {
         for (int i = 0; i < m_fillCount; ++i) {
             // Each instance is reset on creation so pre-filled and released objects start out the
             // same.
-            ARGroupTriggerableObject newCanvas = GameObject.Instantiate<GameObject>(m_blockPrefab).GetComponent<ARGroupTriggerableObject>();
-            m_availableObjects.Add(newCanvas);
-            newCanvas.ResetObject();
+            ARGroupTriggerableObject newObject = GameObject.Instantiate<GameObject>(m_groupObjectPrefab).GetComponent<ARGroupTriggerableObject>();
+            m_availableObjects.Add(newObject);
+            newObject.ResetObject();
             m_addedObjects++;
         }
     }
@@ -33,9 +33,9 @@ public class ARGroupObjectPool : TObjectPool<ARGroupTriggerableObject> {
         // Creates one extra object only when the free list is empty and the created total stays
         // within capacity.
         if (m_availableObjects.Count == 0 && (m_addedObjects + 1) <= (m_availableObjects.GetCapacity())) {
-            ARGroupTriggerableObject newCanvas = GameObject.Instantiate<GameObject>(m_blockPrefab).GetComponent<ARGroupTriggerableObject>();
-            m_availableObjects.Add(newCanvas);
-            newCanvas.ResetObject();
+            ARGroupTriggerableObject newObject = GameObject.Instantiate<GameObject>(m_groupObjectPrefab).GetComponent<ARGroupTriggerableObject>();
+            m_availableObjects.Add(newObject);
+            newObject.ResetObject();
             m_addedObjects++;
         }
 

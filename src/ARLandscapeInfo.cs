@@ -167,8 +167,8 @@ public class ARLandscapeInfo : RELandscapeInfo
     //------------------------------------------------------------//
     public int GetWaterfallMainMaterialID()
     {
-        // Object type slot 5 holds the waterfall materials; the first one is the main material.
-        return m_materialsPerObjectType[5].m_materialsToUse[0];
+        // The BLOCK_PARTS slot holds the waterfall materials; the first one is the main material.
+        return m_materialsPerObjectType[(int)ARLevelMaterialsManager.MaterialsObjectTypesIdx.BLOCK_PARTS].m_materialsToUse[0];
     }
     //------------------------------------------------------------//
     public int GetWaterfallSplashSoundID()
@@ -188,15 +188,15 @@ public class ARLandscapeInfo : RELandscapeInfo
     //------------------------------------------------------------//
     public int GetGroundMaterialID(int materialType)
     {
-        // Slot 0 holds ground materials, indexed directly by materialType, which must be within
+        // GROUND_BLOCKS holds ground materials, indexed directly by materialType, which must be within
         // the configured list.
-        return m_materialsPerObjectType[0].m_materialsToUse[materialType];
+        return m_materialsPerObjectType[(int)ARLevelMaterialsManager.MaterialsObjectTypesIdx.GROUND_BLOCKS].m_materialsToUse[materialType];
     }
     //------------------------------------------------------------//
     public int GetBottomPlaneMaterialID()
     {
-        // Bottom planes read entry 5 of object type slot 1.
-        return m_materialsPerObjectType[1].m_materialsToUse[5];
+        // Bottom planes read entry 5 of the DECORATION_BLOCK slot.
+        return m_materialsPerObjectType[(int)ARLevelMaterialsManager.MaterialsObjectTypesIdx.DECORATION_BLOCK].m_materialsToUse[5];
     }
     //------------------------------------------------------------//
     public GroupObjectInfo GetRandomGroupObjectInfo()

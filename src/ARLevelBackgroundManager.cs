@@ -27,8 +27,7 @@ public class ARLevelBackgroundManager : RELevelBackgroundManager {
 					decorationLayer.m_decorationBlocks.RemoveLast();
 				}
 				else {
-					bool isMoving = decorationLayer.m_isMoving;
-					if (!isMoving) {
+					if (!decorationLayer.m_isMoving) {
 						decorationBlock.UpdateBillboardedBlock(currentScreenPosition, m_cameraForwardVector, heightPosition);
 					}
 					else {
@@ -38,17 +37,16 @@ public class ARLevelBackgroundManager : RELevelBackgroundManager {
 			}
 		}
 
-		// lmax is the landscape layer index counting up from 0. l holds the manager's layer count.
-		for (int l = m_backgroundLayers.Length, lmax = 0; lmax < l; ++lmax) {
+		for (int lmax = m_backgroundLayers.Length, l = 0; l < lmax; ++l) {
 			// Stop once the landscape defines fewer layers than the manager holds.
-			if (m_currentLandscape.m_backgroundsLayers.Length <= lmax) {
+			if (m_currentLandscape.m_backgroundsLayers.Length <= l) {
 				break;
 			}
-			int decorationLayerID = m_currentLandscape.m_backgroundsLayers[lmax].m_destinationLayerID;
+			int decorationLayerID = m_currentLandscape.m_backgroundsLayers[l].m_destinationLayerID;
 			// A negative destination means the landscape layer fills the manager layer with the
 			// same index.
 			if (decorationLayerID < 0) {
-				decorationLayerID = lmax;
+				decorationLayerID = l;
 			}
 			RELevelBuilder.DecorationLayers curBackgroundLayer = m_backgroundLayers[decorationLayerID];
 			if (!curBackgroundLayer.m_isEnabled) {
@@ -62,7 +60,7 @@ public class ARLevelBackgroundManager : RELevelBackgroundManager {
 			while (curBackgroundLayer.m_currentX < maxX) {
 				REResourcesManager resourcesManager = REResourcesManager.Instance;
 				//Select a random background block that is used to compose the level layer
-				REDecorationBlockInfo randomBackgroundBlockInfo = resourcesManager.m_decorationBlocksGlobalInfos.GetDecorationBlockInfo(m_currentLandscape.GetRandomBackgroundBlockInfoID(lmax));
+				REDecorationBlockInfo randomBackgroundBlockInfo = resourcesManager.m_decorationBlocksGlobalInfos.GetDecorationBlockInfo(m_currentLandscape.GetRandomBackgroundBlockInfoID(l));
 				int backgroundBlockID = randomBackgroundBlockInfo.m_decorationBlockID;
 				REDecorationBlock decorationBlock = m_blockPoolsManager.GetDecorationBlock(backgroundBlockID);
 				// An empty pool ends filling for this layer. m_currentX is unchanged, so the same
@@ -89,8 +87,7 @@ public class ARLevelBackgroundManager : RELevelBackgroundManager {
 						UnityEngine.Random.Range(curBackgroundLayer.m_heightRange.x, curBackgroundLayer.m_heightRange.y);
 				}
 
-				bool isMoving = curBackgroundLayer.m_isMoving;
-				if (!isMoving) {
+				if (!curBackgroundLayer.m_isMoving) {
 					decorationBlock.ActiveBillboarded(newBlockPosition,
 						currentScreenPosition, m_cameraForwardVector, height);
 				}
@@ -132,8 +129,7 @@ public class ARLevelBackgroundManager : RELevelBackgroundManager {
 					decorationLayer.m_decorationBlocks.RemoveLast();
 				}
 				else {
-					bool isMoving = decorationLayer.m_isMoving;
-					if (!isMoving) {
+					if (!decorationLayer.m_isMoving) {
 						decorationBlock.UpdateBillboardedBlock(currentScreenPosition, m_cameraForwardVector, decorationLayer.m_depth);
 					}
 					else {
@@ -184,8 +180,7 @@ public class ARLevelBackgroundManager : RELevelBackgroundManager {
 						UnityEngine.Random.Range(curBackgroundLayer.m_heightRange.x, curBackgroundLayer.m_heightRange.y);
 				}
 
-				bool isMoving = curBackgroundLayer.m_isMoving;
-				if (!isMoving) {
+				if (!curBackgroundLayer.m_isMoving) {
 					decorationBlock.ActiveBillboarded(newBlockPosition,
 						currentScreenPosition, m_cameraForwardVector, backgroundDepth);
 				}

@@ -97,8 +97,7 @@ public class ARLevelMaterialsManager : RELevelMaterialsManager
                 int materialType = rMType.m_renderersMaterialsType[0].materialsType[i];
                 if (materialType > -1)
                 {
-                    // Index 1 of the per-type list is DECORATION_BLOCK in MaterialsObjectTypesIdx.
-                    m_dualMaterialsChachedArray[i] = activeLandscapeMaterials.m_materialsPerObjectType[1][materialType];
+                    m_dualMaterialsChachedArray[i] = activeLandscapeMaterials.m_materialsPerObjectType[(int)MaterialsObjectTypesIdx.DECORATION_BLOCK][materialType];
                 }
                 else
                 {
@@ -113,7 +112,7 @@ public class ARLevelMaterialsManager : RELevelMaterialsManager
             int materialType = rMType.m_renderersMaterialsType[0].materialsType[0];
             if (materialType > -1)
             {
-                decorationBlock.m_renderer.sharedMaterial = activeLandscapeMaterials.m_materialsPerObjectType[1][materialType];
+                decorationBlock.m_renderer.sharedMaterial = activeLandscapeMaterials.m_materialsPerObjectType[(int)MaterialsObjectTypesIdx.DECORATION_BLOCK][materialType];
             }
         }
     }

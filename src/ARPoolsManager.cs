@@ -39,14 +39,14 @@ public class ARPoolsManager : REPoolsManager
 
         if (m_groupObjectsPools == null)
         {
-            UnityCustom.GameobjectResourcePack l_groupObejctsResourcePack = (l_resManager.m_groupObjectsFactoryCenter as ARGroupObjectFactoryCenter).GetBasePrefabResourcePack();
-            m_groupObjectsPools = new TPoolableComponentPool<ARGroupTriggerableObject>[l_groupObejctsResourcePack.GetResourcesCnt()];
+            UnityCustom.GameobjectResourcePack l_groupObjectsResourcePack = (l_resManager.m_groupObjectsFactoryCenter as ARGroupObjectFactoryCenter).GetBasePrefabResourcePack();
+            m_groupObjectsPools = new TPoolableComponentPool<ARGroupTriggerableObject>[l_groupObjectsResourcePack.GetResourcesCnt()];
             // Each slot is independent, so filling from the last index down gives the same result.
             // The pool count always equals the pack's resource count.
-            for (int i = l_groupObejctsResourcePack.GetResourcesCnt() - 1; i > -1; --i)
+            for (int i = l_groupObjectsResourcePack.GetResourcesCnt() - 1; i > -1; --i)
             {
                 // The constructor takes max size, then prefab, then starting size.
-                m_groupObjectsPools[i] = new TPoolableComponentPool<ARGroupTriggerableObject>(l_groupObejctsResourcePack.GetMaxPoolSizeByIdx(i), l_groupObejctsResourcePack.GetResourceByIdx<GameObject>(i), l_groupObejctsResourcePack.GetStartingPoolSizeByIdx(i));
+                m_groupObjectsPools[i] = new TPoolableComponentPool<ARGroupTriggerableObject>(l_groupObjectsResourcePack.GetMaxPoolSizeByIdx(i), l_groupObjectsResourcePack.GetResourceByIdx<GameObject>(i), l_groupObjectsResourcePack.GetStartingPoolSizeByIdx(i));
             }
         }
 
@@ -221,8 +221,7 @@ public class ARPoolsManager : REPoolsManager
 
     public ARGroupTriggerableObject GetGroupObject(int groupObjectType)
     {
-        ARGroupTriggerableObject l_groupObject = m_groupObjectsPools[groupObjectType].AllocateOrCreate();
-        return l_groupObject;
+        return m_groupObjectsPools[groupObjectType].AllocateOrCreate();
     }
     /// <summary>
     /// Use the same type index the object was taken with, because the index picks the pool.
@@ -234,8 +233,7 @@ public class ARPoolsManager : REPoolsManager
 
     public ARCharacterJail GetJail()
     {
-        ARCharacterJail l_jail = m_jailPool.Allocate();
-        return l_jail;
+        return m_jailPool.Allocate();
     }
     public void ReleaseJail(ARCharacterJail jail)
     {
@@ -244,8 +242,7 @@ public class ARPoolsManager : REPoolsManager
 
     public ARAccelerator GetAccelerator(int acceleratorType)
     {
-        ARAccelerator l_accelerator = m_acceleratorsPools[acceleratorType].AllocateOrCreate();
-        return l_accelerator;
+        return m_acceleratorsPools[acceleratorType].AllocateOrCreate();
     }
     public void ReleaseAccelerator(int acceleratorType, ARAccelerator accelerator)
     {
@@ -254,8 +251,7 @@ public class ARPoolsManager : REPoolsManager
 
     public ARGroupObjectsCanvas GetGroupObjectCanvas(int canvasID)
     {
-        ARGroupObjectsCanvas l_canvas = m_groupObjectCanvasPool[canvasID].AllocateOrCreate();
-        return l_canvas;
+        return m_groupObjectCanvasPool[canvasID].AllocateOrCreate();
     }
     /// <summary>
     /// The canvas comes first and the ID second, the reverse of the other release methods.
@@ -270,8 +266,7 @@ public class ARPoolsManager : REPoolsManager
     /// </summary>
     public ARCavePaint GetCavePaint()
     {
-        ARCavePaint l_paint = m_cavePaintsPools[0].AllocateOrCreate();
-        return l_paint;
+        return m_cavePaintsPools[0].AllocateOrCreate();
     }
 
     public void ReleaseCavePaint(ARCavePaint paint)

@@ -16,8 +16,7 @@ public class ARWaveFactory : IResourceFactory
         ARWaveFactoryConfig config = m_configs[configIdx] as ARWaveFactoryConfig;
         
         ARSpecificGameplaysFactoryCenter loadCenter = ((ARResourcesManager)REResourcesManager.Instance).m_specificGameplaysFactoryCenter;
-        GameObject prefab = loadCenter.GetPrefabsPackContainer().GetPoolableResource(config.m_prefabId, out startPoolSize, out maxPoolSize);
-        return prefab;
+        return loadCenter.GetPrefabsPackContainer().GetPoolableResource(config.m_prefabId, out startPoolSize, out maxPoolSize);
     }
 
     /// <summary>

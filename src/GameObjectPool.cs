@@ -28,7 +28,7 @@ public class GameObjectPool : TObjectPool< GameObject >
 	{
 		for( int i = 0; i < m_fillCount; ++i )
 		{
-			GameObject gameObject = ( GameObject )GameObject.Instantiate( m_gameObjectPrefab );
+			GameObject gameObject = GameObject.Instantiate( m_gameObjectPrefab );
 			m_availableObjects.Add( gameObject );
 			gameObject.SetActive( false );
 			++m_addedObjects;
@@ -43,7 +43,7 @@ public class GameObjectPool : TObjectPool< GameObject >
 			// it returns null.
 			if( m_addedObjects + 1 <= m_availableObjects.GetCapacity()  )
 			{
-				GameObject gameObject = ( GameObject ) GameObject.Instantiate( m_gameObjectPrefab );		
+				GameObject gameObject = GameObject.Instantiate( m_gameObjectPrefab );		
 				gameObject.SetActive( false );
 				++m_addedObjects;
 				return gameObject;

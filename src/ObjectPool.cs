@@ -29,9 +29,7 @@ public abstract class ObjectPool
 	protected object Allocate()
 	{
 		// Returns default when the pool is empty.
-		object allocatedData = m_availableObjects.RemoveLast();
-
-		return allocatedData;
+		return m_availableObjects.RemoveLast();
 	}
 	
 	public virtual void Release( object entry )

@@ -25,7 +25,7 @@ public class ParticleSystemPool : TObjectPool< ParticleSystem >
 	{
 		for( int i = 0; i < m_fillCount; ++i )
 		{
-			ParticleSystem particleSystem = ( ( GameObject ) GameObject.Instantiate( m_fxPrefab ) ).GetComponent<ParticleSystem>();
+			ParticleSystem particleSystem = GameObject.Instantiate( m_fxPrefab ).GetComponent<ParticleSystem>();
 			m_availableObjects.Add( particleSystem );
 			// Stop and Clear, including children, leave each pooled effect inert and empty.
 			particleSystem.Stop( true );
@@ -51,7 +51,7 @@ public class ParticleSystemPool : TObjectPool< ParticleSystem >
 			if( m_addedObjects + 1 <= m_availableObjects.GetCapacity()  )
 			{
 				// An extra instance made when the pool is empty, within capacity.
-				ParticleSystem particleSystem = ( ( GameObject ) GameObject.Instantiate( m_fxPrefab ) ).GetComponent<ParticleSystem>();
+				ParticleSystem particleSystem = GameObject.Instantiate( m_fxPrefab ).GetComponent<ParticleSystem>();
 				particleSystem.Stop( true );
 				particleSystem.Clear( true );
 				++m_addedObjects;

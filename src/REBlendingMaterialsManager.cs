@@ -51,7 +51,7 @@ public class REBlendingMaterialsManager : Singleton<REBlendingMaterialsManager>
 	/// </summary>
 	public void ActivateMaterial(int materialID, Material loadedMaterial = null)
 	{
-		for (int i = 0, num = m_blendMaterials.Length; i < num; ++i)
+		for (int i = 0, count = m_blendMaterials.Length; i < count; ++i)
 		{
 			if (m_blendMaterials[i].m_materialID == materialID)
 			{

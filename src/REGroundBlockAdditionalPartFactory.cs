@@ -77,9 +77,9 @@ public class REGroundBlockAdditionalPartFactory : IResourceFactory
 	/// <summary>
 	/// Changes the config.
 	/// </summary>
-	/// <param name="groundBlock">Ground block.</param>
+	/// <param name="part">Additional part.</param>
 	/// <param name="config">Config.</param>
-	public void ChangeConfig(REAdditionalGroundBlockPart groundBlock, REGroundBlockAdditionalPartConfig config)
+	public void ChangeConfig(REAdditionalGroundBlockPart part, REGroundBlockAdditionalPartConfig config)
 	{
 		REResourcesManager resourcesManager = REResourcesManager.Instance;
 		REGroundBlockFactoryCenter factoryCenter = resourcesManager.m_groundBlockFactoryCenter;
@@ -95,19 +95,19 @@ public class REGroundBlockAdditionalPartFactory : IResourceFactory
 			MeshConfig currentMeshConfig = config.GetMeshConfig(i);
 
 			// Take care of the mesh
-			groundBlock.m_renderers[i].enabled = currentMeshConfig.m_enableMesh;
+			part.m_renderers[i].enabled = currentMeshConfig.m_enableMesh;
 			// The renderer's enabled state is always overwritten by the config, unlike the ground
 			// block factory, which only ever enables it.
 			if(currentMeshConfig.m_changeMesh)
 			{
-				groundBlock.SetMesh(i, meshesContainer.GetResource<Mesh>(currentMeshConfig.m_meshID));
+				part.SetMesh(i, meshesContainer.GetResource<Mesh>(currentMeshConfig.m_meshID));
 			}
 
 			// New position
 			if(currentMeshConfig.m_changePositionRotation)
 			{
 				// sets rotation and position
-				Transform meshTransform = groundBlock.m_renderers[i].transform;
+				Transform meshTransform = part.m_renderers[i].transform;
 				meshTransform.localEulerAngles = currentMeshConfig.m_newEulerAngles;
 				meshTransform.localPosition = currentMeshConfig.m_newPosition;
 			}
@@ -145,7 +145,7 @@ public class REGroundBlockAdditionalPartFactory : IResourceFactory
 					}
 
 					// Assign materials
-					groundBlock.m_renderers[i].sharedMaterials = IResourceFactory.s_dualMaterialsArray;
+					part.m_renderers[i].sharedMaterials = IResourceFactory.s_dualMaterialsArray;
 				}
 				else
 				{
@@ -167,26 +167,26 @@ public class REGroundBlockAdditionalPartFactory : IResourceFactory
 					}
 
 					// Assign materials
-					groundBlock.m_renderers[i].sharedMaterials = IResourceFactory.s_monoMaterialArray;
+					part.m_renderers[i].sharedMaterials = IResourceFactory.s_monoMaterialArray;
 				}
 			}
 		}
 
-		groundBlock.m_fxVariant = config.m_variant;
+		part.m_fxVariant = config.m_variant;
 
 		int fxInfosCnt = config.m_fxInfos.Length;
 		for(int i = fxInfosCnt - 1; i > -1; i--)
 		{
-			groundBlock.m_fxInfos[i].m_useFx = config.m_fxInfos[i].m_useFx;
+			part.m_fxInfos[i].m_useFx = config.m_fxInfos[i].m_useFx;
 		}
 	}
 
 	/// <summary>
 	/// Loads the ground block additional part resources async.
 	/// </summary>
-	/// <param name="configIdx">Config index.</param>
+	/// <param name="partId">Part id.</param>
 	/// <param name="landscapeInfo">Landscape info.</param>
-	public void LoadGroundBlockAdditionalPartResourcesAsync(int configIdx, RELandscapeInfo landscapeInfo)
+	public void LoadGroundBlockAdditionalPartResourcesAsync(int partId, RELandscapeInfo landscapeInfo)
 	{
 		// Create dictionary if not created
 		if(m_partIdToConfigIdx == null)
@@ -194,9 +194,9 @@ public class REGroundBlockAdditionalPartFactory : IResourceFactory
 			Init();
 		}
 		
-		// The parameter is a part id, not a config index; it is looked up in the id dictionary. An
+		// The part id is looked up in the id dictionary. An
 		// unknown id throws KeyNotFoundException.
-		REGroundBlockAdditionalPartConfig blockConfig = m_configs[m_partIdToConfigIdx[configIdx]] as REGroundBlockAdditionalPartConfig;
+		REGroundBlockAdditionalPartConfig blockConfig = m_configs[m_partIdToConfigIdx[partId]] as REGroundBlockAdditionalPartConfig;
 
 		// Load assets
 		REResourcesManager resourcesManager = REResourcesManager.Instance;
@@ -257,9 +257,9 @@ public class REGroundBlockAdditionalPartFactory : IResourceFactory
 	/// <summary>
 	/// Loads the ground block additional part resources.
 	/// </summary>
-	/// <param name="configIdx">Config index.</param>
+	/// <param name="partId">Part id.</param>
 	/// <param name="landscapeInfo">Landscape info.</param>
-	public void LoadGroundBlockAdditionalPartResources(int configIdx, RELandscapeInfo landscapeInfo)
+	public void LoadGroundBlockAdditionalPartResources(int partId, RELandscapeInfo landscapeInfo)
 	{
 		// Create dictionary if not created
 		if(m_partIdToConfigIdx == null)
@@ -268,7 +268,7 @@ public class REGroundBlockAdditionalPartFactory : IResourceFactory
 		}
 		
 		// Blocking counterpart of the async loader, with the same id lookup and branch rules.
-		REGroundBlockAdditionalPartConfig blockConfig = m_configs[m_partIdToConfigIdx[configIdx]] as REGroundBlockAdditionalPartConfig;
+		REGroundBlockAdditionalPartConfig blockConfig = m_configs[m_partIdToConfigIdx[partId]] as REGroundBlockAdditionalPartConfig;
 
 		REResourcesManager resourcesManager = REResourcesManager.Instance;
 		REGroundBlockFactoryCenter factoryCenter = resourcesManager.m_groundBlockFactoryCenter;
@@ -338,14 +338,14 @@ public class REGroundBlockAdditionalPartFactory : IResourceFactory
 		REGroundBlockAdditionalPartConfig blockConfig = m_configs[configIdx] as REGroundBlockAdditionalPartConfig;
 		
 		// Returns null when the pool has no instance, and in that case the part is not configured.
-		REAdditionalGroundBlockPart groundBlock = REPoolsManager.Instance.GetGroundBlockPart(blockConfig.m_basePrefabId);
+		REAdditionalGroundBlockPart part = REPoolsManager.Instance.GetGroundBlockPart(blockConfig.m_basePrefabId);
 
-		if(groundBlock != null)
+		if(part != null)
 		{
-			ChangeConfig(groundBlock, blockConfig);
+			ChangeConfig(part, blockConfig);
 		}
 		
-		return groundBlock;
+		return part;
 	}
 	#endregion
 }

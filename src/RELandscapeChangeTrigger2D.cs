@@ -44,14 +44,14 @@ public class RELandscapeChangeTrigger2D : MonoBehaviour, IPoolableObject
 		// Only colliders with an attached rigidbody count; the player and camera are told apart by
 		// components on that body.
 		Rigidbody2D attachedRigidbody = other.attachedRigidbody;
-		if (!(attachedRigidbody != null))
+		if (attachedRigidbody == null)
 		{
 			return;
 		}
-		REIPlayableCharacter component = attachedRigidbody.GetComponent<REIPlayableCharacter>();
-		if (component != null)
+		REIPlayableCharacter character = attachedRigidbody.GetComponent<REIPlayableCharacter>();
+		if (character != null)
 		{
-			component.ChangeLandscape(m_landscape);
+			character.ChangeLandscape(m_landscape);
 			// The character is switched on every entry, but the game manager hears about it only
 			// once per spawn, even if the player re-enters.
 			if (!m_wasTriggered)
@@ -62,13 +62,13 @@ public class RELandscapeChangeTrigger2D : MonoBehaviour, IPoolableObject
 		}
 		else
 		{
-			RECameraFXManager component2 = attachedRigidbody.GetComponent<RECameraFXManager>();
-			if (component2 != null)
+			RECameraFXManager cameraFxManager = attachedRigidbody.GetComponent<RECameraFXManager>();
+			if (cameraFxManager != null)
 			{
 				// The camera path has no once-only guard, so each camera entry notifies the
 				// manager again.
 				Singleton<REIInGameManager>.Instance.OnCameraLandscapeChanged(m_landscape);
-				component2.ChangeLandscape(m_landscape);
+				cameraFxManager.ChangeLandscape(m_landscape);
 			}
 		}
 	}

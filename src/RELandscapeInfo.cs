@@ -222,12 +222,12 @@ public class RELandscapeInfo : MonoBehaviour
 
 	public virtual void LoadLandscapeResources()
 	{
-		REResourcesManager rEResourcesManager = Singleton<REResourcesManager>.Instance;
-		int num = m_levelBlocksInfo.Length;
-		REGroundBlockFactoryCenter groundBlockFactoryCenter = rEResourcesManager.m_groundBlockFactoryCenter;
-		for (int i = 0; i < num; i++)
+		REResourcesManager resourcesManager = Singleton<REResourcesManager>.Instance;
+		int levelBlocksInfoCount = m_levelBlocksInfo.Length;
+		REGroundBlockFactoryCenter groundBlockFactoryCenter = resourcesManager.m_groundBlockFactoryCenter;
+		for (int i = 0; i < levelBlocksInfoCount; i++)
 		{
-			int resID = rEResourcesManager.m_levelBlocksGlobalInfos.GetLevelBlockInfo(m_levelBlocksInfo[i].levelBlockInfoID).m_groundBlockID;
+			int resID = resourcesManager.m_levelBlocksGlobalInfos.GetLevelBlockInfo(m_levelBlocksInfo[i].levelBlockInfoID).m_groundBlockID;
 			groundBlockFactoryCenter.LoadGroundBlockResources(resID, this);
 		}
 		Singleton<RELevelMaterialsManager>.Instance.LoadLandscapeMaterials(this);
@@ -254,7 +254,7 @@ public class RELandscapeInfo : MonoBehaviour
 		}
 		if (s_eligibleBlocks == null)
 		{
-			s_eligibleBlocks = new FixedSizeArray<EligibleBlockInfo>(100);
+			s_eligibleBlocks = new FixedSizeArray<EligibleBlockInfo>(C_ELIGIBLE_BLOCKS_SIZE);
 		}
 	}
 
@@ -265,14 +265,14 @@ public class RELandscapeInfo : MonoBehaviour
 	/// </summary>
 	public int GetRandomLevelBlockInfoID()
 	{
-		float num = UnityEngine.Random.Range(0f, m_blockSpawnTotalChances);
-		float num2 = 0f;
-		for (int num3 = m_levelBlocksInfo.Length - 1; num3 > -1; num3--)
+		float randomChance = UnityEngine.Random.Range(0f, m_blockSpawnTotalChances);
+		float cumulatedChances = 0f;
+		for (int blockIdx = m_levelBlocksInfo.Length - 1; blockIdx > -1; blockIdx--)
 		{
-			num2 += m_levelBlocksInfo[num3].spawnChances;
-			if (num >= m_blockSpawnTotalChances - num2)
+			cumulatedChances += m_levelBlocksInfo[blockIdx].spawnChances;
+			if (randomChance >= m_blockSpawnTotalChances - cumulatedChances)
 			{
-				return m_levelBlocksInfo[num3].levelBlockInfoID;
+				return m_levelBlocksInfo[blockIdx].levelBlockInfoID;
 			}
 		}
 		return -1;
@@ -288,27 +288,27 @@ public class RELandscapeInfo : MonoBehaviour
 	{
 		s_eligibleBlocks.Clear();
 		// With no level blocks this stays int.MinValue and the window bounds below overflow.
-		int num = int.MinValue;
-		int num2 = int.MaxValue;
-		int num3 = m_levelBlocksInfo.Length;
-		for (int i = 0; i < num3; i++)
+		int closestDifficulty = int.MinValue;
+		int smallestDifficultyDelta = int.MaxValue;
+		int levelBlocksCnt = m_levelBlocksInfo.Length;
+		for (int i = 0; i < levelBlocksCnt; i++)
 		{
-			int num4 = Mathf.Abs(m_levelBlocksInfo[i].difficulty - targetDifficulty);
-			if (num4 < num2)
+			int difficultyDelta = Mathf.Abs(m_levelBlocksInfo[i].difficulty - targetDifficulty);
+			if (difficultyDelta < smallestDifficultyDelta)
 			{
-				num2 = num4;
-				num = m_levelBlocksInfo[i].difficulty;
+				smallestDifficultyDelta = difficultyDelta;
+				closestDifficulty = m_levelBlocksInfo[i].difficulty;
 			}
 		}
-		float num5 = 0f;
-		int num6 = num + minDifficultyVariance;
-		int num7 = num + maxDifficultyVariance;
-		for (int j = 0; j < num3; j++)
+		float totalChances = 0f;
+		int minDifficulty = closestDifficulty + minDifficultyVariance;
+		int maxDifficulty = closestDifficulty + maxDifficultyVariance;
+		for (int j = 0; j < levelBlocksCnt; j++)
 		{
-			if (m_levelBlocksInfo[j].difficulty >= num6 && m_levelBlocksInfo[j].difficulty <= num7)
+			if (m_levelBlocksInfo[j].difficulty >= minDifficulty && m_levelBlocksInfo[j].difficulty <= maxDifficulty)
 			{
 				s_eligibleBlocks.Add(new EligibleBlockInfo(m_levelBlocksInfo[j].levelBlockInfoID, m_levelBlocksInfo[j].spawnChances));
-				num5 += m_levelBlocksInfo[j].spawnChances;
+				totalChances += m_levelBlocksInfo[j].spawnChances;
 			}
 		}
 		int count = s_eligibleBlocks.Count;
@@ -319,23 +319,23 @@ public class RELandscapeInfo : MonoBehaviour
 		}
 		// Drops the previous block so the same one is not chosen twice in a row; its weight leaves
 		// the total too.
-		for (int num8 = count - 1; num8 > -1; num8--)
+		for (int eligibleIdx = count - 1; eligibleIdx > -1; eligibleIdx--)
 		{
-			if (s_eligibleBlocks[num8].blockID == lastBlockId)
+			if (s_eligibleBlocks[eligibleIdx].blockID == lastBlockId)
 			{
-				num5 -= s_eligibleBlocks[num8].spawnChance;
-				s_eligibleBlocks.SwapWithLastAndRemove(num8);
+				totalChances -= s_eligibleBlocks[eligibleIdx].spawnChance;
+				s_eligibleBlocks.SwapWithLastAndRemove(eligibleIdx);
 				break;
 			}
 		}
-		float num9 = UnityEngine.Random.Range(0f, num5);
-		float num10 = 0f;
-		for (int num11 = s_eligibleBlocks.Count - 1; num11 > -1; num11--)
+		float randomChance = UnityEngine.Random.Range(0f, totalChances);
+		float cumulatedChances = 0f;
+		for (int eligibleIdx = s_eligibleBlocks.Count - 1; eligibleIdx > -1; eligibleIdx--)
 		{
-			num10 += s_eligibleBlocks[num11].spawnChance;
-			if (num9 >= num5 - num10)
+			cumulatedChances += s_eligibleBlocks[eligibleIdx].spawnChance;
+			if (randomChance >= totalChances - cumulatedChances)
 			{
-				return s_eligibleBlocks[num11].blockID;
+				return s_eligibleBlocks[eligibleIdx].blockID;
 			}
 		}
 		return -1;
@@ -348,24 +348,24 @@ public class RELandscapeInfo : MonoBehaviour
 	public int GetRandomLevelBlockInfoID(int targetDifficulty, int maxDeltaDifficulty)
 	{
 		s_eligibleBlocks.Clear();
-		float num = 0f;
-		int num2 = m_levelBlocksInfo.Length;
-		for (int i = 0; i < num2; i++)
+		float totalChances = 0f;
+		int levelBlocksCnt = m_levelBlocksInfo.Length;
+		for (int i = 0; i < levelBlocksCnt; i++)
 		{
 			if (Mathf.Abs(m_levelBlocksInfo[i].difficulty - targetDifficulty) <= maxDeltaDifficulty)
 			{
 				s_eligibleBlocks.Add(new EligibleBlockInfo(m_levelBlocksInfo[i].levelBlockInfoID, m_levelBlocksInfo[i].spawnChances));
-				num += m_levelBlocksInfo[i].spawnChances;
+				totalChances += m_levelBlocksInfo[i].spawnChances;
 			}
 		}
-		float num3 = UnityEngine.Random.Range(0f, num);
-		float num4 = 0f;
-		for (int num5 = s_eligibleBlocks.Count - 1; num5 > -1; num5--)
+		float randomChance = UnityEngine.Random.Range(0f, totalChances);
+		float cumulatedChances = 0f;
+		for (int eligibleIdx = s_eligibleBlocks.Count - 1; eligibleIdx > -1; eligibleIdx--)
 		{
-			num4 += s_eligibleBlocks[num5].spawnChance;
-			if (num3 >= num - num4)
+			cumulatedChances += s_eligibleBlocks[eligibleIdx].spawnChance;
+			if (randomChance >= totalChances - cumulatedChances)
 			{
-				return s_eligibleBlocks[num5].blockID;
+				return s_eligibleBlocks[eligibleIdx].blockID;
 			}
 		}
 		return -1;
@@ -374,16 +374,16 @@ public class RELandscapeInfo : MonoBehaviour
 	public int GetRandomDecorationBlockInfoID(int layerIdx)
 	{
 		DecorationBlocksLayer decorationBlocksLayer = m_decorationLayers[layerIdx];
-		float num = UnityEngine.Random.Range(0f, decorationBlocksLayer.m_decorationBlockSpawnTotalChances);
-		float num2 = 0f;
-		for (int num3 = decorationBlocksLayer.m_decorationBlocksInfos.Length - 1; num3 > -1; num3--)
+		float randomChance = UnityEngine.Random.Range(0f, decorationBlocksLayer.m_decorationBlockSpawnTotalChances);
+		float cumulatedChances = 0f;
+		for (int blockIdx = decorationBlocksLayer.m_decorationBlocksInfos.Length - 1; blockIdx > -1; blockIdx--)
 		{
-			num2 += decorationBlocksLayer.m_decorationBlocksInfos[num3].spawnChances;
+			cumulatedChances += decorationBlocksLayer.m_decorationBlocksInfos[blockIdx].spawnChances;
 			// Uses > rather than >=, unlike the level-block picks, so r equal to 0 falls through
 			// every entry and yields -1.
-			if (num > decorationBlocksLayer.m_decorationBlockSpawnTotalChances - num2)
+			if (randomChance > decorationBlocksLayer.m_decorationBlockSpawnTotalChances - cumulatedChances)
 			{
-				return decorationBlocksLayer.m_decorationBlocksInfos[num3].m_decorationInfoID;
+				return decorationBlocksLayer.m_decorationBlocksInfos[blockIdx].m_decorationInfoID;
 			}
 		}
 		return -1;
@@ -397,14 +397,14 @@ public class RELandscapeInfo : MonoBehaviour
 	public int GetRandomBackgroundBlockInfoID(int layerIdx)
 	{
 		DecorationBlocksLayer decorationBlocksLayer = m_backgroundsLayers[layerIdx];
-		float num = UnityEngine.Random.Range(0f, decorationBlocksLayer.m_decorationBlockSpawnTotalChances);
-		float num2 = 0f;
-		for (int num3 = decorationBlocksLayer.m_decorationBlocksInfos.Length - 1; num3 > -1; num3--)
+		float randomChance = UnityEngine.Random.Range(0f, decorationBlocksLayer.m_decorationBlockSpawnTotalChances);
+		float cumulatedChances = 0f;
+		for (int blockIdx = decorationBlocksLayer.m_decorationBlocksInfos.Length - 1; blockIdx > -1; blockIdx--)
 		{
-			num2 += decorationBlocksLayer.m_decorationBlocksInfos[num3].spawnChances;
-			if (num > decorationBlocksLayer.m_decorationBlockSpawnTotalChances - num2)
+			cumulatedChances += decorationBlocksLayer.m_decorationBlocksInfos[blockIdx].spawnChances;
+			if (randomChance > decorationBlocksLayer.m_decorationBlockSpawnTotalChances - cumulatedChances)
 			{
-				return decorationBlocksLayer.m_decorationBlocksInfos[num3].m_decorationInfoID;
+				return decorationBlocksLayer.m_decorationBlocksInfos[blockIdx].m_decorationInfoID;
 			}
 		}
 		return -1;
@@ -417,16 +417,16 @@ public class RELandscapeInfo : MonoBehaviour
 
 	public int GetRandomDecorationSpriteID()
 	{
-		int num = m_decorationSpritesIDs.Length;
-		if (num == 0)
+		int spritesCnt = m_decorationSpritesIDs.Length;
+		if (spritesCnt == 0)
 		{
 			return -1;
 		}
-		if (num == 1)
+		if (spritesCnt == 1)
 		{
 			return m_decorationSpritesIDs[0];
 		}
-		return m_decorationSpritesIDs[UnityEngine.Random.Range(0, num)];
+		return m_decorationSpritesIDs[UnityEngine.Random.Range(0, spritesCnt)];
 	}
 
 	/// <summary>

@@ -52,10 +52,10 @@ public class RELevelBackgroundManager : MonoBehaviour
 			}
 			else
 			{
-				RELevelBlocksPoolsManager instance = Singleton<RELevelBlocksPoolsManager>.Instance;
-				for (int num = decorationLayers.m_decorationBlocks.Count - 1; num > -1; num--)
+				RELevelBlocksPoolsManager blockPoolsManager = Singleton<RELevelBlocksPoolsManager>.Instance;
+				for (int blockIdx = decorationLayers.m_decorationBlocks.Count - 1; blockIdx > -1; blockIdx--)
 				{
-					instance.ReleaseDecorationBlock(decorationLayers.m_decorationBlocks.RemoveLast());
+					blockPoolsManager.ReleaseDecorationBlock(decorationLayers.m_decorationBlocks.RemoveLast());
 				}
 			}
 			decorationLayers.Init();
@@ -72,11 +72,11 @@ public class RELevelBackgroundManager : MonoBehaviour
 		for (int i = 0; i < m_backgroundLayers.Length; i++)
 		{
 			RELevelBuilder.DecorationLayers decorationLayers = m_backgroundLayers[i];
-			RELevelBlocksPoolsManager instance = Singleton<RELevelBlocksPoolsManager>.Instance;
-			for (int num = decorationLayers.m_decorationBlocks.Count - 1; num > -1; num--)
+			RELevelBlocksPoolsManager blockPoolsManager = Singleton<RELevelBlocksPoolsManager>.Instance;
+			for (int blockIdx = decorationLayers.m_decorationBlocks.Count - 1; blockIdx > -1; blockIdx--)
 			{
 				// Releases in place, then clears once, rather than removing each block.
-				instance.ReleaseDecorationBlock(decorationLayers.m_decorationBlocks.Get(num));
+				blockPoolsManager.ReleaseDecorationBlock(decorationLayers.m_decorationBlocks.Get(blockIdx));
 			}
 			decorationLayers.m_decorationBlocks.Clear();
 			// Restarts spawning behind the given position, projected on the camera's right axis,
@@ -90,10 +90,10 @@ public class RELevelBackgroundManager : MonoBehaviour
 		for (int i = 0; i < m_backgroundLayers.Length; i++)
 		{
 			RELevelBuilder.DecorationLayers decorationLayers = m_backgroundLayers[i];
-			RELevelBlocksPoolsManager instance = Singleton<RELevelBlocksPoolsManager>.Instance;
-			for (int num = decorationLayers.m_decorationBlocks.Count - 1; num > -1; num--)
+			RELevelBlocksPoolsManager blockPoolsManager = Singleton<RELevelBlocksPoolsManager>.Instance;
+			for (int blockIdx = decorationLayers.m_decorationBlocks.Count - 1; blockIdx > -1; blockIdx--)
 			{
-				instance.ReleaseDecorationBlock(decorationLayers.m_decorationBlocks.Get(num));
+				blockPoolsManager.ReleaseDecorationBlock(decorationLayers.m_decorationBlocks.Get(blockIdx));
 			}
 			decorationLayers.m_decorationBlocks.Clear();
 		}

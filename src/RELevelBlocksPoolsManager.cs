@@ -17,16 +17,16 @@ public class RELevelBlocksPoolsManager : Singleton<RELevelBlocksPoolsManager>
 		{
 			Singleton<RELevelBlocksPoolsManager>.s_instance = this;
 		}
-		REResourcesManager instance = Singleton<REResourcesManager>.Instance;
+		REResourcesManager resourcesManager = Singleton<REResourcesManager>.Instance;
 		if (m_groundBlockPoolsByBlockId == null)
 		{
-			int groundBlocksCnt = instance.m_groundBlockFactoryCenter.GetGroundBlocksCnt();
+			int groundBlocksCnt = resourcesManager.m_groundBlockFactoryCenter.GetGroundBlocksCnt();
 			m_groundBlockPoolsByBlockId = new Dictionary<int, TPoolableComponentPool<REGroundBlock>>(groundBlocksCnt);
 		}
 		if (m_decorationBlockPools == null)
 		{
 			// Indexed directly by decoration block ID, so IDs must lie below the resource count.
-			m_decorationBlockPools = new TPoolableComponentPool<REDecorationBlock>[instance.m_decorationBlocksInfos.GetResourcesCount()];
+			m_decorationBlockPools = new TPoolableComponentPool<REDecorationBlock>[resourcesManager.m_decorationBlocksInfos.GetResourcesCount()];
 		}
 	}
 
@@ -67,14 +67,14 @@ public class RELevelBlocksPoolsManager : Singleton<RELevelBlocksPoolsManager>
 	/// </summary>
 	public void InitLandcapeBlocks(RELandscapeInfo currentLandscape)
 	{
-		REResourcesManager instance = Singleton<REResourcesManager>.Instance;
-		int num = currentLandscape.m_levelBlocksInfo.Length;
-		REGroundBlockFactoryCenter groundBlockFactoryCenter = instance.m_groundBlockFactoryCenter;
+		REResourcesManager resourcesManager = Singleton<REResourcesManager>.Instance;
+		int count = currentLandscape.m_levelBlocksInfo.Length;
+		REGroundBlockFactoryCenter groundBlockFactoryCenter = resourcesManager.m_groundBlockFactoryCenter;
 		int poolStartSize = 0;
 		int poolMaxSize = 0;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
-			int groundBlockID = instance.m_levelBlocksGlobalInfos.GetLevelBlockInfo(currentLandscape.m_levelBlocksInfo[i].levelBlockInfoID).m_groundBlockID;
+			int groundBlockID = resourcesManager.m_levelBlocksGlobalInfos.GetLevelBlockInfo(currentLandscape.m_levelBlocksInfo[i].levelBlockInfoID).m_groundBlockID;
 			if (!m_groundBlockPoolsByBlockId.ContainsKey(groundBlockID))
 			{
 				// Pool sizes come from the factory per ground block and are only read when a new
@@ -83,32 +83,32 @@ public class RELevelBlocksPoolsManager : Singleton<RELevelBlocksPoolsManager>
 				m_groundBlockPoolsByBlockId[groundBlockID] = new TPoolableComponentPool<REGroundBlock>(poolMaxSize, groundBlockPrefab, poolStartSize);
 			}
 		}
-		num = currentLandscape.m_decorationLayers.Length;
-		PoolableResourceInfoList decorationBlocksInfos = instance.m_decorationBlocksInfos;
-		for (int j = 0; j < num; j++)
+		count = currentLandscape.m_decorationLayers.Length;
+		PoolableResourceInfoList decorationBlocksInfos = resourcesManager.m_decorationBlocksInfos;
+		for (int j = 0; j < count; j++)
 		{
 			RELandscapeInfo.DecorationBlocksLayer decorationBlocksLayer = currentLandscape.m_decorationLayers[j];
-			int num2 = decorationBlocksLayer.m_decorationBlocksInfos.Length;
-			for (int k = 0; k < num2; k++)
+			int decorationBlocksCnt = decorationBlocksLayer.m_decorationBlocksInfos.Length;
+			for (int k = 0; k < decorationBlocksCnt; k++)
 			{
-				int decorationBlockID = instance.m_decorationBlocksGlobalInfos.GetDecorationBlockInfo(decorationBlocksLayer.m_decorationBlocksInfos[k].m_decorationInfoID).m_decorationBlockID;
+				int decorationBlockID = resourcesManager.m_decorationBlocksGlobalInfos.GetDecorationBlockInfo(decorationBlocksLayer.m_decorationBlocksInfos[k].m_decorationInfoID).m_decorationBlockID;
 				if (m_decorationBlockPools[decorationBlockID] == null)
 				{
 					m_decorationBlockPools[decorationBlockID] = new TPoolableComponentPool<REDecorationBlock>(decorationBlocksInfos.GetPoolSize(decorationBlockID), decorationBlocksInfos.GetPrefab(decorationBlockID), decorationBlocksInfos.GetStartingPoolSize(decorationBlockID));
 				}
 			}
 		}
-		num = currentLandscape.m_backgroundsLayers.Length;
-		for (int l = 0; l < num; l++)
+		count = currentLandscape.m_backgroundsLayers.Length;
+		for (int l = 0; l < count; l++)
 		{
-			RELandscapeInfo.DecorationBlocksLayer decorationBlocksLayer2 = currentLandscape.m_backgroundsLayers[l];
-			int num3 = decorationBlocksLayer2.m_decorationBlocksInfos.Length;
-			for (int m = 0; m < num3; m++)
+			RELandscapeInfo.DecorationBlocksLayer backgroundLayer = currentLandscape.m_backgroundsLayers[l];
+			int backgroundBlocksCnt = backgroundLayer.m_decorationBlocksInfos.Length;
+			for (int m = 0; m < backgroundBlocksCnt; m++)
 			{
-				int decorationBlockID2 = instance.m_decorationBlocksGlobalInfos.GetDecorationBlockInfo(decorationBlocksLayer2.m_decorationBlocksInfos[m].m_decorationInfoID).m_decorationBlockID;
-				if (m_decorationBlockPools[decorationBlockID2] == null)
+				int backgroundBlockID = resourcesManager.m_decorationBlocksGlobalInfos.GetDecorationBlockInfo(backgroundLayer.m_decorationBlocksInfos[m].m_decorationInfoID).m_decorationBlockID;
+				if (m_decorationBlockPools[backgroundBlockID] == null)
 				{
-					m_decorationBlockPools[decorationBlockID2] = new TPoolableComponentPool<REDecorationBlock>(decorationBlocksInfos.GetPoolSize(decorationBlockID2), decorationBlocksInfos.GetPrefab(decorationBlockID2), decorationBlocksInfos.GetStartingPoolSize(decorationBlockID2));
+					m_decorationBlockPools[backgroundBlockID] = new TPoolableComponentPool<REDecorationBlock>(decorationBlocksInfos.GetPoolSize(backgroundBlockID), decorationBlocksInfos.GetPrefab(backgroundBlockID), decorationBlocksInfos.GetStartingPoolSize(backgroundBlockID));
 				}
 			}
 		}

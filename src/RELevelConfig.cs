@@ -89,7 +89,7 @@ public class RELevelConfig : Singleton<RELevelConfig>
     {
         // Loads the decoration block infos of every decoration and background layer of the
         // landscape, then returns the same instance so callers can chain.
-        REResourcesManager resouecesManager = Singleton<REResourcesManager>.Instance;
+        REResourcesManager resourcesManager = Singleton<REResourcesManager>.Instance;
 
         // Load decorations blocks info for all layers.
 
@@ -100,7 +100,7 @@ public class RELevelConfig : Singleton<RELevelConfig>
 
             for (int blockIdx = 0, blocksCnt = currentDecorationLayer.m_decorationBlocksInfos.Length; blockIdx < blocksCnt; ++blockIdx)
             {
-                resouecesManager.m_decorationBlocksGlobalInfos.LoadDecorationBlockInfo(currentDecorationLayer.m_decorationBlocksInfos[blockIdx].m_decorationInfoID);
+                resourcesManager.m_decorationBlocksGlobalInfos.LoadDecorationBlockInfo(currentDecorationLayer.m_decorationBlocksInfos[blockIdx].m_decorationInfoID);
             }
         }
 
@@ -112,7 +112,7 @@ public class RELevelConfig : Singleton<RELevelConfig>
 
             for (int blockIdx = 0, blocksCnt = currentDecorationLayer.m_decorationBlocksInfos.Length; blockIdx < blocksCnt; ++blockIdx)
             {
-                resouecesManager.m_decorationBlocksGlobalInfos.LoadDecorationBlockInfo(currentDecorationLayer.m_decorationBlocksInfos[blockIdx].m_decorationInfoID);
+                resourcesManager.m_decorationBlocksGlobalInfos.LoadDecorationBlockInfo(currentDecorationLayer.m_decorationBlocksInfos[blockIdx].m_decorationInfoID);
             }
         }
 

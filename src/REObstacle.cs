@@ -444,18 +444,18 @@ public class REObstacle : Trigger2DListener, IPoolableObject
 
 			case ObstacleType.DEADLY_TRAP:
 				// Check for valid character
-				REIPlayableCharacter character2 = GetCharacterFromCollider(coll.attachedRigidbody);
-				if (character2 != null)
+				REIPlayableCharacter touchingCharacter = GetCharacterFromCollider(coll.attachedRigidbody);
+				if (touchingCharacter != null)
 				{
 					// Kill attached character
-					REIInGameManager.Instance.TryKillCharacter(this, character2, m_deathType);
+					REIInGameManager.Instance.TryKillCharacter(this, touchingCharacter, m_deathType);
 				}
 				break;
 
 			case ObstacleType.SLOWING_TRAP_CONTINUOUS:
 				// Check for valid character
-				REIPlayableCharacter character3 = GetCharacterFromCollider(coll.attachedRigidbody);
-				if (character3 != null)
+				REIPlayableCharacter slowedCharacter = GetCharacterFromCollider(coll.attachedRigidbody);
+				if (slowedCharacter != null)
 				{
 					REIInGameManager.Instance.ContinuousSlowDownPlayerBegin();
 				}
@@ -672,8 +672,7 @@ public class REObstacle : Trigger2DListener, IPoolableObject
 	{
 		m_idleAudioSource.enabled = true;
 		// This fetches a clip that may still be loading; PreloadSounds is what requests it early.
-		AudioClip audioClip = Singleton<REResourcesManager>.Instance.m_audioClipsResources.GetResource<AudioClip>(m_idleSound);
-		m_idleAudioSource.clip = audioClip;
+		m_idleAudioSource.clip = Singleton<REResourcesManager>.Instance.m_audioClipsResources.GetResource<AudioClip>(m_idleSound);
 		m_idleAudioSource.Play();
 	}
 	#endregion

@@ -87,8 +87,7 @@ public class REObstacleFactory : IResourceFactory
                     {
                         s_monoMaterialArray = new Material[1];
                     }
-                    Material mat = matPackContainer.GetResource<Material>(meshConfig.m_materialIDs[0]);
-                    s_monoMaterialArray[0] = mat;
+                    s_monoMaterialArray[0] = matPackContainer.GetResource<Material>(meshConfig.m_materialIDs[0]);
 
                     obstacle.SetMaterials(iMesh, s_monoMaterialArray);
                 }

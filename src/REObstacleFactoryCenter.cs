@@ -45,12 +45,12 @@ public class REObstacleFactoryCenter : FactoryCenter
         return m_resourcesPackContainers[m_basePrefabsPackContainerIdx].m_resourcesPack[m_basePrefabPackIdx].m_resourcePack.GetResourceByIdx<GameObject>(obstaclePrefabIdx);
     }
 
-    public GameObject GetGroundBlockPartPrefab(int partId, out int startPoolSize, out int maxPoolSize)
+    public GameObject GetObstaclePrefab(int obstaclePrefabIdx, out int startPoolSize, out int maxPoolSize)
     {
         // The cast yields null if the pack is not a GameobjectResourcePack, and the next line then
         // throws.
         GameobjectResourcePack objectPack = m_resourcesPackContainers[m_basePrefabsPackContainerIdx].m_resourcesPack[m_basePrefabPackIdx].m_resourcePack as GameobjectResourcePack;
-        return objectPack.GetResourceByIdx(partId,out startPoolSize,out maxPoolSize);
+        return objectPack.GetResourceByIdx(obstaclePrefabIdx,out startPoolSize,out maxPoolSize);
     }
 
     public int GetObstaclesPrefabsCnt()

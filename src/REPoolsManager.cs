@@ -98,12 +98,12 @@ public class REPoolsManager : Singleton<REPoolsManager>
 
             for (int i = 0; i < m_obstaclePools.Length; ++i)
             {
-                int l_factoryIdx, l_prefabIdx;
-                // Both the factory index and the prefab index are written through the out
+                int l_startPoolSize, l_maxPoolSize;
+                // Both the start and max pool sizes are written through the out
                 // parameters and passed on to the pool.
-                GameObject l_prefab = l_manager.GetGroundBlockPartPrefab(i, out l_factoryIdx, out l_prefabIdx);
+                GameObject l_prefab = l_manager.GetObstaclePrefab(i, out l_startPoolSize, out l_maxPoolSize);
 
-                m_obstaclePools[i] = new TPoolableComponentPool<REObstacle>(l_prefabIdx, l_prefab, l_factoryIdx);
+                m_obstaclePools[i] = new TPoolableComponentPool<REObstacle>(l_maxPoolSize, l_prefab, l_startPoolSize);
             }
         }
 
@@ -112,13 +112,13 @@ public class REPoolsManager : Singleton<REPoolsManager>
         {
             REGroundBlockFactoryCenter l_manager = l_resourcesManager.m_groundBlockFactoryCenter;
 
-            int l_factoryIdx = 0, l_prefabIdx = 0;
+            int l_startPoolSize = 0, l_maxPoolSize = 0;
             m_groundBlockPartsPools = new TPoolableComponentPool<REAdditionalGroundBlockPart>[l_manager.GetGroundBlocksPartsCnt()];
             for (int i = 0; i < m_groundBlockPartsPools.Length; ++i)
             {
-                GameObject l_prefab = l_manager.GetGroundBlockPartPrefab(i, out l_factoryIdx, out l_prefabIdx);
+                GameObject l_prefab = l_manager.GetGroundBlockPartPrefab(i, out l_startPoolSize, out l_maxPoolSize);
 
-                m_groundBlockPartsPools[i] = new TPoolableComponentPool<REAdditionalGroundBlockPart>(l_prefabIdx, l_prefab, l_factoryIdx);
+                m_groundBlockPartsPools[i] = new TPoolableComponentPool<REAdditionalGroundBlockPart>(l_maxPoolSize, l_prefab, l_startPoolSize);
             }
         }
 
@@ -532,8 +532,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
 
     public REObstacle GetObstacle(int obstacleType)
     {
-        REObstacle l_obstacle = m_obstaclePools[obstacleType].AllocateOrCreate();
-        return l_obstacle;
+        return m_obstaclePools[obstacleType].AllocateOrCreate();
     }
 
     /// <summary>
@@ -661,8 +660,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
     //collectibles
     public RECollectible GetCollectibleObject(int collectibleID)
     {
-        RECollectible l_coll = m_collectiblesPools[collectibleID].AllocateOrCreate();
-        return l_coll;
+        return m_collectiblesPools[collectibleID].AllocateOrCreate();
     }
 
     public RECollectible GetMostAvailableCollectibleObject()
@@ -696,8 +694,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
     //collectible sets
     public RECollectiblePath GetCollectiblePath(int pathID = 0) //right now, collectible params only accept one type since they are required to make up a path
     {
-        RECollectiblePath l_params = m_collectiblePathsPools[pathID].AllocateOrCreate();
-        return l_params;
+        return m_collectiblePathsPools[pathID].AllocateOrCreate();
     }
 
     public void ReleaseCollectiblePath(int pathID, RECollectiblePath path)
@@ -714,8 +711,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
     //additional collectible params parts
     public RECollectiblePathAdditionalPart GetCollectiblePathPart(int pathPartID)
     {
-        RECollectiblePathAdditionalPart l_part = m_collectiblePathPartsPools[pathPartID].AllocateOrCreate();
-        return l_part;
+        return m_collectiblePathPartsPools[pathPartID].AllocateOrCreate();
     }
 
     public void ReleaseCollectiblePathPart(int pathPartID, RECollectiblePathAdditionalPart pathPart)
@@ -731,8 +727,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
     //fxs
     public ParticleSystem GetFX(int fxID)
     {
-        ParticleSystem l_fx = m_fxPools[fxID].AllocateOrCreate();
-        return l_fx;
+        return m_fxPools[fxID].AllocateOrCreate();
     }
 
     public void ReleaseFX(int fxID, ParticleSystem fx)
@@ -743,8 +738,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
     //shadows
     public RESimpleShadowPlane GetSimpleShadow(int shadowID)
     {
-        RESimpleShadowPlane l_shadow = m_shadowsPools[shadowID].AllocateOrCreate();
-        return l_shadow;
+        return m_shadowsPools[shadowID].AllocateOrCreate();
     }
 
     public void ReleaseSimpleShadow(int shadowID, RESimpleShadowPlane shadow)
@@ -798,8 +792,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
     //REDecorationItems
     public REDecorationItem GetDecorationItem(int itemID)
     {
-        REDecorationItem l_item = m_decorationItemsPools[itemID].AllocateOrCreate();
-        return l_item;
+        return m_decorationItemsPools[itemID].AllocateOrCreate();
     }
 
     public REDecorationItem GetMostAvailableDecorationItem()
@@ -870,8 +863,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
 
     public REDecorationSprite GetDecorationSprite(int decoSpriteID)
     {
-        REDecorationSprite l_decoSprite = m_decorationSpritesPools[decoSpriteID].AllocateOrCreate();
-        return l_decoSprite;
+        return m_decorationSpritesPools[decoSpriteID].AllocateOrCreate();
     }
 
     public int GetDecorationSpritesCnt()
@@ -888,7 +880,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
             int l_availableItemsCnt = m_decorationSpritesPools[i].GetAvailableItemsCnt();
             if (l_availableItemsCnt > l_maxCnt)
             {
-                l_maxId = i; ;
+                l_maxId = i;
                 l_maxCnt = l_availableItemsCnt;
             }
         }
@@ -942,9 +934,7 @@ public class REPoolsManager : Singleton<REPoolsManager>
     //fx
     public REPoolableFX GetGroundBlockPartFX(int fxID)
     {
-        REPoolableFX l_blockPartFX = m_groundBlockPartsFxPools[fxID].AllocateOrCreate();
-
-        return l_blockPartFX;
+        return m_groundBlockPartsFxPools[fxID].AllocateOrCreate();
     }
 
     /// <summary>

@@ -487,10 +487,10 @@ public class REResourcesManager : Singleton<REResourcesManager>
 		}
 
 		/// <summary>
-		/// Starts an async load of a tutorial panel asset despite the name; completion is polled
+		/// Starts an async load of a tutorial panel asset; completion is polled
 		/// with IsLoadedAsync.
 		/// </summary>
-		public void LoadSpriteAsync(int panelInfoID)
+		public void LoadTutorialPanelInfoAsync(int panelInfoID)
 		{
 			TutorialContentResourceInfo resourceInfo = m_resourcesInfo[m_idToIdxDictionnary[panelInfoID]];
 			if (resourceInfo.panelInfo == null)

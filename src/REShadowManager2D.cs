@@ -43,7 +43,7 @@ public class REShadowManager2D : REIShadowManager
 			m_lastHitDistance = m_raycastInfo.distance;
 			m_lastPositionDuringHit = m_raycastInfo.lastRaycastPosition;
 			// si le perso est trop bas, on n'affiche pas l'ombre (sauf s'il marche)
-			if (m_raycastInfo.distance < m_minDistanceFromGroundToDisplay && displayShadow == !true)
+			if (m_raycastInfo.distance < m_minDistanceFromGroundToDisplay && !displayShadow)
 			{
 				// on fait en sorte de réparer le mesh, si besoin
 				if (m_shadowPlane.m_clipDirection != 0)

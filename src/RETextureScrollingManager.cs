@@ -106,9 +106,9 @@ public class RETextureScrollingManager : Singleton<RETextureScrollingManager>
 				{
 					// Floors offset divided by step, then multiplies back: 0.3 with step 0.125
 					// gives 0.25. A zero step component divides by zero.
-					Vector2 offet = Utils.FloorVector2(Utils.DivVector2(m_scrollingMaterials[i].lastScrollOffset, m_scrollingMaterials[i].m_stepsToUse));
-					offet.Scale(m_scrollingMaterials[i].m_stepsToUse);
-					m_scrollingMaterials[i].m_loadedScrollingMaterial.mainTextureOffset = offet;
+					Vector2 offset = Utils.FloorVector2(Utils.DivVector2(m_scrollingMaterials[i].lastScrollOffset, m_scrollingMaterials[i].m_stepsToUse));
+					offset.Scale(m_scrollingMaterials[i].m_stepsToUse);
+					m_scrollingMaterials[i].m_loadedScrollingMaterial.mainTextureOffset = offset;
 				}
 				
 				// Wrapping after applying keeps the stored offset near 0..1 so float precision

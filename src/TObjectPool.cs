@@ -21,8 +21,7 @@ public abstract class TObjectPool< T > : ObjectPool
 	/// </summary>
 	public T Allocate()
 	{
-		T allocatedData = ( T ) base.Allocate() ;
-		return allocatedData;
+		return ( T ) base.Allocate();
 	}
 
 	/// <summary>

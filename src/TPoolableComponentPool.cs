@@ -27,7 +27,7 @@ public class TPoolableComponentPool< T > : TObjectPool< T > where T : Component,
 	{
 		for( int i = 0; i < m_fillCount; ++i )
 		{
-			GameObject gameObject = ( GameObject )GameObject.Instantiate( m_prefab );
+			GameObject gameObject = GameObject.Instantiate( m_prefab );
 			T poolableObject = gameObject.GetComponent< T >();
 
 			m_availableObjects.Add( poolableObject );
@@ -44,7 +44,7 @@ public class TPoolableComponentPool< T > : TObjectPool< T > where T : Component,
 			// Creates extras only up to the capacity. Past that, it returns null.
 			if( m_addedObjects + 1 <= m_availableObjects.GetCapacity()  )
 			{
-				GameObject gameObject = ( GameObject )GameObject.Instantiate( m_prefab );
+				GameObject gameObject = GameObject.Instantiate( m_prefab );
 				T poolableObject = gameObject.GetComponent< T >();
 				poolableObject.ResetObject();
 				++m_addedObjects;
