@@ -177,8 +177,8 @@ public class ARSocialNetworkManager : SocialNetworksManager
         bool hasUserAllowed = Singleton<REPlayerSettingsManager>.Instance.UseFacebook();
         m_facebookInfos.OnUserNetworkUseChanged(hasUserAllowed);
 
-        bool hasUserAllowed2 = Singleton<REPlayerSettingsManager>.Instance.UseGoogle();
-        m_googlePlayServicesInfos.OnUserNetworkUseChanged(hasUserAllowed2);
+        bool hasUserAllowedGoogle = Singleton<REPlayerSettingsManager>.Instance.UseGoogle();
+        m_googlePlayServicesInfos.OnUserNetworkUseChanged(hasUserAllowedGoogle);
     }
 
     /// <summary>
@@ -349,14 +349,14 @@ public class ARSocialNetworkManager : SocialNetworksManager
             {
                 // Asks for a restart, because freshly written local saves only take effect after
                 // the game reloads from the menu scene.
-                manager.DisplayConfirmationPopup(0, 3, RestartGame, null);
+                manager.DisplayConfirmationPopup(ARMenuManager.ConfirmationPopupType.DEFAULT, (int)ARConfirmationPopup.Configurations.CLOUD_SAVE_RESTART, RestartGame, null);
             }
             else
             {
                 ARInGameUIManager igManager = Singleton<REIInGameUIManager>.Instance as ARInGameUIManager;
                 if (igManager != null)
                 {
-                    igManager.DisplayConfirmationPopup(0, 3, RestartGame, null);
+                    igManager.DisplayConfirmationPopup(0, (int)ARConfirmationPopup.Configurations.CLOUD_SAVE_RESTART, RestartGame, null);
                 }
             }
         }
@@ -440,14 +440,14 @@ public class ARSocialNetworkManager : SocialNetworksManager
             ARMenuManager manager = Singleton<REMenuManager>.Instance as ARMenuManager;
             if (manager != null)
             {
-                manager.DisplayConfirmationPopup(0, 3, RestartGame, null);
+                manager.DisplayConfirmationPopup(ARMenuManager.ConfirmationPopupType.DEFAULT, (int)ARConfirmationPopup.Configurations.CLOUD_SAVE_RESTART, RestartGame, null);
             }
             else
             {
                 ARInGameUIManager igManager = Singleton<REIInGameUIManager>.Instance as ARInGameUIManager;
                 if (igManager != null)
                 {
-                    igManager.DisplayConfirmationPopup(0, 3, RestartGame, null);
+                    igManager.DisplayConfirmationPopup(0, (int)ARConfirmationPopup.Configurations.CLOUD_SAVE_RESTART, RestartGame, null);
                 }
             }
         }

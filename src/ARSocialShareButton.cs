@@ -91,7 +91,7 @@ public class ARSocialShareButton : MonoBehaviour
 	{
 		if (!success)
 		{
-			(Singleton<REMenuManager>.Instance as ARMenuManager).DisplayConfirmationPopup(0, (int)ARConfirmationPopup.Configurations.FACEBOOK_SHARE_ERROR, null, null);
+			(Singleton<REMenuManager>.Instance as ARMenuManager).DisplayConfirmationPopup(ARMenuManager.ConfirmationPopupType.DEFAULT, (int)ARConfirmationPopup.Configurations.FACEBOOK_SHARE_ERROR, null, null);
 		}
 	}
 

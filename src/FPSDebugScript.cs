@@ -44,8 +44,7 @@ public class FPSDebugScript : MonoBehaviour
 			// Display two fractional digits (f2 format).
 			float fFPS = m_iFrames / m_fAccum;
 			
-			string strFormat = System.String.Format("{0:F2} FPS", fFPS);
-			GetComponent<GUIText>().text = strFormat;
+			GetComponent<GUIText>().text = System.String.Format("{0:F2} FPS", fFPS);
 			
 			// Colors: red below 10 FPS, yellow below 30, green otherwise.
 			if( fFPS < 10 )

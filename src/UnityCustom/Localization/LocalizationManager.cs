@@ -236,7 +236,7 @@ namespace UnityCustom.Localization
         {
             if (meters > 1000)
             {
-                float km = (float)meters * 0.001f;
+                float km = meters * 0.001f;
                 stringBuilder.AppendFormat(km.ToString("0.00")).Append(" ").Append(GetString(m_distanceFormatingIds.m_kilometersTextId));
             }
             else
@@ -261,7 +261,7 @@ namespace UnityCustom.Localization
         {
             string tmpFullText = stringBuilder.ToString();
             stringBuilder.Length = 0;
-            float km = (float)meters * 0.001f;
+            float km = meters * 0.001f;
             stringBuilder.AppendFormat(km.ToString()).Append(" ").Append(GetString(m_distanceFormatingIds.m_kilometersTextId));
             string tmpReplaceString = stringBuilder.ToString();
             stringBuilder.Length = 0;

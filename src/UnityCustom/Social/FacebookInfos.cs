@@ -248,10 +248,7 @@ namespace UnityCustom.Social
 				}
 				else
 				{
-                    string link = string.Empty;
-                    link = interactionInfos.androidLink;
-
-					FB.Feed(interactionInfos.toId, link, interactionInfos.LinkName, interactionInfos.LinkCaption,
+					FB.Feed(interactionInfos.toId, interactionInfos.androidLink, interactionInfos.LinkName, interactionInfos.LinkCaption,
 							interactionInfos.LinkDescription, interactionInfos.picture, interactionInfos.mediaSource,
                             interactionInfos.actionName, interactionInfos.actionLink, interactionInfos.reference, interactionInfos.GetProperties(), FeedCallback);
 				}

@@ -729,7 +729,7 @@ namespace UnityCustom.Social
             ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
             // ReadNetworkOnly makes the open go to the cloud copy. Conflicts are sent to
             // AskUserConflictCallback rather than resolved automatically.
-            savedGameClient.OpenWithCustomConflictResolution(m_lastCloudSaveOperation.m_saveName, DataSource.ReadNetworkOnly, AskUserConflictCallback, new Action<SavedGameRequestStatus, ISavedGameMetadata>(OnSavedGameOpened));
+            savedGameClient.OpenWithManualConflictResolution(m_lastCloudSaveOperation.m_saveName, DataSource.ReadNetworkOnly, true, AskUserConflictCallback, OnSavedGameOpened);
         }
 
         private void OnSavedGameOpened(SavedGameRequestStatus status, ISavedGameMetadata game)
@@ -943,7 +943,7 @@ namespace UnityCustom.Social
         protected void ReadSavedGame()
         {
             ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
-            savedGameClient.ReadBinaryData(m_lastCloudSaveOperation.m_openedGameSaveMetadata, new Action<SavedGameRequestStatus, byte[]>(OnSavedGameDataRead));
+            savedGameClient.ReadBinaryData(m_lastCloudSaveOperation.m_openedGameSaveMetadata, OnSavedGameDataRead);
         }
 
         private void OnSavedGameDataRead(SavedGameRequestStatus status, byte[] data)

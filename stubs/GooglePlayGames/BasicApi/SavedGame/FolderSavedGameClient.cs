@@ -83,7 +83,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			}
 		}
 
-		public void OpenWithCustomConflictResolution(string filename, DataSource source, ConflictCallback conflictCallback, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
+		public void OpenWithManualConflictResolution(string filename, DataSource source, bool prefetchDataOnConflict, ConflictCallback conflictCallback, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
 		{
 			// The folder is the cloud itself, so every source reads the same files.
 			FolderSavedGameMetadata original = new FolderSavedGameMetadata(SavesFolder, filename);
@@ -91,9 +91,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			if (unmerged.Exists)
 			{
 				Debug.Log("[GPGS] Saved game " + filename + " is in conflict");
-				ConflictResolver resolver = new ConflictResolver(this, original, unmerged, source, conflictCallback, completedCallback);
+				ConflictResolver resolver = new ConflictResolver(this, original, unmerged, source, prefetchDataOnConflict, conflictCallback, completedCallback);
 				// The other device's copy is the cloud's, this device's own is unmerged.
-				conflictCallback(resolver, unmerged, unmerged.ReadData(), original, original.ReadData());
+				conflictCallback(resolver, unmerged, prefetchDataOnConflict ? unmerged.ReadData() : null, original, prefetchDataOnConflict ? original.ReadData() : null);
 				return;
 			}
 			Debug.Log("[GPGS] Saved game " + filename + " opened");
@@ -154,15 +154,17 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			private readonly FolderSavedGameMetadata m_original;
 			private readonly FolderSavedGameMetadata m_unmerged;
 			private readonly DataSource m_source;
+			private readonly bool m_prefetchDataOnConflict;
 			private readonly ConflictCallback m_conflictCallback;
 			private readonly Action<SavedGameRequestStatus, ISavedGameMetadata> m_completedCallback;
 
-			public ConflictResolver(FolderSavedGameClient client, FolderSavedGameMetadata original, FolderSavedGameMetadata unmerged, DataSource source, ConflictCallback conflictCallback, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
+			public ConflictResolver(FolderSavedGameClient client, FolderSavedGameMetadata original, FolderSavedGameMetadata unmerged, DataSource source, bool prefetchDataOnConflict, ConflictCallback conflictCallback, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
 			{
 				m_client = client;
 				m_original = original;
 				m_unmerged = unmerged;
 				m_source = source;
+				m_prefetchDataOnConflict = prefetchDataOnConflict;
 				m_conflictCallback = conflictCallback;
 				m_completedCallback = completedCallback;
 			}
@@ -185,7 +187,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 				File.Delete(m_unmerged.DataPath);
 				File.Delete(m_unmerged.MetaPath);
 				Debug.Log("[GPGS] Saved game " + m_original.m_filename + ": kept " + (chosenMetadata == m_unmerged ? "the other device's" : "this device's") + " copy");
-				m_client.OpenWithCustomConflictResolution(m_original.m_filename, m_source, m_conflictCallback, m_completedCallback);
+				m_client.OpenWithManualConflictResolution(m_original.m_filename, m_source, m_prefetchDataOnConflict, m_conflictCallback, m_completedCallback);
 			}
 		}
 	}

@@ -40,9 +40,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	public interface ISavedGameClient
 	{
 		/// <summary>
-		/// Opens a saved game, handing a conflict to conflictCallback; completedCallback gets the opened save once there is no conflict left.
+		/// Opens a saved game, handing a conflict to conflictCallback (with both copies' data when prefetchDataOnConflict is set); completedCallback gets the opened save once there is no conflict left.
 		/// </summary>
-		void OpenWithCustomConflictResolution(string filename, DataSource source, ConflictCallback conflictCallback, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback);
+		void OpenWithManualConflictResolution(string filename, DataSource source, bool prefetchDataOnConflict, ConflictCallback conflictCallback, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback);
 
 		void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback);
 
