@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityCustom;
 
 namespace UnityCustom
 {
@@ -240,9 +239,8 @@ namespace UnityCustom
 		
 		public void LoadResourceAsync(int resourceID)
 		{
-			ResourcePackInfo info = null;
 			int packIdx = m_idToPackIdxDictionnary[resourceID];
-			info = m_resourcesPack[packIdx];
+			ResourcePackInfo info = m_resourcesPack[packIdx];
 			// When the pack has dependants they are started first, then the requested resource.
 			if(info.HasDependantResources)
 			{
@@ -258,9 +256,8 @@ namespace UnityCustom
 		
 		public void LoadResourceAsync<T>(int resourceID) where T : Object
 		{
-			ResourcePackInfo info = null;
 			int packIdx = m_idToPackIdxDictionnary[resourceID];
-			info = m_resourcesPack[packIdx];
+			ResourcePackInfo info = m_resourcesPack[packIdx];
 			if(info.HasDependantResources)
 			{
 				LoadDependantResourcesAsync(info);

@@ -161,11 +161,10 @@ namespace UnityCustom
 			{
 				Debug.Log("ff");
 			}
-			int m_resourcesCnt;
 			// Walks the pack from last to first, filling only entries that take sub-assets from
 			// this parent and are not loaded yet. Entries that are already loaded are never
 			// overwritten, so calling this again after a reload leaves earlier picks in place.
-			for(int i = (m_resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				if(m_resources[i].m_containsSubassets && m_resources[i].m_parentResourceIdx == parentResourceIdx
 				   && m_resources[i].m_loadedResource == null)
@@ -175,12 +174,11 @@ namespace UnityCustom
 					// m_loadedResource null and the Length read throws.
 					UnityEngine.Object[] parentAssets = parentResource.m_loadedResource;
 
-					int parentAssetsCnt;
 					// Matches by object name against the entry's m_path, so for sub-asset entries
 					// m_path holds the sub-asset name, not a file path. If two sub-assets share a
 					// name, the one with the highest index in the parent array wins, because the
 					// scan runs backwards and stops at the first hit.
-					for(int j = (parentAssetsCnt = parentAssets.Length) - 1; j > -1; j--)
+					for(int j = parentAssets.Length - 1; j > -1; j--)
 					{
 						if(parentAssets[j].name == subAssetName)
 						{
@@ -516,10 +514,9 @@ namespace UnityCustom
 
 		public override void LoadAllResourcesAsync<T1>()
 		{
-			int resourcesCnt;
 			// This walks every entry from last to first. Sub-asset entries send the call on to
 			// their parent, so a parent shared by many entries is polled once per entry.
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				LoadMultipleResourceAsyncByIdx<T1>(i);
 			}
@@ -527,8 +524,7 @@ namespace UnityCustom
 
 		public override void LoadAllResources<T1>()
 		{
-			int resourcesCnt;
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				LoadMultipleResourceByIdx<T1>(i);
 			}
@@ -537,11 +533,10 @@ namespace UnityCustom
 
 		public void LoadAllParentResourcesAsync()
 		{
-			int resourcesCnt;
 			// A parent shared by several entries is visited once for each of them. This is
 			// harmless because LoadParentResourceAsync does nothing once the parent is loaded, and
 			// only polls while its request is running.
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				if(m_resources[i].m_containsSubassets)
 				{
@@ -552,8 +547,7 @@ namespace UnityCustom
 
 		public void LoadAllParentResourcesAsync<T1>() where T1 : UnityEngine.Object
 		{
-			int resourcesCnt;
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				if(m_resources[i].m_containsSubassets)
 				{
@@ -588,8 +582,7 @@ namespace UnityCustom
 			{
 				m_idToIdxDictionnary = new Dictionary<int, int>(m_resources.Length);
 
-				int resourcesCnt;
-				for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+				for(int i = m_resources.Length - 1; i > -1; i--)
 				{
 					m_idToIdxDictionnary[m_resources[i].m_id] = i;
 				}
@@ -938,8 +931,7 @@ namespace UnityCustom
 
 		public override void LoadAllResourcesAsync()
 		{
-			int resourcesCnt;
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				LoadResourceAsyncByIdx(i);
 			}
@@ -947,8 +939,7 @@ namespace UnityCustom
 
 		public override void LoadAllResources()
 		{
-			int resourcesCnt;
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				LoadResourceByIdx(i);
 			}
@@ -957,8 +948,7 @@ namespace UnityCustom
 
 		public override void LoadAllResourcesAsync<T1>()
 		{
-			int resourcesCnt;
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				LoadResourceAsyncByIdx<T1>(i);
 			}
@@ -966,8 +956,7 @@ namespace UnityCustom
 
 		public override void LoadAllResources<T1>()
 		{
-			int resourcesCnt;
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				LoadResourceByIdx<T1>(i);
 			}
@@ -976,9 +965,8 @@ namespace UnityCustom
 
 		public override bool AreAllResourcesLoaded()
 		{
-			int resourcesCnt;
 			// An empty pack counts as fully loaded.
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				if(m_resources[i].m_loadedResource == null)
 				{
@@ -995,8 +983,7 @@ namespace UnityCustom
 		/// </summary>
 		public override bool ContainsResource(int resourceId)
 		{
-			int resourcesCnt;
-			for(int i = (resourcesCnt = m_resources.Length) - 1; i > -1; i--)
+			for(int i = m_resources.Length - 1; i > -1; i--)
 			{
 				if(m_resources[i].m_id == resourceId)
 				{

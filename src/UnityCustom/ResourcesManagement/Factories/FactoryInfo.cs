@@ -1,5 +1,4 @@
 #region UNITY_CUSTOM
-using UnityCustom.ResourcesManagement.Factories;
 using System;
 
 namespace UnityCustom.ResourcesManagement.Factories
